@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Windows;
 using Server;
 using Server.Events;
-using Server.GlobalVariables;
+using static Server.GlobalVariables;
 
 namespace GUI
 {
@@ -611,7 +611,7 @@ namespace GUI
         {
             switch (selected_robot_change_event.Robot_type)
             {
-                case RobotType.ABROBOT_M7:
+                case RobotType.RS:
                 {
                     #region Star
                     Battery_cell1_name = "Cell 1 Volltage:";
@@ -636,7 +636,7 @@ namespace GUI
                     #endregion
                     break;
                 }
-                case RobotType.HPS:
+                case RobotType.RC:
                 {
                     #region HPS
                     Battery_cell1_name = "Cell 1 Volltage:";
@@ -664,7 +664,7 @@ namespace GUI
                 // Mow_left_temperature_name is not set here and keeps whichever text an earlier
                 // case or the constructor gave it. Its row is collapsed for this model, so the
                 // stale label is hidden.
-                case RobotType.ROYAL:
+                case RobotType.RX:
                 {
                     #region Royal
                     Battery_cell1_name = "Battery Volltage:";
@@ -691,7 +691,7 @@ namespace GUI
                 // Neither visibilities nor labels change, so the layout of the last connected
                 // model stays on screen. A RobotType with no case also changes nothing, because
                 // the switch has no default.
-                case RobotType.NONE:
+                case RobotType.None:
                 {
                     break;
                 }
@@ -730,7 +730,7 @@ namespace GUI
                 // event, so the robot type must already be set before readings arrive. While it is
                 // NONE or any other unlisted type, only the three common readings above are
                 // refreshed.
-                if (Connected_robot_type == RobotType.ROYAL)
+                if (Connected_robot_type == RobotType.RX)
                 {
                     #region Royal
                     // This model reports one pack voltage. It goes into the cell 1 field, and the
@@ -751,7 +751,7 @@ namespace GUI
                     System_disable_device = response_info[id].api_parameters[a2d_dic["system_disable_device"]].parameter.ToString();
                     #endregion
                 }
-                else if (Connected_robot_type == RobotType.ABROBOT_M7 || Connected_robot_type == RobotType.HPS)
+                else if (Connected_robot_type == RobotType.RS || Connected_robot_type == RobotType.RC)
                 {
                     #region M7 and HPS
                     Battery_cell1_volltage = response_info[id].api_parameters[a2d_dic["battery_cell_1_voltage"]].parameter.ToString();
@@ -768,7 +768,7 @@ namespace GUI
                     // HPS has a single mow motor. Its readings go into the left-side fields, which
                     // the HPS case relabels "Current:" and "Temperature:" while collapsing the
                     // right-side rows.
-                    if (Connected_robot_type == RobotType.HPS)
+                    if (Connected_robot_type == RobotType.RC)
                     {
                         Mow_left_current = response_info[id].api_parameters[a2d_dic["mow_current"]].parameter.ToString();
                         Mow_left_temperature = response_info[id].api_parameters[a2d_dic["mow_temperature"]].parameter.ToString();
@@ -786,7 +786,7 @@ namespace GUI
                     Drive_left_current = response_info[id].api_parameters[a2d_dic["drive_left_current"]].parameter.ToString();
                     // Drive motor versions are read only for HPS, the only model whose robot
                     // change case shows Drive_motors_version_visibility.
-                    if (Connected_robot_type == RobotType.HPS)
+                    if (Connected_robot_type == RobotType.RC)
                     {
                         Drive_left_version = response_info[id].api_parameters[a2d_dic["drive_motor_left_version"]].parameter.ToString();
                         Drive_right_version = response_info[id].api_parameters[a2d_dic["drive_motor_right_version"]].parameter.ToString();
@@ -794,14 +794,14 @@ namespace GUI
                     System_switch_voltage = response_info[id].api_parameters[a2d_dic["system_switch_voltage"]].parameter.ToString();
                     Humidity = response_info[id].api_parameters[a2d_dic["humidity"]].parameter.ToString();
                     Charge_voltage = response_info[id].api_parameters[a2d_dic["charge_voltage"]].parameter.ToString();
-                    if (Connected_robot_type == RobotType.HPS )
+                    if (Connected_robot_type == RobotType.RC )
                     {
                         // HPS sends its stop button under "robot_button_stop_disconnect", while
                         // ROYAL uses "robot_button_stop". Both feed Stop_button_value.
                         Stop_button_value = response_info[id].api_parameters[a2d_dic["robot_button_stop_disconnect"]].parameter.ToString();
                         Setting_button_value = response_info[id].api_parameters[a2d_dic["robot_button_setting"]].parameter.ToString();
                     }
-                    else if (Connected_robot_type == RobotType.ABROBOT_M7)
+                    else if (Connected_robot_type == RobotType.RS)
                     {
                         Multiplexter4 = response_info[id].api_parameters[a2d_dic["multiplexer_4"]].parameter.ToString();
                         Multiplexter5 = response_info[id].api_parameters[a2d_dic["multiplexer_5"]].parameter.ToString();
@@ -810,7 +810,7 @@ namespace GUI
                     // Bumper keys are looked up only for ABROBOT_M7. When another model is
                     // connected, the bumper fields keep their last values, but their rows are
                     // collapsed.
-                    if (Connected_robot_type == RobotType.ABROBOT_M7)
+                    if (Connected_robot_type == RobotType.RS)
                     {
                         Bumper_left = response_info[id].api_parameters[a2d_dic["bumper_left"]].parameter.ToString();
                         Bumper_right = response_info[id].api_parameters[a2d_dic["bumper_right"]].parameter.ToString(); 

@@ -472,11 +472,11 @@ namespace GUI
                 // Determining options by robot type
                 switch (selectedRobotChangeEvent.Robot_type)
                 {
-                    case (GlobalVariables.RobotType.Aged_robot):
+                    case (GlobalVariables.RobotType.RS):
                         break;
-                    case (GlobalVariables.RobotType.Modular):
+                    case (GlobalVariables.RobotType.RC):
                         break;
-                    case (GlobalVariables.RobotType.Multi_purpose):
+                    case (GlobalVariables.RobotType.RX):
                         break;
                     default:
                         break;

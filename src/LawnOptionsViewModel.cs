@@ -6,7 +6,7 @@ using System.Windows;
 using GalaSoft.MvvmLight.Command;
 using Server;
 using Server.Events;
-using Server.GlobalVariables;
+using static Server.GlobalVariables;
 
 namespace GUI
 {

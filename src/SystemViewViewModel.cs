@@ -145,7 +145,7 @@ namespace GUI
             // the previous robot.
             switch (selected_robot_change_event.Robot_type)
             {
-                case GlobalVariables.RobotType.R4:
+                case GlobalVariables.RobotType.RX:
                     // Collapsed rather than Hidden, so the WrapPanel reflows and leaves no gap.
                     BumperViewVisibility = Visibility.Collapsed;
                     HandleViewVisibility = Visibility.Collapsed;
@@ -154,7 +154,7 @@ namespace GUI
                     SystemSwitchViewVisibility = Visibility.Collapsed;
                     RainSensorViewVisibility = Visibility.Collapsed;
                     break;
-                case GlobalVariables.RobotType.R24:
+                case GlobalVariables.RobotType.RC:
                     BumperViewVisibility = Visibility.Collapsed;
                     HandleViewVisibility = Visibility.Collapsed;
                     IrViewVisibility = Visibility.Collapsed;
@@ -162,7 +162,7 @@ namespace GUI
                     SystemSwitchViewVisibility = Visibility.Visible;
                     RainSensorViewVisibility = Visibility.Visible;
                     break;
-                case GlobalVariables.RobotType.R12:
+                case GlobalVariables.RobotType.RS:
                     BumperViewVisibility = Visibility.Visible;
                     HandleViewVisibility = Visibility.Visible;
                     IrViewVisibility = Visibility.Visible;

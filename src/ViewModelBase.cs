@@ -678,7 +678,7 @@ namespace GUI
             // Not_defined is left out so the user cannot pick it as a robot type.
             foreach (RobotType robot_type in Enum.GetValues(typeof(RobotType)))
             {
-                if (robot_type != RobotType.Not_defined)
+                if (robot_type != RobotType.None)
                     Robot_types_string.Add(robot_type.ToString());
             }
             Publish_property_change_to_all_views(nameof(Robot_types_string));

@@ -354,19 +354,19 @@ namespace GUI.View_Models
             switch (selected_robot_change_event.Robot_type)
             {
                 // rs
-                case Server.GlobalVariables.RobotType.RS900:
+                case Server.GlobalVariables.RobotType.RS:
                     {
                         Background_image_path = "/SystemView Background/RS Tilt.png";
                     }; break;
 
                 // rc
-                case Server.GlobalVariables.RobotType.RC1500:
+                case Server.GlobalVariables.RobotType.RC:
                     {
                         Background_image_path = "/SystemView Background/RC Tilt.png";
                     }; break;
 
                 // rx
-                case Server.GlobalVariables.RobotType.RX1750:
+                case Server.GlobalVariables.RobotType.RX:
                     {
                         Background_image_path = "/SystemView Background/RX Tilt.png";
                     }; break;

@@ -521,7 +521,7 @@ namespace GUI.View_Models
             switch (selected_robot_change_event.Robot_type)
             {
                 // rx
-                case Server.GlobalVariables.RobotType.RX1750:
+                case Server.GlobalVariables.RobotType.RX:
                     {
                         Background_image_path = "/SystemView Background/RX Battery.png";
                         Battery_current_visibility = Visibility.Collapsed;
@@ -534,7 +534,7 @@ namespace GUI.View_Models
 
 
                     // rs
-                case Server.GlobalVariables.RobotType.RS900:
+                case Server.GlobalVariables.RobotType.RS:
                     {
                         Background_image_path = "/SystemView Background/RS Battery.png";
                         Battery_current_visibility = Visibility.Visible;
@@ -547,7 +547,7 @@ namespace GUI.View_Models
                     }; break;
 
                 // rc
-                case Server.GlobalVariables.RobotType.RC1500:
+                case Server.GlobalVariables.RobotType.RC:
                     {
                         Background_image_path = "/SystemView Background/RC Battery.png";
                         Battery_current_visibility = Visibility.Visible;
@@ -607,8 +607,8 @@ namespace GUI.View_Models
                 // filled only for RS900 and RC1500.
                 switch (Connected_robot_type)
                 {
-                    case Server.GlobalVariables.RobotType.RS900:
-                    case Server.GlobalVariables.RobotType.RC1500:
+                    case Server.GlobalVariables.RobotType.RS:
+                    case Server.GlobalVariables.RobotType.RC:
                         {
                             // The second argument differs per field: 10 for maximum capacity and
                             // returned charge, 1000 for actual capacity. Keep each value paired
@@ -656,7 +656,7 @@ namespace GUI.View_Models
                         }; break;
                     // Nothing beyond voltage and state is read for RX1750, matching the fields
                     // collapsed for this type.
-                    case Server.GlobalVariables.RobotType.RX1750:
+                    case Server.GlobalVariables.RobotType.RX:
                         {
                         }; break;
                     default:

@@ -1,10 +1,8 @@
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
-using GUI.Models;
 using Server;
 using Server.Events;
-using Server.GlobalVariables;
-using Server.Models;
+using static Server.GlobalVariables;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -13,7 +11,6 @@ using static Server.GlobalFunctions;
 using static GUI.GuiVariables;
 using System.Collections.ObjectModel;
 using MahApps.Metro.Controls.Dialogs;
-using Server.CustomModels;
 using static Server.Manager;
 using System.Windows.Media.Effects;
 using System.Windows.Threading;
@@ -249,15 +246,15 @@ namespace GUI.View_Models
             // leave the visibility unchanged.
             switch (selected_robot_change_event.Robot_type)
             {
-                case RobotType.robot_trimmer:
+                case RobotType.RS:
                     {
                         {
                             Bumper_reading_visibility = Visibility.Visible;
                             break;
                         }
                     }
-                case RobotType.robot_rover:
-                case RobotType.robot_bigfoot:
+                case RobotType.RC:
+                case RobotType.RX:
                     {
                         {
                             Bumper_reading_visibility = Visibility.Collapsed;
@@ -286,7 +283,7 @@ namespace GUI.View_Models
                 // to be read.
                 switch (Connected_robot_type)
                 {
-                    case RobotType.robot_trimmer:
+                    case RobotType.RS:
                         Bumper_state = Convert_robot_bumper_state_to_string(robot_api_response_info[message_response_nab].api_parameters[message_meta_data_dictionary["bumper_state"]].parameter);
                         Bumper_left_reading = robot_api_response_info[message_response_nab].api_parameters[message_meta_data_dictionary["bumper_left_reading"]].parameter.ToString();
                         Bumper_right_reading = robot_api_response_info[message_response_nab].api_parameters[message_meta_data_dictionary["bumper_right_reading"]].parameter.ToString();
@@ -295,12 +292,12 @@ namespace GUI.View_Models
                         if (robot_api_response_info[message_response_nab].api_parameters[message_meta_data_dictionary["bumper_state"]].parameter != 0) State = ComponentState.error;
                         else State = ComponentState.enable;
                         break;
-                    case RobotType.robot_rover:
+                    case RobotType.RC:
                         Bumper_state = Convert_robot_bumper_state_to_string(robot_api_response_info[message_response_nab].api_parameters[message_meta_data_dictionary["bumper_state"]].parameter);
                         if (robot_api_response_info[message_response_nab].api_parameters[message_meta_data_dictionary["bumper_state"]].parameter != 0) State = ComponentState.error;
                         else State = ComponentState.enable;
                         break;
-                    case RobotType.robot_bigfoot:
+                    case RobotType.RX:
                         // For this model only the text is updated. State keeps whatever value it
                         // last had, which is disable if no other model has reported.
                         Bumper_state = Convert_robot_bumper_state_to_string(robot_api_response_info[message_response_nab].api_parameters[message_meta_data_dictionary["bumper_state"]].parameter);

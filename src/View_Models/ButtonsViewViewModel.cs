@@ -7,12 +7,11 @@ using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Command;
 
 using Server;
-using Server.GlobalVariables;
+using static Server.GlobalVariables;
 using Server.Events;
 using Server.Loggers;
 
 using GUI;
-using GUI.GuiBase;
 
 using System.Windows;
 using System.Collections.ObjectModel;

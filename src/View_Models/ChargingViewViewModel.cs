@@ -321,20 +321,20 @@ namespace GUI.View_Models
             {
             switch(selected_robot_change_event.Robot_type)
                 {
-                case GlobalVariables.RobotType.rs60:
+                case GlobalVariables.RobotType.RS:
 					Background_image_path = "/SystemView Background/RS Charging.png";
 					Charging_source_visibility = Visibility.Visible;
 					Charging_volt_balance_visibility = Visibility.Visible;
 
 					break;
 
-				case GlobalVariables.RobotType.rc80:
+				case GlobalVariables.RobotType.RC:
 					Background_image_path = "/SystemView Background/RC Charging.png";
 					Charging_source_visibility = Visibility.Visible;
 					Charging_volt_balance_visibility = Visibility.Visible;
 					break;
 
-				case GlobalVariables.RobotType.rx100:
+				case GlobalVariables.RobotType.RX:
 					Background_image_path = "/SystemView Background/RX Charging.png";
 					// Source and balance are never read for rx100 below, so their fields are
 					// hidden for that model.
@@ -344,7 +344,7 @@ namespace GUI.View_Models
 
 				// An unknown robot leaves the image and visibility from the last known model in
 				// place.
-				case GlobalVariables.RobotType.unknown:
+				case GlobalVariables.RobotType.None:
                     break;
                 }
             }
@@ -375,7 +375,7 @@ namespace GUI.View_Models
 				// A robot type with no case here updates only voltage, PWM and stage.
 				switch (this.Connected_robot_type)
 					{
-					case GlobalVariables.RobotType.rs60:
+					case GlobalVariables.RobotType.RS:
 						Charging_charge_source = GlobalFunctions.Convert_robot_charge_source_to_string(rspInfoList[api_telemetry_call_id].api_parameters[api_telemetry_parameters_id["charge_source"]].parameter);
 						// Any nonzero reading counts as balanced: 0 gives false, 1 or 2 give true.
 						Charging_cell_volt_balance = rspInfoList[api_telemetry_call_id].api_parameters[api_telemetry_parameters_id["charge_battery_cell_voltage_balance"]].parameter == 0 ? false : true;
@@ -383,13 +383,13 @@ namespace GUI.View_Models
 
 						break;
 
-					case GlobalVariables.RobotType.rc80:
+					case GlobalVariables.RobotType.RC:
 						Charging_charge_source = GlobalFunctions.Convert_robot_charge_source_to_string(rspInfoList[api_telemetry_call_id].api_parameters[api_telemetry_parameters_id["charge_source"]].parameter);
 						Charging_cell_volt_balance = rspInfoList[api_telemetry_call_id].api_parameters[api_telemetry_parameters_id["charge_battery_cell_voltage_balance"]].parameter == 0 ? false : true;
 						Charging_charge_current = GlobalFunctions.Convert_robot_current_to_string(rspInfoList[api_telemetry_call_id].api_parameters[api_telemetry_parameters_id["charge_current"]].parameter);
 						break;
 
-					case GlobalVariables.RobotType.rx100:
+					case GlobalVariables.RobotType.RX:
 						// With PWM at 0 the current reads "Not Set" instead of the converted
 						// value.
 						if (rspInfoList[api_telemetry_call_id].api_parameters[api_telemetry_parameters_id["charge_pwm"]].parameter != 0)

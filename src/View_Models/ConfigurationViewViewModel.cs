@@ -340,17 +340,17 @@ namespace GUI.View_Models
             // the last known model.
             switch(connected_robot_change_event.Robot_type)
                 {
-                case GlobalVariables.RobotType.rs60:
+                case GlobalVariables.RobotType.RS:
 					Robot_date_time_visibility = Visibility.Collapsed;
 					Background_image_path = "/SystemView Background/RS Configuration.png";
 					break;
 
-				case GlobalVariables.RobotType.rc80:
+				case GlobalVariables.RobotType.RC:
 					Robot_date_time_visibility = Visibility.Collapsed;
 					Background_image_path = "/SystemView Background/RC Configuration.png";
 					break;
 
-				case GlobalVariables.RobotType.rx100:
+				case GlobalVariables.RobotType.RX:
 					Robot_date_time_visibility = Visibility.Visible;
 					Background_image_path = "/SystemView Background/RX Configuration.png";
 					break;
@@ -395,13 +395,13 @@ namespace GUI.View_Models
 				this.State = GuiVariables.ComponentState.enable;
 				switch (Connected_robot_type)
 					{
-					case GlobalVariables.RobotType.rs60:
+					case GlobalVariables.RobotType.RS:
 						break;
 
-					case GlobalVariables.RobotType.rc80:
+					case GlobalVariables.RobotType.RC:
 						break;
 
-					case GlobalVariables.RobotType.rx100:
+					case GlobalVariables.RobotType.RX:
 						try
 							{
 							// The clock is a day count from 1 Jan 2000 plus seconds into the day:

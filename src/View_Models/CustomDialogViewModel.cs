@@ -268,7 +268,7 @@ namespace GUI.View_Models
 
 			// Captions default to the enum names, which lets the handlers map a press back to a
 			// DialogsUserButton value.
-			Ok_button_content = GlobalVariables.DialogsUserButton.OK.ToString();
+			Ok_button_content = GlobalVariables.DialogsUserButton.Ok.ToString();
 			Cancel_button_content = GlobalVariables.DialogsUserButton.Cancel.ToString();
 			// Computed once: a main window 900 high gives a maximum of 300. Later window resizes
 			// change nothing unless the property is set again.

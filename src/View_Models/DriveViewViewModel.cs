@@ -1,8 +1,7 @@
 using GalaSoft.MvvmLight;
-using GUI.Model_Views;
 using Server;
 using Server.Events;
-using Server.GlobalVariables;
+using static Server.GlobalVariables;
 using System;
 using System.Windows.Media;
 
@@ -467,19 +466,19 @@ namespace GUI.View_Models
             {
                 // Robot types not listed here fall through, leaving the current picture and
                 // alignment as they are.
-                case RobotType.rs:
+                case RobotType.RS:
                     {
                         this.Grid_default_background_image_alignment_x = AlignmentX.Right;
                         this.Background_image_path = @"/SystemView Background/RS Drive.png";
                         break;
                     }
-                case RobotType.rc:
+                case RobotType.RC:
                     {
                         this.Grid_default_background_image_alignment_x = AlignmentX.Right;
                         this.Background_image_path = @"/SystemView Background/RC Drive.png";
                         break;
                     }
-                case RobotType.rx:
+                case RobotType.RX:
                     {
                         this.Grid_default_background_image_alignment_x = AlignmentX.Right;
                         this.Background_image_path = @"/SystemView Background/RX Drive.png";

@@ -640,7 +640,7 @@ namespace GUI.View_Models {
         private void Handle_selected_robot_change_event(ConnectedRobotChangeEvent selected_robot_change_event) {
             // Only a non-NULL robot type loads the name tables. A NULL type disables the buttons
             // but keeps the previously loaded tables.
-            if (selected_robot_change_event.Robot_type != RobotType.NULL) {
+            if (selected_robot_change_event.Robot_type != RobotType.None) {
                 Eeprom_param_names = Manager.Get_robot_eeprom_param_names();
                 Eeprom_string_names = Manager.Get_robot_eeprom_string_names();
                 Miscellaneous_names = Manager.Get_robot_miscellaneous_names();

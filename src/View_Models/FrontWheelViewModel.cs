@@ -1,7 +1,7 @@
 using GalaSoft.MvvmLight.Command;
 using Server;
 using Server.Events;
-using Server.GlobalVariables;
+using static Server.GlobalVariables;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -325,8 +325,8 @@ namespace GUI.View_Models
                 // Only rs and rc robots are read here; for any other type nothing is updated.
                 switch (Connected_robot_type)
                 {
-                    case RobotType.rs:
-                    case RobotType.rc:
+                    case RobotType.RS:
+                    case RobotType.RC:
                         // Any non-zero drop-off state counts as an error, and zero counts as
                         // enabled. State is written first, so if a later lookup throws, the state
                         // is new while the reading and odometer still show the previous message.
@@ -353,10 +353,10 @@ namespace GUI.View_Models
             // Other robot types keep whichever image was shown last.
             switch (selected_robot_change_event.Robot_type)
             {
-                case RobotType.rs:
+                case RobotType.RS:
                     Background_image_path = @"/SystemView Background/RS Front Wheel.png";
                     break;
-                case RobotType.rc:
+                case RobotType.RC:
                     Background_image_path = @"/SystemView Background/RC Front Wheel.png";
                     break;
             }

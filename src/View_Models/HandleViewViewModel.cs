@@ -1,7 +1,7 @@
 using GalaSoft.MvvmLight.Command;
 using Server;
 using Server.Events;
-using Server.GlobalVariables;
+using static Server.GlobalVariables;
 using System;
 using System.Collections.ObjectModel;
 using System.Windows.Media;
@@ -255,7 +255,7 @@ namespace GUI.View_Models
                 int message_id = Manager.Get_robot_api_message_id("telemetry");
                 System.Collections.Generic.Dictionary<string, int> data_dictionary = telemetry_response_event.Telemetry_data_dictionary;
                 // Other robot types leave the handle values untouched.
-                if (Connected_robot_type == RobotType.rs)
+                if (Connected_robot_type == RobotType.RS)
                 {
                     // The same handle_state parameter feeds both this text and the error test
                     // below, so both always describe one message.

@@ -169,7 +169,7 @@ namespace GUI.View_Models
 
                 // Detection flags are updated only for rainerle robots; for other types they keep
                 // their previous values.
-                if (Connected_robot_type == Server.GlobalVariables.RobotType.rainerle)
+                if (Connected_robot_type == Server.GlobalVariables.RobotType.RS)
                 {
                     Ir_detect_front = response_info[telemetry_index].api_parameters[telemetry_data["ds_ir_detect_front"]].parameter == 0 ? false : true;
                     Ir_detect_rear = response_info[telemetry_index].api_parameters[telemetry_data["ds_ir_detect_rear"]].parameter == 0 ? false : true;

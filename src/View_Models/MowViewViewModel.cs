@@ -9,7 +9,6 @@ using Server.Events;
 using static Server.GlobalVariables;
 using static Server.Manager;
 using static GUI.GuiVariables;
-using static GUI.GuiFunctions;
 
 namespace GUI.View_Models
 {

@@ -1,13 +1,13 @@
 using GalaSoft.MvvmLight.Command;
 using Server;
 using Server.Events;
-using Server.GlobalVariables;
+using static Server.GlobalVariables;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using static Server.GlobalVariables.GuiVariables;
+using static GUI.GuiVariables;
 
 namespace GUI.View_Models
 {
@@ -287,7 +287,7 @@ namespace GUI.View_Models
             Publisher.Instance.Raise_custom_event += Process_event_core;
             Factory_default_command = new RelayCommand<string>(Factory_default);
             Robot_calibration_command = new RelayCommand<int>(Robot_calibration);
-            Last_robot_connected = RobotType.unknown;
+            Last_robot_connected = RobotType.None;
             Factory_default_software_comments =
                 "Activate when new software is used." + Environment.NewLine +
                 "All service setting will set to initial settings including the following parameters:" + Environment.NewLine +
@@ -339,7 +339,7 @@ namespace GUI.View_Models
             {
                 // A disabled test leaves the process dialog open; any other state closes it before
                 // the result is shown.
-                if (diagnostic_test_result_event.Test.Test_state != TestState.disable) Update_proccess_dialog(ProccesState.close);
+                if (diagnostic_test_result_event.Test.Test_state != TestState.TEST_RUNNING) Update_proccess_dialog(ProccesState.Completed);
                 // One second passes between closing the process dialog and opening the result
                 // dialog.
                 await Task.Delay(1000);
@@ -352,14 +352,14 @@ namespace GUI.View_Models
                 DialogsUserButton ok_button_content = diagnostic_test_result_event.Ok_button_text;
                 DialogsUserButton cancel_button_content = diagnostic_test_result_event.Cancel_button_text;
                 // A cancel button of none is hidden rather than shown empty.
-                Visibility cancel_button_visibility = diagnostic_test_result_event.Cancel_button_text == DialogsUserButton.none ? Visibility.Collapsed : Visibility.Visible;
+                Visibility cancel_button_visibility = diagnostic_test_result_event.Cancel_button_text == DialogsUserButton.None ? Visibility.Collapsed : Visibility.Visible;
 
                 // Invoke returns once the async lambda reaches its first await, so this handler
                 // does not wait for the user. The chosen button reaches
                 // Manager.User_response_ready later, on the UI thread.
                 App.Current.Dispatcher.Invoke(async () =>
                 {
-                    Manager.User_response_ready(await Open_message_dialog(DialogType.Custom, "Robot Test", user_message, null, null, image_path, ok_button_content, cancel_button_content, manual: Visibility.Visible, cancel_button_visibility: cancel_button_visibility));
+                    Manager.User_response_ready(await Open_message_dialog(DialogType.Custom, "Robot Test", user_message, null, null, image_path, ok_button_content, cancel_button_content, cancel_button_visibility: cancel_button_visibility));
                 });
             }
         }
@@ -411,15 +411,15 @@ namespace GUI.View_Models
                 // Unlisted robot types keep the previous visibility.
                 switch (selected_robot_change_event.Robot_type)
                 {
-                    case RobotType.rs:
+                    case RobotType.RS:
                         Front_wheel_calibration_visibility = Visibility.Visible;
                         Bumper_calibration_visibility = Visibility.Visible;
                         break;
-                    case RobotType.rc:
+                    case RobotType.RC:
                         Front_wheel_calibration_visibility = Visibility.Visible;
                         Bumper_calibration_visibility = Visibility.Collapsed;
                         break;
-                    case RobotType.rcs:
+                    case RobotType.RX:
                         Front_wheel_calibration_visibility = Visibility.Collapsed;
                         Bumper_calibration_visibility = Visibility.Collapsed;
                         break;
@@ -456,7 +456,7 @@ namespace GUI.View_Models
         private async void Robot_calibration(int calibration_id)
         {
             // Declining returns before the dialog is claimed, so no result dialog follows.
-            if (await Open_message_dialog(DialogType.Ok_cancel, "Robot Calibration", "Calibration proccess will perform, Are you sure?") == DialogsUserButton.cancel) return;
+            if (await Open_message_dialog(DialogType.Ok_cancel, "Robot Calibration", "Calibration proccess will perform, Are you sure?") == DialogsUserButton.Cancel) return;
 
             // This must be set before the test starts, or the result handler ignores the result.
             Dialog_View_model = this;
@@ -471,7 +471,7 @@ namespace GUI.View_Models
             test_message = test_message.Replace("\\n", Environment.NewLine);
             // The dialog runs Manager.Start_test, and the result handler closes it once the result
             // arrives.
-            await Open_message_dialog(DialogType.Proccess, "Robot Calibration", test_message, null, null, test_image_path, manual: Visibility.Visible, process: () => Manager.Start_test(calibration_id));
+            await Open_message_dialog(DialogType.Proccess, "Robot Calibration", test_message, null, null, test_image_path, action: () => Manager.Start_test(calibration_id));
         }
 
         /// <summary>
@@ -483,7 +483,7 @@ namespace GUI.View_Models
             // Nothing happens unless a robot is connected.
             if (await Check_robot_connected(true, "Factory Default"))
             {
-                if (await Open_message_dialog(DialogType.Ok_cancel, "Factory Default", "Factory default " + type + " will perform, Are you sure?") == DialogsUserButton.cancel) return;
+                if (await Open_message_dialog(DialogType.Ok_cancel, "Factory Default", "Factory default " + type + " will perform, Are you sure?") == DialogsUserButton.Cancel) return;
                 FactoryDefaultType factory_default_type = FactoryDefaultType.invalid;
                 // The text comes from the command parameter. Only "Software", "Hardware" and
                 // "Settings" map to a type; any other string is sent as

@@ -3,7 +3,7 @@ using GalaSoft.MvvmLight.Command;
 using GUI.Model;
 using Server;
 using Server.Events;
-using Server.GlobalVariables;
+using static Server.GlobalVariables;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -271,13 +271,13 @@ namespace GUI.View_Models
 
                 DialogsUserButton ok_button_content = diagnostic_test_result_event.Ok_button_text;
                 DialogsUserButton cancel_button_content = diagnostic_test_result_event.Cancel_button_text;
-                Visibility cancel_button_visibility = diagnostic_test_result_event.Cancel_button_text != DialogsUserButton.DIALOGS_USER_BUTTON_NONE ? Visibility.Visible : Visibility.Collapsed;
+                Visibility cancel_button_visibility = diagnostic_test_result_event.Cancel_button_text != DialogsUserButton.None ? Visibility.Visible : Visibility.Collapsed;
 
                 // Close Proccess
                 if (diagnostic_test_result_event.Test.Test_state != TestState.TEST_RUNNING)
                 {
                     // Update proccess progress bar
-                    Update_proccess_dialog(ProccesState.STATE_NOT_PRESENT, null, null);
+                    Update_proccess_dialog(ProccesState.Completed, null, null);
                     Stop_test_init_param();
                 }
 
@@ -330,7 +330,7 @@ namespace GUI.View_Models
                 null,
                 test_image_path,
                 DialogsUserButton.DIALOGS_USER_BUTTON_START_TEST,
-                DialogsUserButton.DIALOGS_USER_BUTTON_CANCEL,
+                DialogsUserButton.Cancel,
                 15,
                 15,
                 Visibility.Visible,
@@ -352,7 +352,7 @@ namespace GUI.View_Models
             Manager.Cancel_diagnostic_proccess();
 
             // Reset the start test button background animation
-            Update_proccess_dialog(ProccesState.STATE_NOT_PRESENT, null, null);
+            Update_proccess_dialog(ProccesState.Completed, null, null);
             Close_message_dialog();
 
             Stop_test_init_param();

@@ -3,7 +3,7 @@ using GalaSoft.MvvmLight.Command;
 using GUI.Model;
 using Server;
 using Server.Events;
-using Server.GlobalVariables;
+using static Server.GlobalVariables;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
@@ -391,7 +391,7 @@ namespace GUI.View_Models
 
                 // Special buttons that not in database
                 // Visibility by confogration type
-                if (selected_robot_change_event.Robot_type == RobotType.TunnyRobos)
+                if (selected_robot_change_event.Robot_type == RobotType.RS)
                 {
                     // Each listed robot type sets all eleven visibilities and the wire label, so
                     // switching between these types leaves nothing from the previous robot.
@@ -409,7 +409,7 @@ namespace GUI.View_Models
                     Lift_test_visibility = Visibility.Collapsed;
                     Drive_calibration_test_visibility = Visibility.Collapsed;
                 }
-                else if (selected_robot_change_event.Robot_type == RobotType.TetraRobos)
+                else if (selected_robot_change_event.Robot_type == RobotType.RC)
                 {
                     Boolean_to_enable_buttons = true;
                     Wire_on_test_name = "Wire On";
@@ -425,7 +425,7 @@ namespace GUI.View_Models
                     Lift_test_visibility = Visibility.Collapsed;
                     Drive_calibration_test_visibility = Visibility.Collapsed;
                 }
-                else if (selected_robot_change_event.Robot_type == RobotType.T52)
+                else if (selected_robot_change_event.Robot_type == RobotType.RX)
                 {
                     Boolean_to_enable_buttons = true;
                     Wire_on_test_name = "Wire";
@@ -441,7 +441,7 @@ namespace GUI.View_Models
                     Lift_test_visibility = Visibility.Visible;
                     Drive_calibration_test_visibility = Visibility.Visible;
                 }
-                else if (selected_robot_change_event.Robot_type == RobotType.Disconnected)
+                else if (selected_robot_change_event.Robot_type == RobotType.None)
                 {
                     // Disconnected only disables the buttons and leaves the previous robot's
                     // visibilities. A robot type not listed here changes nothing.

@@ -1,5 +1,4 @@
 using GalaSoft.MvvmLight.Command;
-using GUI.View_Models.Popups;
 using MahApps.Metro.Controls.Dialogs;
 using Microsoft.Win32;
 using Server;
@@ -312,7 +311,7 @@ namespace GUI.View_Models
             // lists are filled in enum order.
             foreach (GlobalVariables.RobotType value in Enum.GetValues(typeof(GlobalVariables.RobotType)))
             {
-                if (value != RobotType.UNKNOWN)
+                if (value != RobotType.None)
                 {
                     Esb_list.Add(new Model.RobotEsbModel(value.ToString()));
                     Robot_types.Add(value);
@@ -410,7 +409,7 @@ namespace GUI.View_Models
         {
             // Closes any open process dialog before the outcome is shown. Outcomes appear only
             // while Check_robot_connected(true) returns true.
-            Update_proccess_dialog(GlobalVariables.ProccesState.Done, Double.NaN);
+            Update_proccess_dialog(GlobalVariables.ProccesState.Completed, Double.NaN);
             System.Threading.Thread.Sleep(1500);
             if (await Check_robot_connected(true))
             {
@@ -447,7 +446,7 @@ namespace GUI.View_Models
             // returned by Invoke waits for the whole async body, including the dialogs.
             await Application.Current.Dispatcher.Invoke(async () =>
             {
-                Update_proccess_dialog(GlobalVariables.ProccesState.Done, Double.NaN);
+                Update_proccess_dialog(GlobalVariables.ProccesState.Completed, Double.NaN);
                 System.Threading.Thread.Sleep(500);
                 if (burning_response_event.Success)
                 {
@@ -455,10 +454,10 @@ namespace GUI.View_Models
                     // After a good burn, robots other than NATURE need the GO button held. That
                     // dialog runs Manager.Wait_for_robot_response as its process action. NATURE
                     // only gets a finished message.
-                    if (Burning_robot_type != GlobalVariables.RobotType.NATURE)
+                    if (Burning_robot_type != GlobalVariables.RobotType.RX)
                     {
                         await Open_message_dialog(GuiVariables.DialogType.Proccess, "Burning New Software Version", "Press the GO button for 3 second",
-                                                    procces_action: () => Manager.Wait_for_robot_response());
+                                                    action: () => Manager.Wait_for_robot_response());
                     }
                     else
                     {
@@ -493,20 +492,20 @@ namespace GUI.View_Models
             // and leaves the baud rate as it was.
             switch (selected_robot_change_event.Robot_type)
             {
-                case RobotType.RL:
-                case RobotType.BL:
+                case RobotType.RS:
+                case RobotType.RC:
                     Selected_baud_rate = "38400";
                     Select_com_port_visibility = Visibility.Collapsed;
                     Tree_view_visibility = Visibility.Collapsed;
                     Burning_robot_types_visibility = Visibility.Collapsed;
                     break;
-                case RobotType.NATURE:
+                case RobotType.RX:
                     Selected_baud_rate = "57600";
                     Select_com_port_visibility = Visibility.Collapsed;
                     Tree_view_visibility = Visibility.Collapsed;
                     Burning_robot_types_visibility = Visibility.Collapsed;
                     break;
-                case RobotType.UNKNOWN:
+                case RobotType.None:
                     Select_com_port_visibility = Visibility.Visible;
                     Tree_view_visibility = Visibility.Visible;
                     Burning_robot_types_visibility = Visibility.Visible;
@@ -541,7 +540,7 @@ namespace GUI.View_Models
         private void Handle_robot_response_event(RobotResponseEvent robot_response_event)
         {
             // Any robot response closes the open process dialog.
-            Update_proccess_dialog(GlobalVariables.ProccesState.Done, Double.NaN);
+            Update_proccess_dialog(GlobalVariables.ProccesState.Completed, Double.NaN);
         }
 
         private void Handle_server_connected_event(ServerConnectionEvent server_connected_event)
@@ -554,7 +553,7 @@ namespace GUI.View_Models
 
                 foreach (GlobalVariables.RobotType value in Enum.GetValues(typeof(GlobalVariables.RobotType)))
                 {
-                    if (value != RobotType.UNKNOWN)
+                    if (value != RobotType.None)
                     {
                         Esb_list.Add(new Model.RobotEsbModel(value.ToString()));
                         Robot_types.Add(value);
@@ -637,25 +636,23 @@ namespace GUI.View_Models
             // Check type of robot and open burn windows
             switch (Burning_robot_type)
             {
-                case GlobalVariables.RobotType.RL:
+                case GlobalVariables.RobotType.RS:
                     // RL and BL must be put into burn mode by hand before Burn_new_software
                     // starts. Cancel skips the burn.
                     Burning_image_path = "/Icons/RS-burn-mode-Gif.gif";
                     var user_response = await Open_message_dialog(GuiVariables.DialogType.Ok_cancel, "Burning New Software Version",
-                                                                  "Press Go and Return for 3 seconds, until the LCD turns blank", image_path: Burning_image_path,
-                                                                  height: 20);
+                                                                  "Press Go and Return for 3 seconds, until the LCD turns blank", image_path: Burning_image_path);
                     if (user_response == GlobalVariables.DialogsUserButton.Ok)
                         Burn_new_software(); // Start burning
                     break;
-                case GlobalVariables.RobotType.BL:
+                case GlobalVariables.RobotType.RC:
                     Burning_image_path = "/Icons/RC burning mode.png";
                     user_response = await Open_message_dialog(GuiVariables.DialogType.Ok_cancel, "Burning New Software Version",
-                                                              "Press Go and Return for 3 seconds, until the LCD turns blank", image_path: Burning_image_path,
-                                                              height: 20);
+                                                              "Press Go and Return for 3 seconds, until the LCD turns blank", image_path: Burning_image_path);
                     if (user_response == GlobalVariables.DialogsUserButton.Ok)
                         Burn_new_software(); // Start burning
                     break;
-                case GlobalVariables.RobotType.NATURE:
+                case GlobalVariables.RobotType.RX:
                     // NATURE burns straight through Manager. It skips the burn-mode step and the
                     // progress loop of Burn_new_software.
                     if (await Open_message_dialog(GuiVariables.DialogType.Ok_cancel, "Burning New Software Version",
@@ -711,7 +708,7 @@ namespace GUI.View_Models
                     return;
                 else if (Vlidate_robot_serial_number(Robot_serial_number))
                     await Open_message_dialog(GuiVariables.DialogType.Proccess, "Mainboard Replacement", "Please Wait:",
-                                                procces_action: () => Manager.Robot_mainboard_replacement(Robot_serial_number));
+                                                action: () => Manager.Robot_mainboard_replacement(Robot_serial_number));
                 else
                     await Open_message_dialog(GuiVariables.DialogType.Ok, "Mainboard Replacement", "Wrong serial number");
             }
@@ -730,15 +727,15 @@ namespace GUI.View_Models
             // and both otherwise.
             switch (Connected_robot_type)
             {
-                case GlobalVariables.RobotType.RL:
-                case GlobalVariables.RobotType.BL:
+                case GlobalVariables.RobotType.RS:
+                case GlobalVariables.RobotType.RC:
                     {
                         // Filter mot file only
                         dialog.Filter = "burning files (*.mot)|*.mot|All files (*.*)|*.*";
                         break;
                     }
 
-                case GlobalVariables.RobotType.NATURE:
+                case GlobalVariables.RobotType.RX:
                     {
                         // Filter hex file only
                         dialog.Filter = "burning files (*.hex)|*.hex|All files (*.*)|*.*";
@@ -793,7 +790,7 @@ namespace GUI.View_Models
 
             // The dialog runs from 0 to 100 and starts indeterminate and cancelable. The loop
             // below feeds it progress and messages.
-            Controller = await View_Models.ViewModelBase.dialogCoordinator.ShowProgressAsync(this, "Burning New Software Version", "burn a new version: " + Selected_port);
+            Controller = await ViewModelBase.dialogCoordinator.ShowProgressAsync(this, "Burning New Software Version", "burn a new version: " + Selected_port);
             Controller.Minimum = 0;
             Controller.Maximum = 100.0;
             Controller.SetIndeterminate();
@@ -819,7 +816,7 @@ namespace GUI.View_Models
             // Progress_message. Otherwise it shows elapsed time and percent. For example, 12750 ms
             // shows as 12 sec (integer division), and 42.6 shows as 43 %. Math.Round rounds halves
             // to even, so 42.5 shows as 42.
-            while (Procces_state != GlobalVariables.ProccesState.Done)
+            while (Procces_state != GlobalVariables.ProccesState.Completed)
             {
                 if (Procces_state == GlobalVariables.ProccesState.Wait_to_robot)
                 {

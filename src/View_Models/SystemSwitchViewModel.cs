@@ -5,7 +5,6 @@ using System.Runtime.CompilerServices;
 using System.Timers;
 using System.Windows.Threading;
 using GalaSoft.MvvmLight.Command;
-using GUI.Annotations;
 using GUI.View_Models;
 using GUI.Views;
 using LiveCharts;
@@ -251,7 +250,7 @@ namespace GUI.View_Models
             {
                 // With no robot connected the panel shows OFF in the error state. The voltage
                 // reading keeps its last value.
-                case GlobalVariables.RobotType.none:
+                case GlobalVariables.RobotType.None:
                 {
                     State = GuiVariables.ComponentState.error;
                     System_switch_state = "OFF";

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Threading;
 using GalaSoft.MvvmLight.Command;
-using GUI.Helpers;
 using GUI.View_Models;
 using GUI.Views;
 using MahApps.Metro.Controls;
@@ -322,7 +321,7 @@ namespace GUI.View_Models
         }
         private void Handle_selected_robot_change_event(ConnectedRobotChangeEvent selected_robot_change_event)
         {
-            // Only RS, RC and RX are handled. RobotType.none and any other value leave the image
+            // Only RS, RC and RX are handled. RobotType.None and any other value leave the image
             // and the visibility as they were.
             switch (selected_robot_change_event.Robot_type)
             {

@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 using System.Timers;
 using System.Windows.Threading;
 using GalaSoft.MvvmLight.Command;
-using GUI.Annotations;
 using GUI.View_Models;
 using GUI.Views;
 using LiveCharts;
@@ -662,7 +661,7 @@ namespace GUI.View_Models
         }
         private void Handle_selected_robot_change_event(ConnectedRobotChangeEvent selected_robot_change_event)
         {
-            // Only RS, RC and RX are handled. RobotType.none or any other value leaves the image
+            // Only RS, RC and RX are handled. RobotType.None or any other value leaves the image
             // and the visibility unchanged.
             switch (selected_robot_change_event.Robot_type)
             {

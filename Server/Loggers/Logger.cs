@@ -1,0 +1,6 @@
+namespace Server.Loggers
+{
+    public static class Logger
+    {
+    }
+}

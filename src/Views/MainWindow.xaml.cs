@@ -1,0 +1,13 @@
+using System.Windows;
+
+namespace GUI.Views
+{
+    public partial class MainWindow : Window
+    {
+        public MainWindow()
+        {
+            InitializeComponent();
+            DataContext = MainWindowViewModel.Instance;
+        }
+    }
+}
