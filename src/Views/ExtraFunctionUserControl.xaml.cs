@@ -1,0 +1,13 @@
+using System.Windows.Controls;
+
+namespace GUI.Views
+{
+    public partial class ExtraFunctionUserControl : UserControl
+    {
+        public ExtraFunctionUserControl()
+        {
+            InitializeComponent();
+            DataContext = View_Models.ExtraFunctionViewModel.Instance;
+        }
+    }
+}
