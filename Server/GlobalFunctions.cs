@@ -127,7 +127,7 @@ namespace Server
         public static long Get_eeprom_value_by_id(int id, Dictionary<int, long> values, bool get_default)
         {
             if (get_default)
-                throw new NotImplementedException();
+                return RobotApi.Eeprom_default(Manager.Connected_robot_type, id);
             return values != null && values.TryGetValue(id, out long value) ? value : 0;
         }
     }
