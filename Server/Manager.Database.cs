@@ -10,6 +10,14 @@ namespace Server
     /// </summary>
     public static partial class Manager
     {
+        /// <summary> Records a service operation performed on the connected robot. </summary>
+        internal static void Record_service_operation(string operation, string details = "")
+        {
+            Guarded(() => Database.Database.Execute(
+                "INSERT INTO service_operations (robot_serial, operation, details) VALUES (@p0, @p1, @p2)",
+                Get_robot_info().Serial_number ?? string.Empty, operation, details), nameof(Record_service_operation));
+        }
+
         public static void Client_up()
         {
             throw new NotImplementedException();

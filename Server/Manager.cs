@@ -278,9 +278,21 @@ namespace Server
         /// Handlers of the messages the robot sends unasked, by message name. They run on the
         /// link's reader thread, so none may wait for a robot answer itself.
         /// </summary>
-        private static readonly Dictionary<string, Action<string[]>> Stream_handlers = new Dictionary<string, Action<string[]>>
+        private static readonly Dictionary<string, Action<string[]>> Stream_handlers = new Dictionary<string, Action<string[]>>();
+
+        static Manager()
         {
-        };
+            Add_telemetry_stream_handlers();
+            Add_debug_stream_handlers();
+            Add_test_stream_handlers();
+            Add_update_stream_handlers();
+        }
+
+        // Each part of Manager adds the handlers of its streams in its own file.
+        static partial void Add_telemetry_stream_handlers();
+        static partial void Add_debug_stream_handlers();
+        static partial void Add_test_stream_handlers();
+        static partial void Add_update_stream_handlers();
 
         /// <summary> The connected robot's identity (type None when no robot is connected). </summary>
         public static RobotInfo Get_robot_info()

@@ -20,12 +20,12 @@ if ! pg_lsclusters -h | grep -q online; then
     pg_ctlcluster "$pg_ver" main start
 fi
 su postgres -c "psql -q -c \"ALTER USER postgres PASSWORD 'postgres';\""
-su postgres -c "psql -q -c 'DROP DATABASE IF EXISTS robot_service;'"
-su postgres -c "psql -q -c 'CREATE DATABASE robot_service;'"
+su postgres -c "psql -q -c 'DROP DATABASE IF EXISTS ${ROBOT_DB_NAME:-robot_service};'"
+su postgres -c "psql -q -c 'CREATE DATABASE ${ROBOT_DB_NAME:-robot_service};'"
 if [ -f Server/Database/schema.sql ]; then
-    su postgres -c "psql -q -v ON_ERROR_STOP=1 -d robot_service" < Server/Database/schema.sql
+    su postgres -c "psql -q -v ON_ERROR_STOP=1 -d ${ROBOT_DB_NAME:-robot_service}" < Server/Database/schema.sql
 fi
-export ROBOT_DB="Host=localhost;Username=postgres;Password=postgres;Database=robot_service"
+export ROBOT_DB="Host=localhost;Username=postgres;Password=postgres;Database=${ROBOT_DB_NAME:-robot_service}"
 
 # The serial link: Server opens $ROBOT_LINK_DIR/pc, the robot stand-in $ROBOT_LINK_DIR/robot.
 export ROBOT_LINK_DIR=$(mktemp -d)

@@ -60,7 +60,21 @@ namespace Robot
             Eeprom_strings[1] = "MB-" + (int)type + "0042";
             Eeprom_strings[2] = "MB-" + type + "-V2";
             Register_core();
+            Register_telemetry();
+            Register_debug();
+            Register_eeprom();
+            Register_logs();
+            Register_tests();
+            Register_updates();
         }
+
+        // Each part of the robot registers its commands in its own file.
+        partial void Register_telemetry();
+        partial void Register_debug();
+        partial void Register_eeprom();
+        partial void Register_logs();
+        partial void Register_tests();
+        partial void Register_updates();
 
         private void Register_core()
         {

@@ -17,6 +17,14 @@ namespace Server.Tests
     /// </summary>
     public static class Link
     {
+        /// <summary> The tests' settings: a settings file of their own, the database tests/run.sh made. </summary>
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void Use_test_settings()
+        {
+            Environment.SetEnvironmentVariable("ROBOT_SERVER_SETTINGS", Path.Combine(Path.GetTempPath(), "robot-test-settings-" + Environment.ProcessId + ".xml"));
+            Manager.Settings.database_connection_string = Environment.GetEnvironmentVariable("ROBOT_DB") ?? Manager.Settings.database_connection_string;
+        }
+
         private static Process socat;
         private static Task robot_task;
         public static Robot.Robot Robot;
