@@ -1,4 +1,5 @@
 using System.Windows;
+using System.Windows.Input;
 
 namespace GUI.Views
 {
@@ -9,5 +10,11 @@ namespace GUI.Views
             InitializeComponent();
             DataContext = MainWindowViewModel.Instance;
         }
+
+        // Drag the window from anywhere outside the tab control.
+        private void Window_MouseDown(object sender, MouseButtonEventArgs e) => MainWindowViewModel.Instance.MetroWindow_MouseDown(sender, e);
+
+        // Keeps the actual size and the size offset (maximized window) up to date.
+        private void Window_SizeChanged(object sender, SizeChangedEventArgs e) => MainWindowViewModel.Instance.MetroWindow_SizeChanged(sender, e);
     }
 }
