@@ -13,5 +13,8 @@ namespace GUI
             // model.
             DataContext = TabControlViewModel.Instance;
         }
+
+        // SelectionChanged bubbles from every selector inside the tabs; only a tab control's own change counts.
+        private void TabControl_SelectionChanged(object sender, SelectionChangedEventArgs e) { if (e.OriginalSource == sender) TabControlViewModel.Instance.Tab_control_selection_change_command.Execute(null); }
     }
 }
