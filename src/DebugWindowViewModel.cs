@@ -716,6 +716,25 @@ namespace GUI
 
         private void Selected_debug(int debug_bitmap)
         {
+            // Bit i of the robot's debug misc bitmap belongs to the check box at bit i.
+            Wire_debug_check_box_checked = (debug_bitmap & (1 << 0)) != 0;
+            Battery_and_charge_debug_check_box_checked = (debug_bitmap & (1 << 1)) != 0;
+            Program_debug_check_box_checked = (debug_bitmap & (1 << 2)) != 0;
+            Drive_debug_check_box_checked = (debug_bitmap & (1 << 3)) != 0;
+            Mow_debug_check_box_checked = (debug_bitmap & (1 << 4)) != 0;
+            Bumper_debug_check_box_checked = (debug_bitmap & (1 << 5)) != 0;
+            Front_wheel_debug_check_box_checked = (debug_bitmap & (1 << 6)) != 0;
+            Tilt_debug_check_box_checked = (debug_bitmap & (1 << 7)) != 0;
+            Humidity_debug_check_box_checked = (debug_bitmap & (1 << 8)) != 0;
+            Ir_debug_check_box_checked = (debug_bitmap & (1 << 9)) != 0;
+            Behavior_debug_check_box_checked = (debug_bitmap & (1 << 10)) != 0;
+            A2d_debug_check_box_checked = (debug_bitmap & (1 << 11)) != 0;
+            Navigation_debug_check_box_checked = (debug_bitmap & (1 << 12)) != 0;
+            Gsm_debug_check_box_checked = (debug_bitmap & (1 << 13)) != 0;
+            Bluetooth_debug_check_box_checked = (debug_bitmap & (1 << 14)) != 0;
+            Floater_debug_check_box_checked = (debug_bitmap & (1 << 15)) != 0;
+            Marker_debug_check_box_checked = (debug_bitmap & (1 << 16)) != 0;
+            Follow_wire_debug_check_box_checked = (debug_bitmap & (1 << 17)) != 0;
         }
 
         private void Start_debug()
