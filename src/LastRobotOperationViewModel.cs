@@ -121,6 +121,7 @@ namespace GUI
         // Constructor
         public LastRobotOperationViewModel()
         {
+            Publisher.Instance.Raise_custom_event += Process_event_core;
             Import_data_command = new RelayCommand(Import_data);
             Number_of_operations = 10; // Take last 10 operations
             Last_operation_visibility = Visibility.Collapsed;
@@ -131,7 +132,17 @@ namespace GUI
         private void Import_data()
         {
             // This only sends the request. It does not assign Last_robot_operation_table.
-            Manager.Last_robot_operation_get_tables();
+            Manager.Last_robot_operation_get_tables(Number_of_operations);
+        }
+
+        private void Process_event_core(object sender, BaseEventArgs event_to_process)
+        {
+            if (event_to_process is LastRobotOperationResponseEvent response)
+            {
+                Last_robot_operation_table = response.Last_robot_operation_table;
+                Column_last_operations_max_width = MAX_SCREEN_WIDTH / Last_robot_operation_table.Columns.Count;
+                Last_operation_visibility = Visibility.Visible;
+            }
         }
     }
 }

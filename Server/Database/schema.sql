@@ -37,6 +37,32 @@ CREATE TABLE test_commands (
 );
 
 -- test rows (robot tests, calibrations and BIT tests)
+INSERT INTO test_types (test_id, robot_type, button_text, button_image_path, test_message, test_image_path, show_in_tests, show_in_calibrations, show_in_bit_test) VALUES
+    (101, 1, 'Wire signal test', 'wire.png', 'Checks the wire signal the robot receives', 'wire test.png', true, false, false),
+    (102, 1, 'Tilt calibration', 'tilt.png', 'Calibrates the tilt sensor', 'tilt calibration.png', false, true, false),
+    (103, 1, 'Battery BIT test', 'battery.png', 'Checks the battery voltage', '', false, false, true),
+    (201, 2, 'Wire signal test', 'wire.png', 'Checks the wire signal the robot receives', 'wire test.png', true, false, false),
+    (202, 2, 'Tilt calibration', 'tilt.png', 'Calibrates the tilt sensor', 'tilt calibration.png', false, true, false),
+    (203, 2, 'Battery BIT test', 'battery.png', 'Checks the battery voltage', '', false, false, true),
+    (301, 3, 'Wire signal test', 'wire.png', 'Checks the wire signal the robot receives', 'wire test.png', true, false, false),
+    (302, 3, 'Tilt calibration', 'tilt.png', 'Calibrates the tilt sensor', 'tilt calibration.png', false, true, false),
+    (303, 3, 'Battery BIT test', 'battery.png', 'Checks the battery voltage', '', false, false, true);
+INSERT INTO test_commands (test_id, command_order, command_name, robot_command, api_test_id, result_name, result_min_value, result_max_value, user_message, image_path, ok_button_text, cancel_button_text) VALUES
+    (101, 1, 'Place the robot', '', 0, '', 0, 0, 'Place the robot inside the perimeter wire', 'wire test.png', 'Ok', 'Cancel'),
+    (101, 2, 'Wire gain', 'eeprom_param', 0, 'API_EEPROM_PARAM_ID_WIRE_GAIN', 20, 80, '', '', 'None', 'None'),
+    (102, 1, 'Level the robot', '', 0, '', 0, 0, 'Place the robot on a flat surface', 'tilt calibration.png', 'Ok', 'Cancel'),
+    (102, 2, 'Tilt offset', 'eeprom_param', 0, 'API_EEPROM_PARAM_ID_TILT_CALIBRATION', -10, 10, '', '', 'None', 'None'),
+    (103, 1, 'Battery capacity', 'eeprom_param', 1, 'API_EEPROM_PARAM_ID_BATTERY_CAPACITY', 2000, 8000, '', '', 'None', 'None'),
+    (201, 1, 'Place the robot', '', 0, '', 0, 0, 'Place the robot inside the perimeter wire', 'wire test.png', 'Ok', 'Cancel'),
+    (201, 2, 'Wire gain', 'eeprom_param', 0, 'API_EEPROM_PARAM_ID_WIRE_GAIN', 20, 80, '', '', 'None', 'None'),
+    (202, 1, 'Level the robot', '', 0, '', 0, 0, 'Place the robot on a flat surface', 'tilt calibration.png', 'Ok', 'Cancel'),
+    (202, 2, 'Tilt offset', 'eeprom_param', 0, 'API_EEPROM_PARAM_ID_TILT_CALIBRATION', -10, 10, '', '', 'None', 'None'),
+    (203, 1, 'Battery capacity', 'eeprom_param', 1, 'API_EEPROM_PARAM_ID_BATTERY_CAPACITY', 2000, 8000, '', '', 'None', 'None'),
+    (301, 1, 'Place the robot', '', 0, '', 0, 0, 'Place the robot inside the perimeter wire', 'wire test.png', 'Ok', 'Cancel'),
+    (301, 2, 'Wire gain', 'eeprom_param', 0, 'API_EEPROM_PARAM_ID_WIRE_GAIN', 20, 80, '', '', 'None', 'None'),
+    (302, 1, 'Level the robot', '', 0, '', 0, 0, 'Place the robot on a flat surface', 'tilt calibration.png', 'Ok', 'Cancel'),
+    (302, 2, 'Tilt offset', 'eeprom_param', 0, 'API_EEPROM_PARAM_ID_TILT_CALIBRATION', -10, 10, '', '', 'None', 'None'),
+    (303, 1, 'Battery capacity', 'eeprom_param', 1, 'API_EEPROM_PARAM_ID_BATTERY_CAPACITY', 2000, 8000, '', '', 'None', 'None');
 
 -- end of test rows
 
@@ -55,6 +81,14 @@ CREATE TABLE software_version_esbs (
 );
 
 -- software version rows
+INSERT INTO software_versions (version_id, robot_type, version_name, software_release_id) VALUES
+    (1, 1, 'RS 12.1.00', 12100),
+    (2, 2, 'RC 12.1.00', 12100),
+    (3, 3, 'RX 12.1.00', 12100);
+INSERT INTO software_version_esbs (version_id, esb) VALUES
+    (1, 'MB-RS-V1'), (1, 'MB-RS-V2'),
+    (2, 'MB-RC-V1'), (2, 'MB-RC-V2'),
+    (3, 'MB-RX-V1'), (3, 'MB-RX-V2');
 
 -- end of software version rows
 
@@ -66,6 +100,11 @@ CREATE TABLE notifications (
 );
 
 -- notification rows
+INSERT INTO notifications (notification_id, robot_type, message) VALUES
+    (1, 1, 'RS robots: check the blade screws at every service'),
+    (2, 1, 'RS robots: a new software version is out'),
+    (3, 2, 'RC robots: replace the front wheel bearings after two seasons'),
+    (4, 3, 'RX robots: calibrate the tilt sensor after a mainboard replacement');
 
 -- end of notification rows
 

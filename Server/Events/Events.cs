@@ -133,6 +133,12 @@ namespace Server.Events
         public DataTable Battery_run_time_log_table;
     }
 
+    /// <summary> The last service operations recorded for the connected robot, newest first. </summary>
+    public class LastRobotOperationResponseEvent : BaseEventArgs
+    {
+        public DataTable Last_robot_operation_table;
+    }
+
     public class MainboardReplecementEvent : BaseEventArgs
     {
         public bool Software_update_fail;
