@@ -775,7 +775,7 @@ namespace GUI
             if (lawn_options_response_event.Lawn_options_info == null)
             {
                 Lawn_options_visibility = Visibility.Collapsed;
-                program_visibility = Visibility.Collapsed;
+                Program_visibility = Visibility.Collapsed;
                 Program_enable_visibility = Visibility.Collapsed;
             }
             else
