@@ -126,6 +126,8 @@ namespace Robot
 
         private void Answer(string[] request)
         {
+            if (Restarting)
+                return;
             if (!commands.TryGetValue(request[0], out Func<string[], object[]> command))
             {
                 Send(RobotProtocol.Error, request[0], "unknown command");
