@@ -23,7 +23,8 @@ namespace Server
 
         public enum ExtraFunctionType { EnableFinalTest }
 
-        public enum FakeButtons { FakeButtonGo, FakeButtonUp, FakeButtonDown, FakeButtonCancel }
+        /// <summary> The byte of a fake button press: the button's index on the Buttons panel. </summary>
+        public enum FakeButtons { FakeButtonGo, FakeButtonCancel, FakeButtonUp, FakeButtonDown }
 
         /// <summary> The debug groups: value i+1 is the group at bit i of the misc debug bitmap. </summary>
         public enum DebugTypes { MiscDebugType = 0, Drive, Mow, Wire, Navigation, Battery, Charging, Bumper, Ir, Rain, Tilt, Temperatures, Handle, Front_wheel, System_switch, Buttons, Boundary, Gps, Communication }

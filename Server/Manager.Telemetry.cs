@@ -1,6 +1,6 @@
-using System;
-using System.Collections.Generic;
-using System.Threading.Tasks;
+using System.Globalization;
+using System.Linq;
+using Server.Events;
 using static Server.GlobalVariables;
 
 namespace Server
@@ -10,19 +10,47 @@ namespace Server
     /// </summary>
     public static partial class Manager
     {
+        public const int DEFAULT_TELEMETRY_INTERVAL = 1000;
+
+        /// <summary>
+        /// Starts the robot's telemetry every interval (-1: the default), or stops it. Each
+        /// telemetry message raises TelemetryResponseEvent.
+        /// </summary>
         public static void Robot_enable_telemetry(bool enable, int interval = -1)
         {
-            throw new NotImplementedException();
+            Robot_request("telemetry_enable", enable ? 1 : 0, interval > 0 ? interval : DEFAULT_TELEMETRY_INTERVAL);
         }
 
+        /// <summary> Asks the robot for its telemetry once; its answer raises TelemetryResponseEvent. </summary>
         public static void Get_robot_telemetry()
         {
-            throw new NotImplementedException();
+            Robot_request("telemetry");
         }
 
+        /// <summary> Presses a button of the robot as if by hand: button is its index on the Buttons panel. </summary>
         public static void Robot_fake_button_press(byte button)
         {
-            throw new NotImplementedException();
+            Robot_request("fake_button", button);
+        }
+
+        static partial void Add_telemetry_stream_handlers()
+        {
+            Stream_handlers["telemetry"] = On_telemetry;
+        }
+
+        /// <summary>
+        /// A telemetry message, streamed or answered: its values, in the order of the connected
+        /// type's telemetry keys, become the telemetry response and are reported.
+        /// </summary>
+        private static void On_telemetry(string[] fields)
+        {
+            Response_info[Get_robot_api_message_id("telemetry")].api_parameters = fields.Skip(1)
+                .Select(field => new ApiParameter { parameter = double.Parse(field, CultureInfo.InvariantCulture), parameter_string = field }).ToList();
+            Publisher.Instance.Publish(new TelemetryResponseEvent
+            {
+                Response_info = Response_info,
+                Telemetry_data_dictionary = RobotApi.Parameter_dictionary("telemetry", Connected_robot_type),
+            });
         }
     }
 }

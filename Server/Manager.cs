@@ -241,7 +241,8 @@ namespace Server
 
         /// <summary>
         /// Reads every eeprom parameter of the robot into Eeprom_param_values, reporting the
-        /// progress in EepromParametersResponseEvent, then its eeprom strings.
+        /// progress in EepromParametersResponseEvent, then its eeprom strings into
+        /// EepromStringResponseEvent.
         /// </summary>
         public static void Robot_enable_get_settings()
         {
@@ -258,6 +259,21 @@ namespace Server
                 Eeprom_param_values[id] = long.Parse(answer[2]);
             }
             Publisher.Instance.Publish(new EepromParametersResponseEvent { All_params_requested = true, All_params_returned = all_returned });
+
+            RobotType robot_type = Connected_robot_type;
+            Dictionary<string, int> string_ids = RobotApi.Names("eeprom_string", robot_type).ToDictionary(pair => pair.Value, pair => pair.Key);
+            List<ApiParameter> strings = new List<ApiParameter>();
+            foreach (string name in RobotApi.Parameters("eeprom_strings", robot_type))
+            {
+                string[] answer = string_ids.TryGetValue(name, out int id) ? Robot_request("eeprom_string", id) : null;
+                strings.Add(new ApiParameter { parameter_string = answer?[2] ?? "" });
+            }
+            Response_info[Get_robot_api_message_id("eeprom_strings")].api_parameters = strings;
+            Publisher.Instance.Publish(new EepromStringResponseEvent
+            {
+                Response_info = Response_info,
+                Eeprom_string_dictionary = RobotApi.Parameter_dictionary("eeprom_strings", robot_type),
+            });
         }
 
         /// <summary> Every message the robot sends; streams are handed to their handler. </summary>

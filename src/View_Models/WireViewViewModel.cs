@@ -624,7 +624,7 @@ namespace GUI.View_Models
                     State = GuiVariables.ComponentState.enable;
                 else
                 {
-                    State = GuiVariables.ComponentState.enable;
+                    State = GuiVariables.ComponentState.error;
                 }
                 // The model comes from Connected_robot_type, not from this event. RS and RC read
                 // gain under "wire_gain_left" and "wire_gain_right", while RX reads it under
