@@ -6,7 +6,7 @@ namespace Server
 {
     /// <summary>
     /// Turns the robot's raw values into the text the panels show. The robot sends whole numbers:
-    /// millivolts, milliamps, tenths of a degree Celsius, pwm 0-255, rpm, mAh, tenths of a degree of
+    /// millivolts, milliamps, degrees Celsius, pwm 0-255, rpm, mAh, tenths of a degree of
     /// angle, centimetres, and state codes.
     /// </summary>
     public static class GlobalFunctions
@@ -28,10 +28,10 @@ namespace Server
             return Format(milliamps / 1000, "0.00", "A");
         }
 
-        /// <summary> Tenths of a degree Celsius: 253 gives "25.3 °C". </summary>
-        public static string Convert_robot_temperature_to_string(double tenths_celsius)
+        /// <summary> Degrees Celsius: 25 gives "25 °C" (the Temperatures panel's limit is 100). </summary>
+        public static string Convert_robot_temperature_to_string(double celsius)
         {
-            return Format(tenths_celsius / 10, "0.0", "°C");
+            return Format(celsius, "0", "°C");
         }
 
         /// <summary> Pwm 0-255 to a share of full power: 255 gives "100 %". </summary>

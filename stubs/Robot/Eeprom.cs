@@ -21,8 +21,6 @@ namespace Robot
 
         public HashSet<ExtraFunctionType> Extra_functions = new HashSet<ExtraFunctionType>();
 
-        /// <summary> The motors' directions and pwm, under the telemetry keys of this robot type. </summary>
-        public Dictionary<string, double> Motor_values = new Dictionary<string, double>();
         private Timer mow_timer;
 
         /// <summary> The miscellaneous commands received, as id and bytes, in order. </summary>
@@ -106,31 +104,31 @@ namespace Robot
 
         private void Set_drive(byte direction_left, byte direction_right, byte pwm_left, byte pwm_right)
         {
-            lock (Motor_values)
+            lock (Telemetry_values)
             {
-                Motor_values["drive_left_direction"] = direction_left;
-                Motor_values["drive_right_direction"] = direction_right;
-                Motor_values["drive_left_pwm"] = pwm_left;
-                Motor_values["drive_right_pwm"] = pwm_right;
+                Telemetry_values["drive_left_direction"] = direction_left;
+                Telemetry_values["drive_right_direction"] = direction_right;
+                Telemetry_values["drive_left_pwm"] = pwm_left;
+                Telemetry_values["drive_right_pwm"] = pwm_right;
             }
         }
 
-        /// <summary> RS has two mow motors; RC and RX one, under unprefixed keys, driven by the right-hand values. </summary>
+        /// <summary> The motors' directions and pwm go out in telemetry. RS has two mow motors; RC and RX one, under unprefixed keys, driven by the right-hand values. </summary>
         private void Set_mow(byte pwm_left, byte pwm_right, byte direction_left, byte direction_right)
         {
-            lock (Motor_values)
+            lock (Telemetry_values)
             {
                 if (Type == RobotType.RS)
                 {
-                    Motor_values["mow_left_pwm"] = pwm_left;
-                    Motor_values["mow_right_pwm"] = pwm_right;
-                    Motor_values["mow_left_direction"] = direction_left;
-                    Motor_values["mow_right_direction"] = direction_right;
+                    Telemetry_values["mow_left_pwm"] = pwm_left;
+                    Telemetry_values["mow_right_pwm"] = pwm_right;
+                    Telemetry_values["mow_left_direction"] = direction_left;
+                    Telemetry_values["mow_right_direction"] = direction_right;
                 }
                 else
                 {
-                    Motor_values["mow_pwm"] = pwm_right;
-                    Motor_values["mow_direction"] = direction_right;
+                    Telemetry_values["mow_pwm"] = pwm_right;
+                    Telemetry_values["mow_direction"] = direction_right;
                 }
             }
         }

@@ -15,8 +15,8 @@ namespace Robot
         public const int FAKE_PRESS_MS = 2000;
 
         /// <summary>
-        /// The robot's readings by telemetry key, in the raw units Server expects (mV, mA, tenths
-        /// of °C and of a degree, pwm 0-255, state codes). Other parts set them (e.g. a motor's
+        /// The robot's readings by telemetry key, in the raw units Server expects (mV, mA, °C, tenths
+        /// of a degree, pwm 0-255, state codes). Other parts set them (e.g. a motor's
         /// "drive_left_pwm" and "drive_left_direction"; lock the table while writing). Each motor's
         /// speed, current and odometer follow its pwm; the analog readings vary a little each message.
         /// </summary>
@@ -33,8 +33,8 @@ namespace Robot
             ["humidity_reading"] = 38,
             ["charge_voltage"] = 30200, ["charge_current"] = 1500, ["charge_pwm"] = 128, ["charge_stage"] = 2,
             ["charge_source"] = 1, ["charge_battery_cell_voltage_balance"] = 1,
-            ["mainboard_temperature"] = 96, ["battery_temperature"] = 104,
-            ["mow_left_temperature"] = 93, ["mow_right_temperature"] = 91, ["mow_temperature"] = 93,
+            ["mainboard_temperature"] = 41, ["battery_temperature"] = 32,
+            ["mow_left_temperature"] = 38, ["mow_right_temperature"] = 37, ["mow_temperature"] = 38,
             ["Wire_state"] = 3,
             ["wire_left_amplitude"] = 820, ["wire_right_amplitude"] = 790, ["wire_left_linear_amplitude"] = 410, ["wire_right_linear_amplitude"] = 395,
             ["wire_left_relative_amplitude"] = 96, ["wire_right_relative_amplitude"] = 93, ["wire_left_in_out_count"] = 12, ["wire_right_in_out_count"] = 12,

@@ -25,12 +25,12 @@ namespace Server.Tests
         [Fact]
         public void An_eeprom_string_is_written_unless_too_long()
         {
-            var robot = Link.Connect(RobotType.RC);
+            Link.Connect(RobotType.RC);
             int id = Id(Manager.Get_robot_eeprom_string_names(), "API_EEPROM_STRING_ID_DEALER_NAME");
             Assert.True(Manager.Set_robot_eeprom_string(id, "Garden | Co"));
-            Assert.Equal("Garden | Co", robot.Eeprom_strings[id]);
+            Assert.Equal("Garden | Co", Manager.Get_robot_eeprom_string_value_by_id(id));
             Assert.False(Manager.Set_robot_eeprom_string(id, new string('x', 33)));
-            Assert.Equal("Garden | Co", robot.Eeprom_strings[id]);
+            Assert.Equal("Garden | Co", Manager.Get_robot_eeprom_string_value_by_id(id));
         }
 
         [Fact]
@@ -62,16 +62,24 @@ namespace Server.Tests
         }
 
         [Fact]
-        public void The_motors_run_with_the_values_sent_and_stop_with_zeros()
+        public async Task The_motors_values_show_in_telemetry_and_stop_with_zeros()
         {
-            var robot = Link.Connect(RobotType.RS);
+            Link.Connect(RobotType.RS);
+            string[] keys = { "drive_left_direction", "drive_right_direction", "drive_left_pwm", "drive_right_pwm",
+                "mow_left_pwm", "mow_right_pwm", "mow_left_direction", "mow_right_direction" };
+            async Task<double[]> Telemetry()
+            {
+                var telemetry = Link.Wait_for<TelemetryResponseEvent>();
+                Manager.Get_robot_telemetry();
+                var e = await telemetry;
+                return keys.Select(key => e.Response_info[2].api_parameters[e.Telemetry_data_dictionary[key]].parameter).ToArray();
+            }
             Manager.Robot_drive_motors_enable(1, 0, 200, 100);
             Manager.Robot_mow_motors_enable(32000, 10, 20, 1, 0);
-            Assert.Equal(new double[] { 1, 0, 200, 100, 10, 20, 1, 0 }, new[] { "drive_left_direction", "drive_right_direction", "drive_left_pwm",
-                "drive_right_pwm", "mow_left_pwm", "mow_right_pwm", "mow_left_direction", "mow_right_direction" }.Select(key => robot.Motor_values[key]));
+            Assert.Equal(new double[] { 1, 0, 200, 100, 10, 20, 1, 0 }, await Telemetry());
             Manager.Robot_drive_motors_enable(0, 0, 0, 0);
             Manager.Robot_mow_motors_enable(0, 0, 0, 0, 0);
-            Assert.All(robot.Motor_values.Values, value => Assert.Equal(0, value));
+            Assert.All(await Telemetry(), value => Assert.Equal(0, value));
         }
 
         [Fact]

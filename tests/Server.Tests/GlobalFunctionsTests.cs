@@ -13,7 +13,7 @@ namespace Server.Tests
             Assert.Equal("0.00 V", GlobalFunctions.Convert_robot_voltage_to_string(0));
             Assert.Equal("1.50 A", GlobalFunctions.Convert_robot_current_to_string(1500));
             Assert.Equal("-0.25 A", GlobalFunctions.Convert_robot_current_to_string(-250));
-            Assert.Equal("25.3 °C", GlobalFunctions.Convert_robot_temperature_to_string(253));
+            Assert.Equal("25 °C", GlobalFunctions.Convert_robot_temperature_to_string(25));
             Assert.Equal("100 %", GlobalFunctions.Convert_robot_pwm_to_string(255));
             Assert.Equal("0 %", GlobalFunctions.Convert_robot_pwm_to_string(0));
             Assert.Equal("2.50 Ah", GlobalFunctions.Convert_robot_capacity_to_string(2500, 1000));
