@@ -187,7 +187,7 @@ namespace Server
             int period = interval > 0 ? interval : DEFAULT_CONNECTION_CHECK_INTERVAL;
             connection_check_timer = new Timer(_ => Guarded(() =>
             {
-                if (Link == null && requested_port != null && !port_closed_by_user)
+                if (periodic_communication && Link == null && requested_port != null && !port_closed_by_user)
                     Connect(requested_port);
             }, nameof(Robot_check_connection)), null, period, period);
         }
@@ -208,6 +208,8 @@ namespace Server
 
         private static void Keep_alive()
         {
+            if (!periodic_communication)
+                return;
             RobotLink current = Link;
             if (current == null)
             {

@@ -81,10 +81,12 @@ CREATE TABLE software_version_esbs (
 );
 
 -- software version rows
-INSERT INTO software_versions (version_id, robot_type, version_name, software_release_id) VALUES
-    (1, 1, 'RS 12.1.00', 12100),
-    (2, 2, 'RC 12.1.00', 12100),
-    (3, 3, 'RX 12.1.00', 12100);
+-- A release file is text: a header line "ROBOT-FIRMWARE <robot type> <release id> <blocks>", then
+-- one line per block, "<data in hex> <checksum>" (see Manager.Robot_burnning).
+INSERT INTO software_versions (version_id, robot_type, version_name, software_release_id, release_file) VALUES
+    (1, 1, 'RS 12.1.00', 12100, convert_to(E'ROBOT-FIRMWARE RS 12100 5\n5253206D6F77657220736F6674776172 15\n652C2072656C65617365203132313030 A6\n3A2064726976652C206D6F772C207769 3F\n726520616E642063686172676520636F A6\n6E74726F6C2E 5D\n', 'UTF8')),
+    (2, 2, 'RC 12.1.00', 12100, convert_to(E'ROBOT-FIRMWARE RC 12100 5\n5243206D6F77657220736F6674776172 05\n652C2072656C65617365203132313030 A6\n3A2064726976652C206D6F772C207769 3F\n726520616E642063686172676520636F A6\n6E74726F6C2E 5D\n', 'UTF8')),
+    (3, 3, 'RX 12.1.00', 12100, convert_to(E'ROBOT-FIRMWARE RX 12100 5\n5258206D6F77657220736F6674776172 1A\n652C2072656C65617365203132313030 A6\n3A2064726976652C206D6F772C207769 3F\n726520616E642063686172676520636F A6\n6E74726F6C2E 5D\n', 'UTF8'));
 INSERT INTO software_version_esbs (version_id, esb) VALUES
     (1, 'MB-RS-V1'), (1, 'MB-RS-V2'),
     (2, 'MB-RC-V1'), (2, 'MB-RC-V2'),

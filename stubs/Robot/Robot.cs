@@ -128,6 +128,8 @@ namespace Robot
         {
             if (Restarting)
                 return;
+            if (In_boot_loader && !request[0].StartsWith("burn_"))
+                return;
             if (!commands.TryGetValue(request[0], out Func<string[], object[]> command))
             {
                 Send(RobotProtocol.Error, request[0], "unknown command");
