@@ -39,7 +39,12 @@ namespace Robot
         private SerialPort port;
 
         public RobotType Type;
-        public string Serial_number = "SN-000123";
+        /// <summary> The robot's serial number: its eeprom string 0. </summary>
+        public string Serial_number
+        {
+            get => Eeprom_strings[0];
+            set => Eeprom_strings[0] = value;
+        }
         public int Software_release_id = 12034;
         public int Software_test_id = 0;
         public int Api_version = 3;
@@ -56,7 +61,7 @@ namespace Robot
             Type = type;
             Eeprom_params = RobotApi.Elements("eeprom_parameter", type).ToDictionary(RobotApi.Id, element => (long)element.Attribute("default"));
             Eeprom_strings = RobotApi.Elements("eeprom_string", type).ToDictionary(RobotApi.Id, element => (string)element.Attribute("default"));
-            Eeprom_strings[0] = Serial_number;
+            Serial_number = "SN-000123";
             Eeprom_strings[1] = "MB-" + (int)type + "0042";
             Eeprom_strings[2] = "MB-" + type + "-V2";
             Register_core();
