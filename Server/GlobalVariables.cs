@@ -26,10 +26,10 @@ namespace Server
         public enum FakeButtons { FakeButtonGo, FakeButtonUp, FakeButtonDown, FakeButtonCancel }
 
         /// <summary> The debug groups: value i+1 is the group at bit i of the misc debug bitmap. </summary>
-        public enum DebugTypes { MiscDebugType = 0, Drive, Mow, Wire, Navigation, Battery, Charging, Bumper, Ir, Rain, Tilt, Temperatures, Handle, Front_wheel, System_switch, Buttons, Boundary, Gps, Communication }
+        public enum DebugTypes { MiscDebugType = 0, Wire, Battery_and_charge, Program, Drive, Mow, Bumper, Front_wheel, Tilt, Humidity, Ir, Behavior, A2d, Navigation, Gsm, Bluetooth, Floater, Marker, Follow_wire }
 
         /// <summary> The misc debug bitmap's groups, bit i for member i. </summary>
-        public enum MiscDebugType { Drive, Mow, Wire, Navigation, Battery, Charging, Bumper, Ir, Rain, Tilt, Temperatures, Handle, Front_wheel, System_switch, Buttons, Boundary, Gps, Communication }
+        public enum MiscDebugType { Wire, Battery_and_charge, Program, Drive, Mow, Bumper, Front_wheel, Tilt, Humidity, Ir, Behavior, A2d, Navigation, Gsm, Bluetooth, Floater, Marker, Follow_wire }
 
         /// <summary> One value of a robot message: numeric, or text for string parameters. </summary>
         public class ApiParameter

@@ -256,6 +256,8 @@ namespace Server
                     continue;
                 }
                 Eeprom_param_values[id] = long.Parse(answer[2]);
+                if (RobotApi.Names("eeprom_parameter", Connected_robot_type)[id] == DEBUG_MISC_BITMAP)
+                    Publisher.Instance.Publish(new EepromParameterResponseEvent { Param_name = DEBUG_MISC_BITMAP, Param_value = (int)Eeprom_param_values[id] });
             }
             Publisher.Instance.Publish(new EepromParametersResponseEvent { All_params_requested = true, All_params_returned = all_returned });
         }
