@@ -851,6 +851,8 @@ namespace GUI
             System.Windows.Visibility input_Visiblity = Visibility.Collapsed;
             Dialog_View_model = new ViewModelBase();
             Dialog_View_model = this;
+            // A new dialog starts with no button pressed, so a Cancel from an earlier one does not cancel it.
+            Pressed_button = DialogsUserButton.None;
             // Each preset type overrides the button arguments the caller passed. Custom and Input
             // keep them as given.
             switch (dialog_type)

@@ -36,33 +36,37 @@ CREATE TABLE test_commands (
     PRIMARY KEY (test_id, command_order)
 );
 
--- test rows (robot tests, calibrations and BIT tests)
-INSERT INTO test_types (test_id, robot_type, button_text, button_image_path, test_message, test_image_path, show_in_tests, show_in_calibrations, show_in_bit_test) VALUES
-    (101, 1, 'Wire signal test', 'wire.png', 'Checks the wire signal the robot receives', 'wire test.png', true, false, false),
-    (102, 1, 'Tilt calibration', 'tilt.png', 'Calibrates the tilt sensor', 'tilt calibration.png', false, true, false),
-    (103, 1, 'Battery BIT test', 'battery.png', 'Checks the battery voltage', '', false, false, true),
-    (201, 2, 'Wire signal test', 'wire.png', 'Checks the wire signal the robot receives', 'wire test.png', true, false, false),
-    (202, 2, 'Tilt calibration', 'tilt.png', 'Calibrates the tilt sensor', 'tilt calibration.png', false, true, false),
-    (203, 2, 'Battery BIT test', 'battery.png', 'Checks the battery voltage', '', false, false, true),
-    (301, 3, 'Wire signal test', 'wire.png', 'Checks the wire signal the robot receives', 'wire test.png', true, false, false),
-    (302, 3, 'Tilt calibration', 'tilt.png', 'Calibrates the tilt sensor', 'tilt calibration.png', false, true, false),
-    (303, 3, 'Battery BIT test', 'battery.png', 'Checks the battery voltage', '', false, false, true);
+-- test rows (robot tests, calibrations and BIT tests). A step with a user message asks the user
+-- first; its robot_command is sent to the robot, whose answer must be within the result range.
+-- A BIT test's api_test_id is the id of its bit_test in RobotApi.xml.
+INSERT INTO test_types (test_id, robot_type, button_text, button_image_path, test_message, test_image_path, show_in_tests, show_in_calibrations, show_in_bit_test, software_release_id) VALUES
+    (101, 1, 'Wire signal test', 'wire.png', 'Checks the wire signal the robot receives', 'wire test.png', true, false, false, 0),
+    (102, 1, 'Tilt calibration', 'tilt.png', 'Calibrates the tilt sensor', 'tilt calibration.png', false, true, false, 0),
+    (103, 1, 'Drive motors BIT test', 'drive.png', 'Runs the drive motors', '', false, false, true, 0),
+    (104, 1, 'Wire gain test', 'wire.png', 'Checks the wire gain (software 12.1.00 and later)', '', true, false, false, 12100),
+    (201, 2, 'Wire signal test', 'wire.png', 'Checks the wire signal the robot receives', 'wire test.png', true, false, false, 0),
+    (202, 2, 'Tilt calibration', 'tilt.png', 'Calibrates the tilt sensor', 'tilt calibration.png', false, true, false, 0),
+    (203, 2, 'Drive motors BIT test', 'drive.png', 'Runs the drive motors', '', false, false, true, 0),
+    (301, 3, 'Wire signal test', 'wire.png', 'Checks the wire signal the robot receives', 'wire test.png', true, false, false, 0),
+    (302, 3, 'Tilt calibration', 'tilt.png', 'Calibrates the tilt sensor', 'tilt calibration.png', false, true, false, 0),
+    (303, 3, 'Drive motors BIT test', 'drive.png', 'Runs the drive motors', '', false, false, true, 0);
 INSERT INTO test_commands (test_id, command_order, command_name, robot_command, api_test_id, result_name, result_min_value, result_max_value, user_message, image_path, ok_button_text, cancel_button_text) VALUES
     (101, 1, 'Place the robot', '', 0, '', 0, 0, 'Place the robot inside the perimeter wire', 'wire test.png', 'Ok', 'Cancel'),
-    (101, 2, 'Wire gain', 'eeprom_param', 0, 'API_EEPROM_PARAM_ID_WIRE_GAIN', 20, 80, '', '', 'None', 'None'),
+    (101, 2, 'Wire gain', 'wire_gain_test', 0, 'API_EEPROM_PARAM_ID_WIRE_GAIN', 20, 80, '', '', 'None', 'None'),
     (102, 1, 'Level the robot', '', 0, '', 0, 0, 'Place the robot on a flat surface', 'tilt calibration.png', 'Ok', 'Cancel'),
-    (102, 2, 'Tilt offset', 'eeprom_param', 0, 'API_EEPROM_PARAM_ID_TILT_CALIBRATION', -10, 10, '', '', 'None', 'None'),
-    (103, 1, 'Battery capacity', 'eeprom_param', 1, 'API_EEPROM_PARAM_ID_BATTERY_CAPACITY', 2000, 8000, '', '', 'None', 'None'),
+    (102, 2, 'Tilt offset', 'tilt_calibration', 0, 'API_EEPROM_PARAM_ID_TILT_CALIBRATION', -50, 50, '', '', 'None', 'None'),
+    (103, 1, 'Drive motors', '', 1, '', 0, 0, '', '', 'None', 'None'),
+    (104, 1, 'Wire gain', 'wire_gain_test', 0, 'API_EEPROM_PARAM_ID_WIRE_GAIN', 20, 80, '', '', 'None', 'None'),
     (201, 1, 'Place the robot', '', 0, '', 0, 0, 'Place the robot inside the perimeter wire', 'wire test.png', 'Ok', 'Cancel'),
-    (201, 2, 'Wire gain', 'eeprom_param', 0, 'API_EEPROM_PARAM_ID_WIRE_GAIN', 20, 80, '', '', 'None', 'None'),
+    (201, 2, 'Wire gain', 'wire_gain_test', 0, 'API_EEPROM_PARAM_ID_WIRE_GAIN', 20, 80, '', '', 'None', 'None'),
     (202, 1, 'Level the robot', '', 0, '', 0, 0, 'Place the robot on a flat surface', 'tilt calibration.png', 'Ok', 'Cancel'),
-    (202, 2, 'Tilt offset', 'eeprom_param', 0, 'API_EEPROM_PARAM_ID_TILT_CALIBRATION', -10, 10, '', '', 'None', 'None'),
-    (203, 1, 'Battery capacity', 'eeprom_param', 1, 'API_EEPROM_PARAM_ID_BATTERY_CAPACITY', 2000, 8000, '', '', 'None', 'None'),
+    (202, 2, 'Tilt offset', 'tilt_calibration', 0, 'API_EEPROM_PARAM_ID_TILT_CALIBRATION', -50, 50, '', '', 'None', 'None'),
+    (203, 1, 'Drive motors', '', 1, '', 0, 0, '', '', 'None', 'None'),
     (301, 1, 'Place the robot', '', 0, '', 0, 0, 'Place the robot inside the perimeter wire', 'wire test.png', 'Ok', 'Cancel'),
-    (301, 2, 'Wire gain', 'eeprom_param', 0, 'API_EEPROM_PARAM_ID_WIRE_GAIN', 20, 80, '', '', 'None', 'None'),
+    (301, 2, 'Wire gain', 'wire_gain_test', 0, 'API_EEPROM_PARAM_ID_WIRE_GAIN', 20, 80, '', '', 'None', 'None'),
     (302, 1, 'Level the robot', '', 0, '', 0, 0, 'Place the robot on a flat surface', 'tilt calibration.png', 'Ok', 'Cancel'),
-    (302, 2, 'Tilt offset', 'eeprom_param', 0, 'API_EEPROM_PARAM_ID_TILT_CALIBRATION', -10, 10, '', '', 'None', 'None'),
-    (303, 1, 'Battery capacity', 'eeprom_param', 1, 'API_EEPROM_PARAM_ID_BATTERY_CAPACITY', 2000, 8000, '', '', 'None', 'None');
+    (302, 2, 'Tilt offset', 'tilt_calibration', 0, 'API_EEPROM_PARAM_ID_TILT_CALIBRATION', -50, 50, '', '', 'None', 'None'),
+    (303, 1, 'Drive motors', '', 1, '', 0, 0, '', '', 'None', 'None');
 
 -- end of test rows
 
