@@ -18,7 +18,6 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using System.Threading;
-using System.Threading.Tasks;
 
 namespace RemoteService
 {
@@ -50,7 +49,7 @@ namespace RemoteService
         {
             listener.Prefixes.Add(prefix);
             listener.Start();
-            Task.Run(Serve);
+            new Thread(Serve) { IsBackground = true }.Start();
         }
 
         public void Stop()
@@ -60,57 +59,61 @@ namespace RemoteService
 
         private void Serve()
         {
-            while (true)
+            while (listener.IsListening)
             {
-                HttpListenerContext context;
                 try
                 {
-                    context = listener.GetContext();
+                    Answer(listener.GetContext());
                 }
-                catch (Exception exception) when (exception is HttpListenerException || exception is ObjectDisposedException)
+                catch (Exception exception)
                 {
-                    return;
+                    // A request the listener answered itself (e.g. a POST without a length), or the stop.
+                    if (listener.IsListening)
+                        Console.Error.WriteLine(exception.Message);
                 }
-                HttpListenerRequest request = context.Request;
-                string body = new StreamReader(request.InputStream).ReadToEnd();
-                string[] lines = body.Split('\n', StringSplitOptions.RemoveEmptyEntries);
-                string answer = string.Empty;
-                lock (Sessions)
-                {
-                    Sessions.TryGetValue(int.TryParse(request.QueryString["session"], out int id) ? id : 0, out Session session);
-                    string path = request.Url.AbsolutePath;
-                    if (path == "/open")
-                    {
-                        Sessions[Sessions.Count + 1] = new Session { Robot_serial_number = request.QueryString["serial"], Station_name = request.QueryString["station"] };
-                        answer = Sessions.Count.ToString();
-                    }
-                    else if (session == null)
-                        context.Response.StatusCode = 404;
-                    else if (path == "/close")
-                        session.Open = false;
-                    else if (path == "/queue")
-                    {
-                        session.Requests.Add(++last_request_id + "|" + body.Trim());
-                        answer = last_request_id.ToString();
-                    }
-                    else if (path == "/pull")
-                    {
-                        answer = string.Join("\n", session.Requests);
-                        session.Requests.Clear();
-                    }
-                    else if (path == "/answer")
-                        session.Answers.Add(request.QueryString["request"] + "|" + body.Trim());
-                    else if (path == "/telemetry")
-                        session.Telemetry.AddRange(lines);
-                    else if (path == "/kept")
-                        answer = string.Join("\n", session.Answers.Concat(session.Telemetry));
-                    else
-                        context.Response.StatusCode = 404;
-                }
-                byte[] bytes = Encoding.UTF8.GetBytes(answer);
-                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                context.Response.Close();
             }
+        }
+
+        private void Answer(HttpListenerContext context)
+        {
+            HttpListenerRequest request = context.Request;
+            string body = new StreamReader(request.InputStream).ReadToEnd();
+            string answer = string.Empty;
+            lock (Sessions)
+            {
+                Sessions.TryGetValue(int.TryParse(request.QueryString["session"], out int id) ? id : 0, out Session session);
+                string path = request.Url.AbsolutePath;
+                if (path == "/open")
+                {
+                    Sessions[Sessions.Count + 1] = new Session { Robot_serial_number = request.QueryString["serial"], Station_name = request.QueryString["station"] };
+                    answer = Sessions.Count.ToString();
+                }
+                else if (session == null)
+                    context.Response.StatusCode = 404;
+                else if (path == "/close")
+                    session.Open = false;
+                else if (path == "/queue")
+                {
+                    session.Requests.Add(++last_request_id + "|" + body.Trim());
+                    answer = last_request_id.ToString();
+                }
+                else if (path == "/pull")
+                {
+                    answer = string.Join("\n", session.Requests);
+                    session.Requests.Clear();
+                }
+                else if (path == "/answer")
+                    session.Answers.Add(request.QueryString["request"] + "|" + body.Trim());
+                else if (path == "/telemetry")
+                    session.Telemetry.AddRange(body.Split('\n', StringSplitOptions.RemoveEmptyEntries));
+                else if (path == "/kept")
+                    answer = string.Join("\n", session.Answers.Concat(session.Telemetry));
+                else
+                    context.Response.StatusCode = 404;
+            }
+            byte[] bytes = Encoding.UTF8.GetBytes(answer);
+            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            context.Response.Close();
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
@@ -70,6 +69,27 @@ namespace Server.Tests
             await operator_client.PostAsync(address + "queue?session=" + id, new StringContent("eeprom_param|9999"));
             Wait_until(() => service.Sessions[id].Answers.Count == 2);
             Assert.Equal(new[] { "1|eeprom_param|2|77", "2|error|eeprom_param|no answer" }, service.Sessions[id].Answers);
+        }
+
+        [Fact]
+        public async Task Telemetry_is_pushed_while_a_session_is_open_and_not_after()
+        {
+            Robot.Robot robot = Link.Connect(RobotType.RS);
+            lock (robot.Telemetry_values)
+                robot.Telemetry_values["charge_stage"] = 3;
+            Manager.Robot_enable_telemetry(true, 100);
+            int id = await Open_session();
+            var telemetry = service.Sessions[id].Telemetry;
+            Wait_until(() => { lock (service.Sessions) return telemetry.Contains("charge_stage|3"); });
+            Assert.Contains("charge_stage|3", telemetry);
+            var closed = Link.Wait_for<RemoteAccessEvent>(e => e.Session_id == 0);
+            Manager.Remote_access(false, "SN-000123", "A");
+            await closed;
+            Thread.Sleep(300);
+            int pushed = telemetry.Count;
+            Thread.Sleep(500);
+            Manager.Robot_enable_telemetry(false);
+            Assert.Equal(pushed, telemetry.Count);
         }
     }
 }
