@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 using Server.Events;
@@ -60,7 +59,7 @@ namespace Server
         private static DebugInfoType Debug_info(XElement group, string[] values)
         {
             DebugTypes debug_type = (DebugTypes)(RobotApi.Id(group) + 1);
-            string[] names = group.Value.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            List<string> names = RobotApi.Words(group.Value);
             lock (shown_debug_parameters)
                 return new DebugInfoType
                 {
@@ -79,8 +78,7 @@ namespace Server
             // analog_data|<values in the API data's order for the robot type>
             Stream_handlers["analog_data"] = fields =>
             {
-                Response_info[RobotApi.Message_id("analog_data")].api_parameters = fields.Skip(1)
-                    .Select(field => new ApiParameter { parameter = double.Parse(field, CultureInfo.InvariantCulture) }).ToList();
+                Store_response("analog_data", fields);
                 Publisher.Instance.Publish(new AnalogDataResponseEvent
                 {
                     Response_info = Response_info,

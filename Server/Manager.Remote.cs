@@ -104,7 +104,7 @@ namespace Server
             int session = remote_session;
             if (!(event_to_process is TelemetryResponseEvent telemetry) || session == 0)
                 return;
-            ResponseInfoType values = telemetry.Response_info.First(info => info.message_name == "telemetry");
+            ResponseInfoType values = telemetry.Response_info[Get_robot_api_message_id("telemetry")];
             string body = string.Join("\n", telemetry.Telemetry_data_dictionary.Select(parameter => RobotProtocol.Frame(parameter.Key, values.api_parameters[parameter.Value].parameter)));
             Task.Run(() => Guarded(() => Remote_call("telemetry?session=" + session, body), nameof(Push_remote_telemetry)));
         }

@@ -1,5 +1,3 @@
-using System.Globalization;
-using System.Linq;
 using Server.Events;
 using static Server.GlobalVariables;
 
@@ -44,8 +42,7 @@ namespace Server
         /// </summary>
         private static void On_telemetry(string[] fields)
         {
-            Response_info[Get_robot_api_message_id("telemetry")].api_parameters = fields.Skip(1)
-                .Select(field => new ApiParameter { parameter = double.Parse(field, CultureInfo.InvariantCulture), parameter_string = field }).ToList();
+            Store_response("telemetry", fields);
             Publisher.Instance.Publish(new TelemetryResponseEvent
             {
                 Response_info = Response_info,

@@ -150,7 +150,7 @@ namespace Server
 
         private static List<string> Words(XElement element, string attribute)
         {
-            return ((string)element?.Attribute(attribute) ?? string.Empty).Split((char[])null, StringSplitOptions.RemoveEmptyEntries).ToList();
+            return RobotApi.Words((string)element?.Attribute(attribute));
         }
 
         /// <summary> Reports a BIT test's inputs with their default values in BitTestInputsEvent. </summary>

@@ -93,14 +93,7 @@ namespace Server
         /// <summary> Reads the robot's eeprom parameters and keeps them, to write them back after the burn. </summary>
         public static void Save_robot_setting_before_Burning()
         {
-            Dictionary<int, long> values = new Dictionary<int, long>();
-            foreach (int id in RobotApi.Names("eeprom_parameter", Connected_robot_type).Keys)
-            {
-                string[] answer = Robot_request("eeprom_param", id);
-                if (answer != null)
-                    values[id] = long.Parse(answer[2]);
-            }
-            saved_eeprom_params = values;
+            saved_eeprom_params = Read_eeprom_params(RobotApi.Names("eeprom_parameter", Connected_robot_type).Keys);
         }
 
         /// <summary>
@@ -246,10 +239,7 @@ namespace Server
                 Publisher.Instance.Publish(new UserMessageEvent { Header = BURN_HEADER, Message = "The robot did not answer after the burn" });
                 return;
             }
-            lock (link_lock)
-                link = found;
-            missed_keep_alives = 0;
-            Set_connected_robot(robot_info.Robot_type, true);
+            Use_link(found);
             foreach (KeyValuePair<int, long> saved in saved_eeprom_params ?? new Dictionary<int, long>())
                 Set_robot_eeprom_param(saved.Key, (uint)saved.Value);
             saved_eeprom_params = null;

@@ -85,10 +85,7 @@ namespace Server
                     RobotLink found = Identify(candidate);
                     if (found != null)
                     {
-                        lock (link_lock)
-                            link = found;
-                        missed_keep_alives = 0;
-                        Set_connected_robot(robot_info.Robot_type, true);
+                        Use_link(found);
                         Robot_enable_get_settings();
                         return;
                     }
@@ -130,6 +127,15 @@ namespace Server
             }
             candidate?.Dispose();
             return null;
+        }
+
+        /// <summary> Takes the link of a robot that answered and reports the robot. </summary>
+        private static void Use_link(RobotLink found)
+        {
+            lock (link_lock)
+                link = found;
+            missed_keep_alives = 0;
+            Set_connected_robot(robot_info.Robot_type, true);
         }
 
         private static void Set_connected_robot(RobotType robot_type, bool always_report)
@@ -249,28 +255,24 @@ namespace Server
         public static void Robot_enable_get_settings()
         {
             Publisher.Instance.Publish(new EepromParametersResponseEvent { Get_settings_init = true });
-            bool all_returned = Link != null;
-            foreach (int id in RobotApi.Names("eeprom_parameter", Connected_robot_type).Keys)
+            bool connected = Link != null;
+            Dictionary<int, string> names = RobotApi.Names("eeprom_parameter", Connected_robot_type);
+            Dictionary<int, long> values = Read_eeprom_params(names.Keys);
+            foreach (KeyValuePair<int, long> value in values)
             {
-                string[] answer = Robot_request("eeprom_param", id);
-                if (answer == null)
-                {
-                    all_returned = false;
-                    continue;
-                }
-                Eeprom_param_values[id] = long.Parse(answer[2]);
-                if (RobotApi.Names("eeprom_parameter", Connected_robot_type)[id] == DEBUG_MISC_BITMAP)
-                    Publisher.Instance.Publish(new EepromParameterResponseEvent { Param_name = DEBUG_MISC_BITMAP, Param_value = (int)Eeprom_param_values[id] });
+                Eeprom_param_values[value.Key] = value.Value;
+                if (names[value.Key] == DEBUG_MISC_BITMAP)
+                    Publisher.Instance.Publish(new EepromParameterResponseEvent { Param_name = DEBUG_MISC_BITMAP, Param_value = (int)value.Value });
             }
-            Publisher.Instance.Publish(new EepromParametersResponseEvent { All_params_requested = true, All_params_returned = all_returned });
+            Publisher.Instance.Publish(new EepromParametersResponseEvent { All_params_requested = true, All_params_returned = connected && values.Count == names.Count });
 
             RobotType robot_type = Connected_robot_type;
             Dictionary<string, int> string_ids = RobotApi.Names("eeprom_string", robot_type).ToDictionary(pair => pair.Value, pair => pair.Key);
             List<ApiParameter> strings = new List<ApiParameter>();
             foreach (string name in RobotApi.Parameters("eeprom_strings", robot_type))
             {
-                string[] answer = string_ids.TryGetValue(name, out int id) ? Robot_request("eeprom_string", id) : null;
-                strings.Add(new ApiParameter { parameter_string = answer?[2] ?? "" });
+                string text = string_ids.TryGetValue(name, out int id) ? Get_robot_eeprom_string_value_by_id(id) : null;
+                strings.Add(new ApiParameter { parameter_string = text ?? "" });
             }
             Response_info[Get_robot_api_message_id("eeprom_strings")].api_parameters = strings;
             Publisher.Instance.Publish(new EepromStringResponseEvent
@@ -278,6 +280,26 @@ namespace Server
                 Response_info = Response_info,
                 Eeprom_string_dictionary = RobotApi.Parameter_dictionary("eeprom_strings", robot_type),
             });
+        }
+
+        /// <summary> A robot message's values (its fields after the name) become its latest response in Response_info. </summary>
+        private static void Store_response(string message_name, string[] fields)
+        {
+            Response_info[Get_robot_api_message_id(message_name)].api_parameters = fields.Skip(1)
+                .Select(field => new ApiParameter { parameter = RobotProtocol.Number(field), parameter_string = field }).ToList();
+        }
+
+        /// <summary> The values of the robot's eeprom parameters with those ids, of those it answers. </summary>
+        private static Dictionary<int, long> Read_eeprom_params(IEnumerable<int> ids)
+        {
+            Dictionary<int, long> values = new Dictionary<int, long>();
+            foreach (int id in ids)
+            {
+                string[] answer = Robot_request("eeprom_param", id);
+                if (answer != null)
+                    values[id] = long.Parse(answer[2]);
+            }
+            return values;
         }
 
         /// <summary> Every message the robot sends; streams are handed to their handler. </summary>

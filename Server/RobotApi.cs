@@ -47,7 +47,13 @@ namespace Server
         {
             XElement list = Messages.First(element => Name(element) == message_name)
                 .Elements("parameters").FirstOrDefault(element => For_robot(element, robot_type));
-            return list == null ? new List<string>() : list.Value.Split((char[])null, StringSplitOptions.RemoveEmptyEntries).ToList();
+            return Words(list?.Value);
+        }
+
+        /// <summary> The names in a list of the data, separated by white space. </summary>
+        public static List<string> Words(string list)
+        {
+            return (list ?? string.Empty).Split((char[])null, StringSplitOptions.RemoveEmptyEntries).ToList();
         }
 
         /// <summary> Parameter name to its index in the message's api_parameters. </summary>
@@ -66,10 +72,15 @@ namespace Server
             return Elements(element_name, robot_type).ToDictionary(Id, Name);
         }
 
+        /// <summary> The default value of each eeprom parameter of a robot type, by id. </summary>
+        public static Dictionary<int, long> Eeprom_defaults(RobotType robot_type)
+        {
+            return Elements("eeprom_parameter", robot_type).ToDictionary(Id, element => (long)element.Attribute("default"));
+        }
+
         public static long Eeprom_default(RobotType robot_type, int id)
         {
-            XElement parameter = Elements("eeprom_parameter", robot_type).FirstOrDefault(element => Id(element) == id);
-            return parameter == null ? 0 : (long)parameter.Attribute("default");
+            return Eeprom_defaults(robot_type).TryGetValue(id, out long value) ? value : 0;
         }
     }
 }
