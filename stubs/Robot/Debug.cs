@@ -26,7 +26,7 @@ namespace Robot
         partial void Register_debug()
         {
             Analog_readings = RobotApi.Parameters("analog_data", Type).ToDictionary(name => name, name => Telemetry_values.GetValueOrDefault(name, 100));
-            Debug_values = RobotApi.Elements("debug_group", Type).SelectMany(Debug_parameters).Distinct().ToDictionary(name => name, name => 1);
+            Debug_values = RobotApi.Elements("debug_group", Type).SelectMany(group => RobotApi.Words(group.Value)).Distinct().ToDictionary(name => name, name => 1);
             debug_bitmap_id = RobotApi.Elements("eeprom_parameter", Type).Where(element => RobotApi.Name(element) == "API_EEPROM_PARAM_ID_DEBUG_MISC_BITMAP").Select(RobotApi.Id).First();
             commands["analog_data_enable"] = request => Enable_stream(request, "analog_data", ANALOG_DATA_INTERVAL,
                 () => RobotApi.Parameters("analog_data", Type).Select(name => (object)Analog_readings[name]).ToArray());
@@ -36,20 +36,6 @@ namespace Robot
                 Eeprom_params[debug_bitmap_id] = uint.Parse(request[1]);
                 return new object[] { Eeprom_params[debug_bitmap_id] };
             };
-        }
-
-        private object[] Enable_stream(string[] request, string name, int interval, Func<object[]> values)
-        {
-            if (request[1] == "1")
-                Start_stream(name, interval, values);
-            else
-                Stop_stream(name);
-            return new object[] { request[1] };
-        }
-
-        private static string[] Debug_parameters(XElement group)
-        {
-            return group.Value.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
         }
 
         /// <summary>
@@ -63,7 +49,7 @@ namespace Robot
             if (groups.Count == 0)
                 return new object[] { $"{Type} {Serial_number}: no debug group set" };
             XElement next = groups[debug_turn++ % groups.Count];
-            string[] names = Debug_parameters(next);
+            List<string> names = RobotApi.Words(next.Value);
             string text = RobotApi.Name(next) + ": " + string.Join(" ", names.Select(name => name + "=" + Debug_values[name]));
             return new object[] { text, RobotApi.Id(next) }.Concat(names.Select(name => (object)Debug_values[name])).ToArray();
         }

@@ -59,7 +59,7 @@ namespace Robot
         {
             this.port_name = port_name;
             Type = type;
-            Eeprom_params = RobotApi.Elements("eeprom_parameter", type).ToDictionary(RobotApi.Id, element => (long)element.Attribute("default"));
+            Eeprom_params = RobotApi.Eeprom_defaults(type);
             Eeprom_strings = RobotApi.Elements("eeprom_string", type).ToDictionary(RobotApi.Id, element => (string)element.Attribute("default"));
             Serial_number = "SN-000123";
             Eeprom_strings[1] = "MB-" + (int)type + "0042";
@@ -170,6 +170,16 @@ namespace Robot
                 Stop_stream(name);
                 streams[name] = new Timer(_ => Send(name, values()), null, 0, interval);
             }
+        }
+
+        /// <summary> A "&lt;stream&gt;_enable|1 or 0|..." command: starts or stops the stream. </summary>
+        private object[] Enable_stream(string[] request, string name, int interval, Func<object[]> values)
+        {
+            if (request[1] == "1")
+                Start_stream(name, interval, values);
+            else
+                Stop_stream(name);
+            return new object[] { request[1] };
         }
 
         public void Stop_stream(string name)

@@ -67,14 +67,7 @@ namespace Robot
 
         partial void Register_telemetry()
         {
-            commands["telemetry_enable"] = request =>
-            {
-                if (request[1] == "1")
-                    Start_stream("telemetry", int.Parse(request[2]), Telemetry);
-                else
-                    Stop_stream("telemetry");
-                return new object[] { request[1], request[2] };
-            };
+            commands["telemetry_enable"] = request => Enable_stream(request, "telemetry", int.Parse(request[2]), Telemetry);
             commands["telemetry"] = _ => Telemetry();
             commands["fake_button"] = request =>
             {

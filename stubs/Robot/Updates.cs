@@ -51,7 +51,7 @@ namespace Robot
                     throw new RefusedException($"{Math.Max(blocks_received - 1, 0)} of {blocks} blocks received");
                 // The new software starts with the default eeprom parameters, then restarts.
                 Software_release_id = int.Parse(burn_header[2]);
-                Eeprom_params = RobotApi.Elements("eeprom_parameter", Type).ToDictionary(RobotApi.Id, element => (long)element.Attribute("default"));
+                Eeprom_params = RobotApi.Eeprom_defaults(Type);
                 In_boot_loader = false;
                 restarting_until = DateTime.UtcNow.AddMilliseconds(Restart_ms);
                 return new object[] { Software_release_id };
