@@ -26,7 +26,8 @@ namespace Server
         private static RobotInfo robot_info = new RobotInfo();
         private static string requested_port;
         private static bool port_closed_by_user;
-        private static int connecting;
+        private static readonly object connect_lock = new object();
+        private static volatile bool connecting;
         private static Timer connection_check_timer;
         private static Timer keep_alive_timer;
         private static int missed_keep_alives;
@@ -69,15 +70,26 @@ namespace Server
             }
             requested_port = string.IsNullOrEmpty(port) ? Settings.com_port : port;
             port_closed_by_user = false;
-            Task.Run(() => Guarded(() => Connect(requested_port), nameof(Find_robot)));
+            Task.Run(() => Guarded(() => Connect(requested_port, true), nameof(Find_robot)));
         }
 
-        private static void Connect(string port)
+        /// <summary>
+        /// Looks for the robot on the port ("Auto": on every port). One search runs at a time: a
+        /// search asked for by the user waits for the one running (wait), the connection check's
+        /// own is skipped.
+        /// </summary>
+        private static void Connect(string port, bool wait)
         {
-            if (Interlocked.Exchange(ref connecting, 1) == 1)
+            bool taken = false;
+            if (wait)
+                Monitor.Enter(connect_lock, ref taken);
+            else
+                Monitor.TryEnter(connect_lock, ref taken);
+            if (!taken)
                 return;
             try
             {
+                connecting = true;
                 Close_link();
                 IEnumerable<string> candidates = port == "Auto" ? SerialPort.GetPortNames() : new[] { port };
                 foreach (string candidate in candidates)
@@ -94,7 +106,8 @@ namespace Server
             }
             finally
             {
-                connecting = 0;
+                connecting = false;
+                Monitor.Exit(connect_lock);
             }
         }
 
@@ -194,7 +207,7 @@ namespace Server
             connection_check_timer = new Timer(_ => Guarded(() =>
             {
                 if (periodic_communication && Link == null && requested_port != null && !port_closed_by_user)
-                    Connect(requested_port);
+                    Connect(requested_port, false);
             }, nameof(Robot_check_connection)), null, period, period);
         }
 
@@ -219,7 +232,7 @@ namespace Server
             RobotLink current = Link;
             if (current == null)
             {
-                if (robot_info.Robot_type != RobotType.None && connecting == 0)
+                if (robot_info.Robot_type != RobotType.None && !connecting)
                     Disconnect();
                 return;
             }
