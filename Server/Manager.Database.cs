@@ -20,10 +20,13 @@ namespace Server
                 Get_robot_info().Serial_number ?? string.Empty, operation, details), nameof(Record_service_operation));
         }
 
+        /// <summary> The load that Client_up started; a robot search waits for it. </summary>
+        private static Task tables_load = Task.CompletedTask;
+
         /// <summary> Connects to the database in the background at start-up and loads its tables. </summary>
         public static void Client_up()
         {
-            Task.Run(() => Guarded(Sql_server_get_tables, nameof(Client_up)));
+            tables_load = Task.Run(() => Guarded(Sql_server_get_tables, nameof(Client_up)));
         }
 
         /// <summary>

@@ -60,6 +60,8 @@ namespace Server
         /// <summary>
         /// Looks for the robot in the background on the named port, or on every port for "Auto",
         /// and reports ConnectedRobotChangeEvent with its type, or None when no robot answers.
+        /// The search begins once the tables' load that Client_up started has ended, so the
+        /// tables are reported before the robot.
         /// </summary>
         public static void Find_robot(bool enable, string port)
         {
@@ -70,7 +72,7 @@ namespace Server
             }
             requested_port = string.IsNullOrEmpty(port) ? Settings.com_port : port;
             port_closed_by_user = false;
-            Task.Run(() => Guarded(() => Connect(requested_port, true), nameof(Find_robot)));
+            tables_load.ContinueWith(_ => Guarded(() => Connect(requested_port, true), nameof(Find_robot)), TaskScheduler.Default);
         }
 
         /// <summary>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
+using Npgsql;
 using Server.Events;
 using Xunit;
 using static Server.GlobalVariables;
@@ -37,6 +38,34 @@ namespace Server.Tests
             var at_start_up = Link.Wait_for<ServerConnectionEvent>(e => !e.Download_files);
             Manager.Client_up();
             Assert.True((await at_start_up).Ftp_connection);
+        }
+
+        [Fact]
+        public async Task At_start_up_the_tables_are_reported_before_the_robot()
+        {
+            Link.Start_robot(RobotType.RS);
+            var order = new List<string>();
+            EventHandler<BaseEventArgs> handler = (sender, e) =>
+            {
+                if (e is ServerConnectionEvent connection && !connection.Download_files)
+                    lock (order) order.Add("tables");
+                if (e is ConnectedRobotChangeEvent robot && robot.Robot_type == RobotType.RS)
+                    lock (order) order.Add("robot");
+            };
+            var robot_found = Link.Wait_for<EepromParametersResponseEvent>(e => e.All_params_requested);
+            using (var connection = new NpgsqlConnection(Manager.Settings.database_connection_string))
+            {
+                connection.Open();
+                using NpgsqlTransaction slow_load = connection.BeginTransaction();
+                new NpgsqlCommand("LOCK TABLE test_types", connection, slow_load).ExecuteNonQuery();
+                Publisher.Instance.Raise_custom_event += handler;
+                Manager.Client_up();
+                Manager.Find_robot(true, Link.Pc_port);
+                await Task.Delay(1000);
+            }
+            await robot_found;
+            Publisher.Instance.Raise_custom_event -= handler;
+            Assert.Equal(new[] { "tables", "robot" }, order);
         }
 
         [Fact]
