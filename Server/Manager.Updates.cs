@@ -29,7 +29,7 @@ namespace Server
         private static string checked_esb;
         /// <summary> The port of the last burn, where Wait_for_robot_response looks for the robot. </summary>
         private static string burn_port;
-        /// <summary> The eeprom parameters kept before a burn, written back when the robot answers after it. </summary>
+        /// <summary> The eeprom parameters kept before a burn, written back after the service default that follows it. </summary>
         private static Dictionary<int, long> saved_eeprom_params;
 
         /// <summary> Compares the connected robot's software with the newest release of its type (SoftwareUpdatesEvent). </summary>
@@ -90,7 +90,7 @@ namespace Server
             periodic_communication = enable;
         }
 
-        /// <summary> Reads the robot's eeprom parameters and keeps them, to write them back after the burn. </summary>
+        /// <summary> Reads the robot's eeprom parameters and keeps them, to write them back after the burn's service default. </summary>
         public static void Save_robot_setting_before_Burning()
         {
             saved_eeprom_params = Read_eeprom_params(RobotApi.Names("eeprom_parameter", Connected_robot_type).Keys);
@@ -216,8 +216,7 @@ namespace Server
 
         /// <summary>
         /// After a burn: finds the restarted robot on the burn's port (its identity now carries the
-        /// new release), writes back the eeprom parameters saved before the burn, resumes the
-        /// periodic communication and reports RobotResponseEvent. When the robot doesn't answer in
+        /// new release), resumes the periodic communication and reports RobotResponseEvent. When the robot doesn't answer in
         /// time, it reports the process Completed and tells the user.
         /// </summary>
         public static void Wait_for_robot_response()
@@ -240,9 +239,6 @@ namespace Server
                 return;
             }
             Use_link(found);
-            foreach (KeyValuePair<int, long> saved in saved_eeprom_params ?? new Dictionary<int, long>())
-                Set_robot_eeprom_param(saved.Key, (uint)saved.Value);
-            saved_eeprom_params = null;
             Publisher.Instance.Publish(new RobotResponseEvent { Robot_type = robot_info.Robot_type });
         }
 

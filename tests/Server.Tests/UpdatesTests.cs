@@ -56,8 +56,8 @@ namespace Server.Tests
         {
             Robot.Robot robot = Connect(RobotType.RC, 12034);
             robot.Restart_ms = 500;
-            int language = Manager.Get_robot_eeprom_param_names().Single(pair => pair.Value == "API_EEPROM_PARAM_ID_LANGUAGE").Key;
-            robot.Eeprom_params[language] = 3;
+            int wire_gain = Manager.Get_robot_eeprom_param_names().Single(pair => pair.Value == "API_EEPROM_PARAM_ID_WIRE_GAIN").Key;
+            robot.Eeprom_params[wire_gain] = 63;
             var events = new List<BaseEventArgs>();
             EventHandler<BaseEventArgs> handler = (sender, e) => { if (e is UpdateProgressBarEvent || e is BurningResponseEvent) events.Add(e); };
             Publisher.Instance.Raise_custom_event += handler;
@@ -78,7 +78,11 @@ namespace Server.Tests
             Manager.Wait_for_robot_response();
             Assert.Equal(RobotType.RC, (await answered).Robot_type);
             Assert.Equal(12100, Manager.Get_robot_info().Software_release_id);
-            Assert.Equal(3, robot.Eeprom_params[language]);
+            // The view model's sequence after a good burn: the service default resets the wire gain.
+            Manager.Get_robot_telemetry();
+            Manager.Robot_factory_default(FactoryDefaultType.Service_default);
+            Manager.Robot_enable_get_settings();
+            Assert.Equal(63, robot.Eeprom_params[wire_gain]);
         }
 
         [Fact]
