@@ -55,7 +55,7 @@ namespace Server
                 return null;
             List<string> names = RobotApi.Parameters(log, Connected_robot_type);
             DataTable table = new DataTable(log);
-            table.Columns.Add("No.", typeof(int));
+            table.Columns.Add("No", typeof(int));
             table.Columns.Add("Date");
             table.Columns.Add("Time");
             foreach (string name in names.Skip(1))

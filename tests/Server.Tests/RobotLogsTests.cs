@@ -33,6 +33,8 @@ namespace Server.Tests
             Assert.Equal(3, logs.Operation_events_log_table.Rows.Count);
             Assert.Equal("02:40:00 PM", logs.Operation_events_log_table.Rows[1]["Time"]);
             Assert.Equal("Blade motor overload", logs.Operation_events_log_table.Rows[1]["Description"]);
+            // The DataGrid binds its columns by name, where a dot would split the path.
+            Assert.Equal(2, logs.Operation_events_log_table.Rows[1]["No"]);
             Assert.Equal(2, logs.Battery_run_time_log_table.Rows.Count);
 
             logs = await Read_logs(Manager.Erase_operation_log_data);
