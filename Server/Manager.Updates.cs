@@ -216,8 +216,8 @@ namespace Server
 
         /// <summary>
         /// After a burn: finds the restarted robot on the burn's port (its identity now carries the
-        /// new release), resumes the periodic communication and reports RobotResponseEvent. When the robot doesn't answer in
-        /// time, it reports the process Completed and tells the user.
+        /// new release), resumes the periodic communication and reports RobotResponseEvent. When
+        /// the robot doesn't answer in time, it reports the process Completed and tells the user.
         /// </summary>
         public static void Wait_for_robot_response()
         {
