@@ -117,8 +117,8 @@ namespace Server
         /// <summary>
         /// The robot restores the default of every eeprom parameter in the set (record: kept as a
         /// service operation). With reset, after delay ms for the robot to store them, it restarts
-        /// and this returns once it answers again, so that its settings can be read; then the
-        /// settings saved before a burn are written back.
+        /// and this returns once it answers again, so that its settings can be read; then a service
+        /// default writes back the settings saved for the good burn before it.
         /// </summary>
         public static void Robot_factory_default(FactoryDefaultType factory_default_type, bool record = true, int delay = 500, bool reset = true)
         {
@@ -133,10 +133,12 @@ namespace Server
             DateTime deadline = DateTime.UtcNow.AddMilliseconds(RESTART_TIMEOUT);
             while (Robot_request("keep_alive") == null && DateTime.UtcNow < deadline)
                 Thread.Sleep(200);
-            // After a burn, the settings saved before it are written back over the service default.
-            foreach (KeyValuePair<int, long> saved in saved_eeprom_params ?? new Dictionary<int, long>())
+            // After a good burn, the settings saved before it are written back over the service default.
+            if (factory_default_type != FactoryDefaultType.Service_default)
+                return;
+            foreach (KeyValuePair<int, long> saved in burned_eeprom_params ?? new Dictionary<int, long>())
                 Set_robot_eeprom_param(saved.Key, (uint)saved.Value);
-            saved_eeprom_params = null;
+            burned_eeprom_params = null;
         }
     }
 }

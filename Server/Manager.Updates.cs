@@ -29,8 +29,10 @@ namespace Server
         private static string checked_esb;
         /// <summary> The port of the last burn, where Wait_for_robot_response looks for the robot. </summary>
         private static string burn_port;
-        /// <summary> The eeprom parameters kept before a burn, written back after the service default that follows it. </summary>
+        /// <summary> The eeprom parameters kept before a burn, which the burn takes: a good one hands them on, a failed one drops them. </summary>
         private static Dictionary<int, long> saved_eeprom_params;
+        /// <summary> The eeprom parameters saved for the last good burn, written back after the service default that follows it. </summary>
+        private static Dictionary<int, long> burned_eeprom_params;
 
         /// <summary> Compares the connected robot's software with the newest release of its type (SoftwareUpdatesEvent). </summary>
         public static void Check_for_software_update()
@@ -116,6 +118,8 @@ namespace Server
         public static void Robot_burnning(RobotType robot_type, string baud_rate, string path, string port)
         {
             string release;
+            Dictionary<int, long> saved = saved_eeprom_params;
+            saved_eeprom_params = null;
             try
             {
                 release = Burn(robot_type, baud_rate, path, port);
@@ -126,6 +130,7 @@ namespace Server
                 Publisher.Instance.Publish(new BurningResponseEvent { Success = false, Message = exception.Message });
                 return;
             }
+            burned_eeprom_params = saved;
             Record_service_operation("Burning", "Software release " + release);
             // RX restarts by itself; for the others the GUI asks the user to start the robot and waits.
             if (robot_type == RobotType.RX)

@@ -40,6 +40,7 @@ namespace Server.Tests
             robot.Restart_ms = 500;
             robot.Eeprom_params[2] = 70;  // in the Setting set
             robot.Eeprom_params[1] = 80;  // not in it
+            Manager.Save_robot_setting_before_Burning();  // a burn that is then cancelled
             Manager.Robot_factory_default(FactoryDefaultType.Setting, true, 500, true);
             Manager.Robot_enable_get_settings();
             Assert.Equal(40, Eeprom_param_values[2]);
