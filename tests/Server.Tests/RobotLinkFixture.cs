@@ -52,7 +52,7 @@ namespace Server.Tests
         {
             Stop_robot();
             Robot = new Robot.Robot(Robot_port, robot_type);
-            robot_task = Task.Run(Robot.Run);
+            robot_task = Task.Factory.StartNew(Robot.Run, TaskCreationOptions.LongRunning);
             Thread.Sleep(100);
             return Robot;
         }
