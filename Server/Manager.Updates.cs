@@ -95,7 +95,7 @@ namespace Server
         /// <summary> Reads the robot's eeprom parameters and keeps them, to write them back after the burn's service default. </summary>
         public static void Save_robot_setting_before_Burning()
         {
-            saved_eeprom_params = Read_eeprom_params(RobotApi.Names("eeprom_parameter", Connected_robot_type).Keys);
+            saved_eeprom_params = Read_eeprom_params(Get_robot_eeprom_param_names().Keys);
         }
 
         /// <summary>
@@ -262,7 +262,7 @@ namespace Server
             };
             if (!check.Check_Fail && !check.Have_update)
             {
-                int id = RobotApi.Names("eeprom_string", Connected_robot_type).First(pair => pair.Value == "API_EEPROM_STRING_ID_ROBOT_SERIAL_NUMBER").Key;
+                int id = Get_robot_eeprom_string_names().First(pair => pair.Value == "API_EEPROM_STRING_ID_ROBOT_SERIAL_NUMBER").Key;
                 if (Set_robot_eeprom_string(id, robot_serial_number))
                 {
                     robot_info.Serial_number = robot_serial_number;

@@ -271,7 +271,7 @@ namespace Server
         {
             Publisher.Instance.Publish(new EepromParametersResponseEvent { Get_settings_init = true });
             bool connected = Link != null;
-            Dictionary<int, string> names = RobotApi.Names("eeprom_parameter", Connected_robot_type);
+            Dictionary<int, string> names = Get_robot_eeprom_param_names();
             Dictionary<int, long> values = Read_eeprom_params(names.Keys);
             foreach (KeyValuePair<int, long> value in values)
             {

@@ -40,14 +40,13 @@ namespace Server
         public string Cancel_button_text;
     }
 
-    /// <summary> A software version of one robot type, the ESBs it serves and its release file. </summary>
+    /// <summary> A software version of one robot type and the ESBs it serves. </summary>
     public class SoftwareVerions
     {
         public int robot_type;
         public string version_name;
         public int software_release_id;
         public List<string> esb = new List<string>();
-        public string release_file;
     }
 
     /// <summary> Inactive hours, inactive days, program and zones of the robot's lawn. </summary>
