@@ -107,11 +107,7 @@ namespace Server.Tests
         [Fact]
         public async Task The_last_operations_of_the_robot_come_newest_first()
         {
-            Robot.Robot robot = Link.Start_robot(RobotType.RX);
-            robot.Serial_number = "SN-" + Guid.NewGuid().ToString("N").Substring(0, 10);
-            var connected = Link.Wait_for<EepromParametersResponseEvent>(e => e.All_params_requested);
-            Manager.Find_robot(true, Link.Pc_port);
-            await connected;
+            Link.Connect(RobotType.RX, robot => robot.Serial_number = "SN-" + Guid.NewGuid().ToString("N").Substring(0, 10));
             foreach (string operation in new[] { "Factory default", "Burning", "Mainboard replacement" })
                 Manager.Record_service_operation(operation, "by test");
 

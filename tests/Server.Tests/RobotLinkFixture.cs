@@ -64,10 +64,11 @@ namespace Server.Tests
             Robot = null;
         }
 
-        /// <summary> Starts a robot and connects Server to it; returns when Server reports it. </summary>
-        public static Robot.Robot Connect(RobotType robot_type)
+        /// <summary> Starts a robot, set up by prepare, and connects Server to it; returns when Server reports it. </summary>
+        public static Robot.Robot Connect(RobotType robot_type, Action<Robot.Robot> prepare = null)
         {
             Robot.Robot robot = Start_robot(robot_type);
+            prepare?.Invoke(robot);
             var connected = Wait_for<EepromParametersResponseEvent>(e => e.All_params_requested);
             Manager.Find_robot(true, Pc_port);
             connected.Wait();

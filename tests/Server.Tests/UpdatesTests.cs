@@ -15,12 +15,7 @@ namespace Server.Tests
         /// <summary> Starts a robot with that software release and connects Server to it. </summary>
         private static Robot.Robot Connect(RobotType robot_type, int software_release_id)
         {
-            Robot.Robot robot = Link.Start_robot(robot_type);
-            robot.Software_release_id = software_release_id;
-            var connected = Link.Wait_for<EepromParametersResponseEvent>(e => e.All_params_requested);
-            Manager.Find_robot(true, Link.Pc_port);
-            connected.Wait();
-            return robot;
+            return Link.Connect(robot_type, robot => robot.Software_release_id = software_release_id);
         }
 
         private static async Task<SoftwareUpdatesEvent> Check(string esb = null)
