@@ -492,8 +492,9 @@ namespace GUI
         {
             Microsoft.Win32.OpenFileDialog dlg = new Microsoft.Win32.OpenFileDialog();
 
-            // Display OpenFileDialog by calling ShowDialog method
-            dlg.ShowDialog();
+            // Display OpenFileDialog by calling ShowDialog method; a cancelled dialog keeps the logo
+            if (dlg.ShowDialog() != true)
+                return;
 
             // The displayed path is re-read after saving, so it shows whatever Set_dealer_info
             // stored rather than the raw dialog value.

@@ -261,7 +261,7 @@ namespace GUI
                 // These getters compute their values from the slider offset, so they are
                 // republished by name when the offset changes. A property not listed here keeps
                 // its old displayed value until it is notified some other way.
-                Publish_property_change_to_all_views(new List<string>() { "Text_boxes_min_width", "Text_boxes_min_height", "Text_boxes_font_size", "Label_font_size", "Text_block_font_size" });
+                Publish_property_change_to_all_views(new List<string>() { "Text_boxes_min_width", "Text_boxes_min_height", "Text_boxes_font_size", "Label_font_size", "Text_block_font_size", "Botton_font_size" });
             }
         }
 
@@ -737,7 +737,7 @@ namespace GUI
             foreach (TestType test in Test_types)
             {
                 if (test.Robot_type == (int)robot_type)
-                    if (test.Show_in_tests == get_tests || test.Show_in_calibrations == get_calibration || test.Show_in_bit_test == get_bit_tests || test.Show_in_bit_calibration == get_bit_calibrations)
+                    if ((get_tests && test.Show_in_tests) || (get_calibration && test.Show_in_calibrations) || (get_bit_tests && test.Show_in_bit_test) || (get_bit_calibrations && test.Show_in_bit_calibration))
                         test_and_calibration_types.Add(test);
             }
             return test_and_calibration_types;
@@ -909,7 +909,9 @@ namespace GUI
                 // loop below polls.
                 Task.Run(async () =>
                 {
-                    action();
+                    // An action that throws reports no state of its own, so it ends the loop here.
+                    try { action(); }
+                    catch (Exception) { Procces_state = ProccesState.Completed; }
                 });
                 // Checks every 500 ms. The loop ends when the process reports Completed, or when
                 // Cancel was pressed, in which case Manager is asked to stop the diagnostic

@@ -129,10 +129,11 @@ namespace GUI.Views.Castum_Message_Dialogs
 
         /// <summary>
         /// Builds a new window on every call and blocks until it closes. Closing it with the
-        /// window's own close box sets no answer, so Selected_button keeps its previous value.
+        /// window's own close box sets no answer, so Selected_button stays false (no).
         /// </summary>
         public void Open_dialog()
         {
+            Selected_button = false;
             Dialog = new Window { Content = new MessageDialogYesNoPicUserControl() { } };
             Dialog.ShowDialog();
         }
