@@ -645,8 +645,7 @@ namespace GUI.View_Models {
                 Eeprom_string_names = Manager.Get_robot_eeprom_string_names();
                 Miscellaneous_names = Manager.Get_robot_miscellaneous_names();
                 // Dangerous: Dependant on SRID (note that v3s are not VersionReported)
-                if ((Manager.Get_robot_info().Software_release_id > 60000) || (selected_robot_change_event.Robot_type == RobotType.RPZ_v3))
-                    Final_test_functions_enable = true;
+                Final_test_functions_enable = (Manager.Get_robot_info().Software_release_id > 60000) || (selected_robot_change_event.Robot_type == RobotType.RPZ_v3);
                 Buttons_enable = true;
             }
             else Buttons_enable = false;
@@ -833,8 +832,10 @@ namespace GUI.View_Models {
         /// Set the robots eeprom parameter and then read back the value
         /// </summary>
         private async void Eeprom_param_set(string new_eeprom_val) {
-            // Same name-to-id lookup as in Eeprom_param_listbox_select; an unmatched name gives id
-            // 0.
+            // Same name-to-id lookup as in Eeprom_param_listbox_select; without a selection nothing
+            // is written, since the lookup would give id 0.
+            if (Selected_eeprom_param == string.Empty || Selected_eeprom_param == null)
+                return;
             int eeprom_index = Eeprom_param_names.FirstOrDefault(x => x.Value == Selected_eeprom_param).Key;
             uint eeprom_val;
             // Only whole numbers from 0 to 4294967295 are accepted. "-1" or "1.5" opens the dialog
@@ -911,7 +912,9 @@ namespace GUI.View_Models {
         /// </summary>
         private async void Eeprom_string_set(string new_eeprom_val) {
             // A successful write gives no feedback and no read-back. Only a false return from the
-            // manager opens the dialog.
+            // manager opens the dialog. Without a selection nothing is written.
+            if (Selected_eeprom_string == string.Empty || Selected_eeprom_string == null)
+                return;
             int eeprom_index = Eeprom_string_names.FirstOrDefault(x => x.Value == Selected_eeprom_string).Key;
             if (!Manager.Set_robot_eeprom_string(eeprom_index, new_eeprom_val)) {
                 await Open_message_dialog(GuiVariables.DialogType.Ok, "Set EEprom string", "eeprom string change fail");
@@ -963,13 +966,19 @@ namespace GUI.View_Models {
         /// <summary>
         /// Triggers the miscellaneous command with sprites provided
         /// </summary>
-        private void Miscellaneous_send() {
+        private async void Miscellaneous_send() {
             List<byte> sprites = new List<byte>();
             // Parameters are comma-separated byte values; for example, "1,2,255" gives [1, 2,
             // 255], and spaces around a number are accepted. "256" or "1,,2" makes byte.Parse
-            // throw, which is not caught in this method, so nothing is sent. With no parameters,
-            // an empty list is sent.
-            if (Miscellaneous_params != null && Miscellaneous_params != string.Empty) sprites = Miscellaneous_params.Split(',').Select(byte.Parse).ToList();
+            // throw, which the catch reports, so nothing is sent. With no parameters, an empty
+            // list is sent.
+            try {
+                if (Miscellaneous_params != null && Miscellaneous_params != string.Empty) sprites = Miscellaneous_params.Split(',').Select(byte.Parse).ToList();
+            }
+            catch (Exception ex) {
+                await Open_message_dialog(GuiVariables.DialogType.Ok, "Miscellaneous Command", ex.Message);
+                return;
+            }
             Manager.Robot_miscellaneous(Selected_miscellaneous_id, sprites);
         }
 

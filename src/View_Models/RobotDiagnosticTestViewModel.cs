@@ -227,10 +227,10 @@ namespace GUI.View_Models
                         // An update replaces the last row instead of adding one, so at least one
                         // row must exist. With an empty collection the index is -1 and the setter
                         // throws ArgumentOutOfRangeException. Replacing the item raises a Replace
-                        // change, so the bound grid redraws the row.
+                        // change, so the bound grid redraws the row; a row keeps its own name.
                         Bit_test_param[Bit_test_param.Count - 1] = new DiagnosticBitsParamModel
                         {
-                            Test_name = test_name,
+                            Test_name = test_name == string.Empty ? Bit_test_param[Bit_test_param.Count - 1].Test_name : test_name,
                             Command_name = update_test_tree_event.Test_tree.Command_Name,
                             Result_name = update_test_tree_event.Test_tree.Result_Name,
                             Result_value = update_test_tree_event.Test_tree.Result_value,
@@ -337,6 +337,7 @@ namespace GUI.View_Models
                 Visibility.Visible,
                 () => // User press Start test button
                 {
+                    Start_test_init_param();
                     Manager.Start_test(diagnostic_id);
                 });
             else

@@ -530,7 +530,8 @@ namespace GUI.View_Models
         {
             // Input_values must have at least as many entries as Input_names. Row_number equals
             // the row's position only because callers clear Bit_test_param first. Cell_edit_event
-            // and Cell_changed_event use it as an index.
+            // and Cell_changed_event use it as an index. The defaults are this test's alone.
+            default_bit_test_param.Clear();
             for (int i = 0; i < bit_test_inputs_event.Input_names.Count; i++)
             {
                 Bit_test_param.Add(new BitsParamModel
@@ -598,7 +599,7 @@ namespace GUI.View_Models
 
                 // The call above reloads the grid, and the inputs handler writes this test's
                 // stored edits back onto the rows. Only entries for this test are sent, keyed by
-                // row number. Cell_changed_event keeps at most one entry per Param_id, so Add
+                // row number. Cell_changed_event keeps at most one entry per test and Param_id, so Add
                 // meets no duplicate key.
                 if (params_to_change_from_defualt.Count > 0)
                 {
@@ -650,7 +651,8 @@ namespace GUI.View_Models
                     foreach (TestParamToChangeFromDefualt client in params_to_change_from_defualt)
                     {
                         if ((obj as DataGrid).SelectedItems[(obj as DataGrid).SelectedItems.Count - 1] is BitsParamModel &&
-                            ((obj as DataGrid).SelectedItems[(obj as DataGrid).SelectedItems.Count - 1] as BitsParamModel).Row_number == client.Param_id)
+                            ((obj as DataGrid).SelectedItems[(obj as DataGrid).SelectedItems.Count - 1] as BitsParamModel).Row_number == client.Param_id &&
+                            client.Test_id == test_param_to_change.Test_id)
                         {
                             check = true;
 
