@@ -29,6 +29,7 @@ namespace GUI
 
         // Debug window components
         private List<System.Windows.Controls.Label> debug_types_list;      
+        private uint debug_misc_bitmap;                                   // the debug misc bitmap last sent or reported by the robot
         private string debug_messages;                                    //Getting the debug code messages
         private string debug_smart_messages;                              //Getting the debug smart code messages        
         /// <summary>
@@ -496,7 +497,7 @@ namespace GUI
             {
                 case "API_EEPROM_PARAM_ID_DEBUG_MISC_BITMAP":
                     Selected_debug(eeprom_parameter_response_event.Param_value);
-                    Wire_debug_check_box_checked = true;
+                    Wire_debug_check_box_checked = (eeprom_parameter_response_event.Param_value & 1) != 0;
                     break;                
 
             }
@@ -562,26 +563,26 @@ namespace GUI
         ///                          - shimoff of the wanted check-box bit in the debug bitmap</param>
         private void CheckBoxChecked(DebugCommandParameters parameters)
         {
-            // The bitmap starts at zero on every call, so what is sent carries at most the bit of
-            // the check-box that just changed. Unchecking sends 0.
-            uint selected_debug = 0;                    // for the matching type debug bitmap            
+            // The bitmap starts from the one last sent or reported by the robot, so what is sent
+            // keeps the bits of the other check-boxes and sets or clears only this one.
+            uint selected_debug = debug_misc_bitmap;    // for the matching type debug bitmap            
             Selected_Debug_type = parameters.debug_type; // get type of debug bitmap that is wnated to be shown
 
             // Creates bitmap of selected debug type, by getting status from binding MODEL
             uint temp = parameters.is_checked == true ? Convert.ToUInt32(1) : Convert.ToUInt32(0);  // convert the check_box value to int
-            // << binds tighter than |, so this is 0 | (temp << shifting). For example, shifting 3
-            // while checked gives 1 << 3 = 8. For a uint, C# uses only the low five bits of the
-            // shift count, so 32 acts like 0.
-            selected_debug = selected_debug | temp << parameters.shifting;                          // depend on selected check_box shift respectively 
+            // For example, shifting 3 while checked sets 1 << 3 = 8. For a uint, C# uses only the
+            // low five bits of the shift count, so 32 acts like 0.
+            selected_debug = temp == 1 ? selected_debug | temp << parameters.shifting : selected_debug & ~(1u << parameters.shifting);  // depend on selected check_box shift respectively 
+            debug_misc_bitmap = selected_debug;
 
             // sending the debug bitmap to the robot 
             Server.Manager.Set_robot_debug_misc_bitmap(selected_debug);
 
             // showing debug parameters status
             List<GlobalVariables.DebugInfoType> temp2 = Server.Manager.Get_robot_gebug_setting(Selected_Debug_type);
-            // A zero bitmap means nothing is selected, so the parameter list is cleared instead of
-            // filled.
-            Select_debug_parameters_to_Show(temp2, selected_debug != 0 ? false : true);
+            // An unchecked box means its type is not selected, so the parameter list is cleared
+            // instead of filled.
+            Select_debug_parameters_to_Show(temp2, temp != 0 ? false : true);
         }
                             
 
@@ -716,6 +717,7 @@ namespace GUI
 
         private void Selected_debug(int debug_bitmap)
         {
+            debug_misc_bitmap = (uint)debug_bitmap;
             // Bit i of the robot's debug misc bitmap belongs to the check box at bit i.
             Wire_debug_check_box_checked = (debug_bitmap & (1 << 0)) != 0;
             Battery_and_charge_debug_check_box_checked = (debug_bitmap & (1 << 1)) != 0;

@@ -172,7 +172,7 @@ namespace GUI.View_Models
         const string RS_RETURN_BUTTON_IMAGE_PATH_COLOR = @"/Icons/Panels/Rs Return button black.png";
         const string RS_DOWN_BUTTON_IMAGE_PATH = @"/Icons/Panels/Rs Down button.png";
         const string RS_UP_BUTTON_IMAGE_PATH = @"/Icons/Panels/Rs Up button.png";
-        const string RS_GO_BUTTON_IMAGE_PATH = @" /Icons/Panels/Rs Go button.png";
+        const string RS_GO_BUTTON_IMAGE_PATH = @"/Icons/Panels/Rs Go button.png";
         const string RS_RETURN_BUTTON_IMAGE_PATH = @"/Icons/Panels/Rs Return button.png";
 
         //RC names
@@ -623,6 +623,7 @@ namespace GUI.View_Models
 
         //checker to determine whether user has clicked any button
         static Boolean User_pressed;
+        static int user_presses;  // counts the presses, so only the last one's delay clears User_pressed
 
         #endregion // Public Properties
 
@@ -1006,6 +1007,7 @@ namespace GUI.View_Models
             //mannually instead of periodicly sending API requests to get 
             //the robot telemetry
             User_pressed = true;
+            int press = ++user_presses;
             int delay_time = 1000;
             // The press is sent before the highlight is set and before the one second hold starts,
             // and it is sent whatever the index.
@@ -1050,9 +1052,10 @@ namespace GUI.View_Models
             // highlight stays for about a second. The next telemetry message after that redraws
             // the buttons from the robot's actual state.
             await Task.Delay(delay_time);
-            // This is one shared flag, not a count. If two presses come less than a second apart,
-            // the first one clears the flag, which ends the hold for the second one early.
-            User_pressed = false;
+            // If two presses come less than a second apart, only the second one's delay clears
+            // the flag, so its hold lasts the full second.
+            if (press == user_presses)
+                User_pressed = false;
         }
         /// <summary>
         /// Returns the mask for bit n, e.g. 5 gives 32, the RC home mask. C# takes an int shift

@@ -324,21 +324,25 @@ namespace GUI.View_Models
         /// <summary>
         /// The Remote_access_change_param
         /// </summary>
-        private void Remote_access_change_param()
+        private async void Remote_access_change_param()
         {
-            // Each text goes through Int32.Parse: empty or non-numeric text throws
-            // FormatException, a value beyond the int range throws OverflowException, and null
-            // throws ArgumentNullException. Nothing here catches them. The calls run in order, so
-            // one bad field stops the rest after earlier ones already took effect. Example: with a
-            // valid server type, waiting time and pull interval but a telemetry interval of "abc",
-            // the incoming timer is applied, while telemetry, connection check and keep-alive are
-            // not.
-            Manager.Set_incoming_timer_interval(Int32.Parse(Http_server_type), Int32.Parse(Get_configuration_waiting_time), Int32.Parse(Http_pull_data_interval));
+            // Each text must be a whole number in the int range. Empty, non-numeric or null text
+            // applies none of the settings and opens the dialog, so one bad field no longer leaves
+            // the earlier ones applied and the later ones skipped.
+            int server_type, waiting_time, pull_interval, telemetry_interval, check_interval, keep_alive_interval;
+            if (!Int32.TryParse(Http_server_type, out server_type) || !Int32.TryParse(Get_configuration_waiting_time, out waiting_time) ||
+                !Int32.TryParse(Http_pull_data_interval, out pull_interval) || !Int32.TryParse(Telemetry_push_data_interval, out telemetry_interval) ||
+                !Int32.TryParse(Check_conecction_push_data_interval, out check_interval) || !Int32.TryParse(Keep_Alive_push_data_interval, out keep_alive_interval))
+            {
+                await Open_message_dialog(GuiVariables.DialogType.Ok, "Remote access", "Please Enter a valid value");
+                return;
+            }
+            Manager.Set_incoming_timer_interval(server_type, waiting_time, pull_interval);
             // Each of these three calls always passes true, so this command only enables the
             // features with new intervals and never turns them off.
-            Manager.Robot_enable_telemetry(true, Int32.Parse(Telemetry_push_data_interval));
-            Manager.Robot_check_connection(true, Int32.Parse(Check_conecction_push_data_interval));
-            Manager.Robot_enable_keep_alive(true, Int32.Parse(Keep_Alive_push_data_interval));
+            Manager.Robot_enable_telemetry(true, telemetry_interval);
+            Manager.Robot_check_connection(true, check_interval);
+            Manager.Robot_enable_keep_alive(true, keep_alive_interval);
         }
         #endregion
     }
