@@ -358,9 +358,9 @@ namespace GUI.View_Models
             // alone.
             if (is_mainboard_replacement_proccess)
             {
-                check_for_software_update_auto_reset_event.Set();
                 is_mainboard_replacement_proccess = false;
                 mainboard_replacement_software_update_state = software_updates_event.Have_update;
+                check_for_software_update_auto_reset_event.Set();
                 return;
             }
             if (software_updates_event.Check_Fail)
@@ -550,6 +550,7 @@ namespace GUI.View_Models
             if (server_connected_event.Software_verions_table != null)
             {
                 Esb_list = new List<Model.RobotEsbModel>();
+                Robot_types = new List<GlobalVariables.RobotType>();
 
                 foreach (GlobalVariables.RobotType value in Enum.GetValues(typeof(GlobalVariables.RobotType)))
                 {
@@ -644,6 +645,8 @@ namespace GUI.View_Models
                                                                   "Press Go and Return for 3 seconds, until the LCD turns blank", image_path: Burning_image_path);
                     if (user_response == GlobalVariables.DialogsUserButton.Ok)
                         Burn_new_software(); // Start burning
+                    else
+                        Manager.Robot_enable_periodic_communication(true);
                     break;
                 case GlobalVariables.RobotType.RC:
                     Burning_image_path = "/Icons/RC burning mode.png";
@@ -651,6 +654,8 @@ namespace GUI.View_Models
                                                               "Press Go and Return for 3 seconds, until the LCD turns blank", image_path: Burning_image_path);
                     if (user_response == GlobalVariables.DialogsUserButton.Ok)
                         Burn_new_software(); // Start burning
+                    else
+                        Manager.Robot_enable_periodic_communication(true);
                     break;
                 case GlobalVariables.RobotType.RX:
                     // NATURE burns straight through Manager. It skips the burn-mode step and the
@@ -658,8 +663,11 @@ namespace GUI.View_Models
                     if (await Open_message_dialog(GuiVariables.DialogType.Ok_cancel, "Burning New Software Version",
                                                   "Do you want to start programming?") == GlobalVariables.DialogsUserButton.Ok)
                         Manager.Robot_burnning(Burning_robot_type, Selected_baud_rate, Burning_path, Selected_port);
+                    else
+                        Manager.Robot_enable_periodic_communication(true);
                     break;
                 default:
+                    Manager.Robot_enable_periodic_communication(true);
                     break;
             }
         }
@@ -681,16 +689,19 @@ namespace GUI.View_Models
                 is_mainboard_replacement_proccess = true;
                 // Resetting here means the wait below blocks for this check's result, not for the
                 // signal the event was created with or one left by an earlier check.
-                // Check_for_software_version_updates then runs, and WaitOne waits up to 5000 ms
-                // for Handle_software_updates_event to Set it. On timeout the flow continues with
-                // whatever mainboard_replacement_software_update_state already held.
+                // Check_for_software_version_updates then runs, and WaitOne waits, off the UI
+                // thread, up to 5000 ms for Handle_software_updates_event to Set it. On timeout the
+                // flow continues as if no update were needed, and a late result no longer counts
+                // as this check's.
+                mainboard_replacement_software_update_state = false;
                 check_for_software_update_auto_reset_event.Reset();
 
                 // Preform check for update Software version
                 Check_for_software_version_updates();
 
                 // Wait until update check exit
-                check_for_software_update_auto_reset_event.WaitOne(5000);
+                await Task.Run(() => check_for_software_update_auto_reset_event.WaitOne(5000));
+                is_mainboard_replacement_proccess = false;
 
                 // If need Software update - notify user and return
                 if (mainboard_replacement_software_update_state)
@@ -753,9 +764,9 @@ namespace GUI.View_Models
             if (!string.IsNullOrEmpty(Selected_path))
                 dialog.InitialDirectory = System.IO.Path.GetDirectoryName(Selected_path);
 
-            dialog.ShowDialog();
-            // FileName stays empty when the dialog is cancelled, so cancelling clears
-            // Selected_path. The next browse then starts in defaultPath.
+            // A cancelled dialog keeps the file chosen before, and the burning mode with it.
+            if (dialog.ShowDialog() != true)
+                return;
             Selected_path = dialog.FileName;
             if (Selected_path != string.Empty)
             {
@@ -803,10 +814,10 @@ namespace GUI.View_Models
             Procces_state = GlobalVariables.ProccesState.Start;
             Progress_present = 0;
 
-            Task.Run(() =>
+            Task burn_task = Task.Run(() =>
             {
                 // The burn call runs on a thread-pool thread. Its Thread is kept so a cancel from
-                // the progress dialog can abort it.
+                // the progress dialog can abort it while it runs.
                 thread = System.Threading.Thread.CurrentThread;
                 Manager.Robot_burnning(Burning_robot_type, Selected_baud_rate, Burning_path, Selected_port);
             });
@@ -836,7 +847,8 @@ namespace GUI.View_Models
                 // restoring the width and closing the dialog.
                 if (Controller.IsCanceled)
                 {
-                    thread.Abort();
+                    if (thread != null && !burn_task.IsCompleted)
+                        thread.Abort();
                     break; //user has canceled
                 }
 
