@@ -572,7 +572,7 @@ namespace GUI
             uint temp = parameters.is_checked == true ? Convert.ToUInt32(1) : Convert.ToUInt32(0);  // convert the check_box value to int
             // For example, shifting 3 while checked sets 1 << 3 = 8. For a uint, C# uses only the
             // low five bits of the shift count, so 32 acts like 0.
-            selected_debug = temp == 1 ? selected_debug | temp << parameters.shifting : selected_debug & ~(1u << parameters.shifting);  // depend on selected check_box shift respectively 
+            selected_debug = temp == 1 ? selected_debug | 1u << parameters.shifting : selected_debug & ~(1u << parameters.shifting);  // depend on selected check_box shift respectively 
             debug_misc_bitmap = selected_debug;
 
             // sending the debug bitmap to the robot 
