@@ -50,14 +50,21 @@ namespace Server.Tests
         [Fact]
         public async Task A_reset_robot_is_lost_then_found_again()
         {
+            // Reset only once the connect has read the robot's strings: reads still running hold
+            // the link through the restart, so no keep-alive misses twice. The test ends once the
+            // connection check's new connect has read them too, leaving no connect running.
+            var strings_read = Link.Wait_for<EepromStringResponseEvent>();
             Link.Connect(RobotType.RX);
+            await strings_read;
             Manager.Robot_enable_keep_alive(true, 200);
             Manager.Robot_check_connection(true, 300);
             var lost = Link.Wait_for<ConnectedRobotChangeEvent>(e => e.Robot_type == RobotType.None);
             var found = Link.Wait_for<ConnectedRobotChangeEvent>(e => e.Robot_type == RobotType.RX, 15000);
+            var strings_read_again = Link.Wait_for<EepromStringResponseEvent>(null, 20000);
             Manager.Robot_reset();
             await lost;
             await found;
+            await strings_read_again;
             Manager.Robot_enable_keep_alive(false, -1);
             Manager.Robot_check_connection(false, -1);
         }
