@@ -190,8 +190,7 @@ namespace Server
         /// <summary> Sends a request to the connected robot; null when none answers or none is connected. </summary>
         internal static string[] Robot_request(string name, params object[] fields)
         {
-            RobotLink current = Link;
-            string[] answer = current?.Request(REQUEST_TIMEOUT, name, fields);
+            string[] answer = Link?.Request(REQUEST_TIMEOUT, name, fields);
             return answer == null || answer[0] == RobotProtocol.Error ? null : answer;
         }
 
@@ -341,15 +340,11 @@ namespace Server
         {
             Add_telemetry_stream_handlers();
             Add_debug_stream_handlers();
-            Add_test_stream_handlers();
-            Add_update_stream_handlers();
         }
 
         // Each part of Manager adds the handlers of its streams in its own file.
         static partial void Add_telemetry_stream_handlers();
         static partial void Add_debug_stream_handlers();
-        static partial void Add_test_stream_handlers();
-        static partial void Add_update_stream_handlers();
 
         /// <summary> The connected robot's identity (type None when no robot is connected). </summary>
         public static RobotInfo Get_robot_info()

@@ -68,8 +68,6 @@ INSERT INTO test_commands (test_id, command_order, command_name, robot_command, 
     (302, 2, 'Tilt offset', 'tilt_calibration', 0, 'API_EEPROM_PARAM_ID_TILT_CALIBRATION', -50, 50, '', '', 'None', 'None'),
     (303, 1, 'Drive motors', '', 1, '', 0, 0, '', '', 'None', 'None');
 
--- end of test rows
-
 -- Software versions of each robot type, the ESBs (mainboards) they serve and their release files.
 CREATE TABLE software_versions (
     version_id          integer PRIMARY KEY,
@@ -96,8 +94,6 @@ INSERT INTO software_version_esbs (version_id, esb) VALUES
     (2, 'MB-RC-V1'), (2, 'MB-RC-V2'),
     (3, 'MB-RX-V1'), (3, 'MB-RX-V2');
 
--- end of software version rows
-
 -- Notifications shown to the user for a robot type.
 CREATE TABLE notifications (
     notification_id integer PRIMARY KEY,
@@ -111,8 +107,6 @@ INSERT INTO notifications (notification_id, robot_type, message) VALUES
     (2, 1, 'RS robots: a new software version is out'),
     (3, 2, 'RC robots: replace the front wheel bearings after two seasons'),
     (4, 3, 'RX robots: calibrate the tilt sensor after a mainboard replacement');
-
--- end of notification rows
 
 -- Service operations performed on a robot, by its serial number.
 CREATE TABLE service_operations (
