@@ -10,13 +10,13 @@ namespace Server.Tests
 {
     public class DebugTests
     {
-        private const string Battery = "battery_cell_1_voltage battery_cell_1_2_voltage battery_cell_1_3_voltage battery_cell_1_4_voltage battery_cell_1_5_voltage battery_cell_1_6_voltage battery_cell_1_7_voltage battery_cell_1_8_voltage battery_high_current battery_low_current battery_temperature front_wheel_dropoff front_wheel_odometer drive_right_current drive_left_current system_switch_voltage humidity charge_voltage ";
+        private const string Rs_and_rc_keys = "battery_cell_1_voltage battery_cell_1_2_voltage battery_cell_1_3_voltage battery_cell_1_4_voltage battery_cell_1_5_voltage battery_cell_1_6_voltage battery_cell_1_7_voltage battery_cell_1_8_voltage battery_high_current battery_low_current battery_temperature front_wheel_dropoff front_wheel_odometer drive_right_current drive_left_current system_switch_voltage humidity charge_voltage ";
 
         /// <summary> The keys AnalogReadingViewModel reads for each robot type, beside the three common ones. </summary>
         private static readonly Dictionary<RobotType, string> View_model_keys = new Dictionary<RobotType, string>
         {
-            [RobotType.RS] = Battery + "mow_right_current mow_left_current mow_right_temperature mow_left_temperature multiplexer_4 multiplexer_5 handle_state bumper_left bumper_right",
-            [RobotType.RC] = Battery + "mow_current mow_temperature drive_motor_left_version drive_motor_right_version robot_button_stop_disconnect robot_button_setting",
+            [RobotType.RS] = Rs_and_rc_keys + "mow_right_current mow_left_current mow_right_temperature mow_left_temperature multiplexer_4 multiplexer_5 handle_state bumper_left bumper_right",
+            [RobotType.RC] = Rs_and_rc_keys + "mow_current mow_temperature drive_motor_left_version drive_motor_right_version robot_button_stop_disconnect robot_button_setting",
             [RobotType.RX] = "battery_volt system_current_low mow_motor_current drive_motor_2_current drive_motor_1_current charge_volt charge_current lift robot_button_stop wire_gain system_disable_device",
         };
 
@@ -60,7 +60,7 @@ namespace Server.Tests
             Manager.Robot_debug_enable(true);
             var groups = (await Collect<DebugEvent>(10 * Robot.Robot.DEBUG_INTERVAL)).Select(e => e.Debug_smart_data.Debug_gruop_name).ToList();
             Assert.NotEmpty(groups);
-            Assert.All(groups, name => Assert.Equal(Manager.Get_robot_gebug_setting((DebugTypes)(3 + 1)).Single().Debug_gruop_name, name));
+            Assert.All(groups, name => Assert.Equal(Manager.Get_robot_gebug_setting(DebugTypes.Drive).Single().Debug_gruop_name, name));
 
             Manager.Set_robot_debug_misc_bitmap(1u << 4 | 1u << 7);
             await Task.Delay(2 * Robot.Robot.DEBUG_INTERVAL);
