@@ -573,7 +573,7 @@ namespace GUI
 
         /// <summary>
         /// The handler is attached once, because the singleton builds only one instance. The
-        /// initial labels match the ABROBOT_M7 case. The right-side mow labels are set only here
+        /// initial labels match the RS case. The right-side mow labels are set only here
         /// and never change per model.
         /// </summary>
         private AnalogReadingViewModel()
@@ -613,7 +613,7 @@ namespace GUI
             {
                 case RobotType.RS:
                 {
-                    #region Star
+                    #region RS
                     Battery_cell1_name = "Cell 1 Volltage:";
                     Mow_left_current_name = "Left Current:";
                     Mow_left_temperature_name = "Left Temperature:";
@@ -638,7 +638,7 @@ namespace GUI
                 }
                 case RobotType.RC:
                 {
-                    #region HPS
+                    #region RC
                     Battery_cell1_name = "Cell 1 Volltage:";
                     Mow_left_current_name = "Current:";
                     Mow_left_temperature_name = "Temperature:";
@@ -666,7 +666,7 @@ namespace GUI
                 // stale label is hidden.
                 case RobotType.RX:
                 {
-                    #region Royal
+                    #region RX
                     Battery_cell1_name = "Battery Volltage:";
                     Mow_left_current_name = "Current:"; 
                     Battery_visibility = Visibility.Collapsed ;
@@ -728,20 +728,20 @@ namespace GUI
 
                 // The branch depends on Connected_robot_type, not on anything carried by this
                 // event, so the robot type must already be set before readings arrive. While it is
-                // NONE or any other unlisted type, only the three common readings above are
+                // None or any other unlisted type, only the three common readings above are
                 // refreshed.
                 if (Connected_robot_type == RobotType.RX)
                 {
-                    #region Royal
+                    #region RX
                     // This model reports one pack voltage. It goes into the cell 1 field, and the
-                    // ROYAL case relabels that row "Battery Volltage:".
+                    // RX case relabels that row "Battery Volltage:".
                     Battery_cell1_volltage = response_info[id].api_parameters[a2d_dic["battery_volt"]].parameter.ToString();
                     Battery_low_current = response_info[id].api_parameters[a2d_dic["system_current_low"]].parameter.ToString();
                     Mow_left_current = response_info[id].api_parameters[a2d_dic["mow_motor_current"]].parameter.ToString();
                     // Drive motor 2 is shown as the right motor and drive motor 1 as the left.
                     Drive_right_current = response_info[id].api_parameters[a2d_dic["drive_motor_2_current"]].parameter.ToString();
                     Drive_left_current = response_info[id].api_parameters[a2d_dic["drive_motor_1_current"]].parameter.ToString();
-                    // The key names differ from the M7/HPS branch ("charge_volt" here,
+                    // The key names differ from the RS/RC branch ("charge_volt" here,
                     // "charge_voltage" there), so each branch must keep its own key spellings.
                     Charge_voltage = response_info[id].api_parameters[a2d_dic["charge_volt"]].parameter.ToString();
                     Charge_current = response_info[id].api_parameters[a2d_dic["charge_current"]].parameter.ToString();
@@ -753,7 +753,7 @@ namespace GUI
                 }
                 else if (Connected_robot_type == RobotType.RS || Connected_robot_type == RobotType.RC)
                 {
-                    #region M7 and HPS
+                    #region RS and RC
                     Battery_cell1_volltage = response_info[id].api_parameters[a2d_dic["battery_cell_1_voltage"]].parameter.ToString();
                     Battery_cell_1_to_2_volltage = response_info[id].api_parameters[a2d_dic["battery_cell_1_2_voltage"]].parameter.ToString();
                     Battery_cell_1_to_3_volltage = response_info[id].api_parameters[a2d_dic["battery_cell_1_3_voltage"]].parameter.ToString();
@@ -765,8 +765,8 @@ namespace GUI
                     Battery_high_current = response_info[id].api_parameters[a2d_dic["battery_high_current"]].parameter.ToString();
                     Battery_low_current = response_info[id].api_parameters[a2d_dic["battery_low_current"]].parameter.ToString();
                     Battery_temperature = response_info[id].api_parameters[a2d_dic["battery_temperature"]].parameter.ToString();
-                    // HPS has a single mow motor. Its readings go into the left-side fields, which
-                    // the HPS case relabels "Current:" and "Temperature:" while collapsing the
+                    // RC has a single mow motor. Its readings go into the left-side fields, which
+                    // the RC case relabels "Current:" and "Temperature:" while collapsing the
                     // right-side rows.
                     if (Connected_robot_type == RobotType.RC)
                     {
@@ -784,7 +784,7 @@ namespace GUI
                     Front_wheel_odometer = response_info[id].api_parameters[a2d_dic["front_wheel_odometer"]].parameter.ToString();
                     Drive_right_current = response_info[id].api_parameters[a2d_dic["drive_right_current"]].parameter.ToString();
                     Drive_left_current = response_info[id].api_parameters[a2d_dic["drive_left_current"]].parameter.ToString();
-                    // Drive motor versions are read only for HPS, the only model whose robot
+                    // Drive motor versions are read only for RC, the only model whose robot
                     // change case shows Drive_motors_version_visibility.
                     if (Connected_robot_type == RobotType.RC)
                     {
@@ -796,8 +796,8 @@ namespace GUI
                     Charge_voltage = response_info[id].api_parameters[a2d_dic["charge_voltage"]].parameter.ToString();
                     if (Connected_robot_type == RobotType.RC )
                     {
-                        // HPS sends its stop button under "robot_button_stop_disconnect", while
-                        // ROYAL uses "robot_button_stop". Both feed Stop_button_value.
+                        // RC sends its stop button under "robot_button_stop_disconnect", while
+                        // RX uses "robot_button_stop". Both feed Stop_button_value.
                         Stop_button_value = response_info[id].api_parameters[a2d_dic["robot_button_stop_disconnect"]].parameter.ToString();
                         Setting_button_value = response_info[id].api_parameters[a2d_dic["robot_button_setting"]].parameter.ToString();
                     }
@@ -807,7 +807,7 @@ namespace GUI
                         Multiplexter5 = response_info[id].api_parameters[a2d_dic["multiplexer_5"]].parameter.ToString();
                         Handle_state = response_info[id].api_parameters[a2d_dic["handle_state"]].parameter.ToString();
                     }
-                    // Bumper keys are looked up only for ABROBOT_M7. When another model is
+                    // Bumper keys are looked up only for RS. When another model is
                     // connected, the bumper fields keep their last values, but their rows are
                     // collapsed.
                     if (Connected_robot_type == RobotType.RS)

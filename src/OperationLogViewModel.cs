@@ -264,7 +264,7 @@ namespace GUI
         {
             var type_of_answer = await Open_message_dialog(GuiVariables.DialogType.Yes_no, "Erase operations events data",
                                                            "Are you sure you want to erase Operations Events Log?");
-            // Button_2 counts as the confirmation. Any other result erases nothing.
+            // Yes counts as the confirmation. Any other result erases nothing.
             if (type_of_answer == DialogsUserButton.Yes)
                 Manager.Erase_operation_log_data();
         }

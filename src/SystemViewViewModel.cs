@@ -140,8 +140,8 @@ namespace GUI
 
         private void Handle_selected_robot_change_event(ConnectedRobotChangeEvent selected_robot_change_event)
         {
-            // R4 hides all six optional panels, R24 shows only front wheel, system switch and rain
-            // sensor, and R12 shows all six. Robot types without a case keep the panels as set for
+            // RX hides all six optional panels, RC shows only front wheel, system switch and rain
+            // sensor, and RS shows all six. Robot types without a case keep the panels as set for
             // the previous robot.
             switch (selected_robot_change_event.Robot_type)
             {

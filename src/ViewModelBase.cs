@@ -675,7 +675,7 @@ namespace GUI
 
             #region init ComboboxUserInput
             Robot_types_string = new ObservableCollection<string>();
-            // Not_defined is left out so the user cannot pick it as a robot type.
+            // None is left out so the user cannot pick it as a robot type.
             foreach (RobotType robot_type in Enum.GetValues(typeof(RobotType)))
             {
                 if (robot_type != RobotType.None)

@@ -514,9 +514,9 @@ namespace GUI.View_Models
         //===========================================================================
         private void Handle_selected_robot_change_event(Server.Events.ConnectedRobotChangeEvent selected_robot_change_event)
         {
-            // RX1750 collapses current, both capacities, returned charge and cells, leaving only
+            // RX collapses current, both capacities, returned charge and cells, leaving only
             // voltage and state. This matches the telemetry handler, which fills only those two
-            // for RX1750. RS900 and RC1500 show everything. Any other type leaves the image and
+            // for RX. RS and RC show everything. Any other type leaves the image and
             // visibilities unchanged.
             switch (selected_robot_change_event.Robot_type)
             {
@@ -577,7 +577,7 @@ namespace GUI.View_Models
             // through Telemetry_data_dictionary to an index in api_parameters. A missing name or
             // bad index throws, and the catch stops the update there. Earlier fields keep their
             // new values and later ones keep their old ones. For example, if "battery_current" is
-            // missing on an RS900, voltage, state and both capacities update, but the cells and
+            // missing on an RS, voltage, state and both capacities update, but the cells and
             // returned charge do not.
             try
             {
@@ -604,7 +604,7 @@ namespace GUI.View_Models
                 else State = GuiVariables.ComponentState.error;
 
                 // Voltage and state above are filled for every type. The remaining fields are
-                // filled only for RS900 and RC1500.
+                // filled only for RS and RC.
                 switch (Connected_robot_type)
                 {
                     case Server.GlobalVariables.RobotType.RS:
@@ -654,7 +654,7 @@ namespace GUI.View_Models
 
 
                         }; break;
-                    // Nothing beyond voltage and state is read for RX1750, matching the fields
+                    // Nothing beyond voltage and state is read for RX, matching the fields
                     // collapsed for this type.
                     case Server.GlobalVariables.RobotType.RX:
                         {

@@ -213,7 +213,7 @@ namespace GUI.View_Models
             // Register for global events.
             Publisher.Instance.Raise_custom_event += Process_event_core;
 
-            // The panel shows as disabled until the first trimmer or rover telemetry sets it to
+            // The panel shows as disabled until the first RS or RC telemetry sets it to
             // enable or error.
             State = ComponentState.disable;
             Border_double_click_command = new RelayCommand<object>(Border_resize);
@@ -242,7 +242,7 @@ namespace GUI.View_Models
         }
         private void Handle_selected_robot_change_event(ConnectedRobotChangeEvent selected_robot_change_event)
         {
-            // Only the trimmer shows the left and right readings. Robot types not listed here
+            // Only RS shows the left and right readings. Robot types not listed here
             // leave the visibility unchanged.
             switch (selected_robot_change_event.Robot_type)
             {

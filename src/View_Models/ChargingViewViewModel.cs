@@ -296,7 +296,7 @@ namespace GUI.View_Models
 			// stage.
 			this.State = GuiVariables.ComponentState.disable; //disble user interface on default
 			Border_double_click_command = new RelayCommand<object>(Border_resize);
-			// Same picture as the rs60 case, so the panel has a background before any robot-change
+			// Same picture as the RS case, so the panel has a background before any robot-change
 			// event arrives.
 			Background_image_path = "/SystemView Background/RS Charging.png";
 			Grid_default_background_image_alignment_x = System.Windows.Media.AlignmentX.Left;

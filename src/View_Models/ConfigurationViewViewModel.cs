@@ -317,7 +317,7 @@ namespace GUI.View_Models
 			Grid_default_background_image_tile_mode = System.Windows.Media.TileMode.Tile;
 			Grid_default_background_image_opacity = 0.06;
 			this.Configuration_border_height = "Auto";
-            // Hidden until an rx100 connects, because only that model's clock is read from
+            // Hidden until an RX connects, because only that model's clock is read from
             // telemetry.
             this.Robot_date_time_visibility = Visibility.Collapsed;
 			}

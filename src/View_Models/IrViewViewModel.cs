@@ -167,7 +167,7 @@ namespace GUI.View_Models
                 // message id for "telemetry", is used as the position in response_info.
                 Dictionary<string, int> telemetry_data = telemetry_response_event.Telemetry_data_dictionary;
 
-                // Detection flags are updated only for rainerle robots; for other types they keep
+                // Detection flags are updated only for RS robots; for other types they keep
                 // their previous values.
                 if (Connected_robot_type == Server.GlobalVariables.RobotType.RS)
                 {

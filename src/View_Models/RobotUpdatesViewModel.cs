@@ -307,7 +307,7 @@ namespace GUI.View_Models
 
             Esb_list = new List<Model.RobotEsbModel>();
 
-            // UNKNOWN is left out of both lists because it stands for no identified robot. Both
+            // None is left out of both lists because it stands for no identified robot. Both
             // lists are filled in enum order.
             foreach (GlobalVariables.RobotType value in Enum.GetValues(typeof(GlobalVariables.RobotType)))
             {
@@ -318,7 +318,7 @@ namespace GUI.View_Models
                 }
             }
 
-            // The enum must have at least one value besides UNKNOWN, or this index throws.
+            // The enum must have at least one value besides None, or this index throws.
             Burning_robot_type = Robot_types[0];
         }
 
@@ -451,8 +451,8 @@ namespace GUI.View_Models
                 if (burning_response_event.Success)
                 {
                     Start_burning_visibility = Visibility.Collapsed;
-                    // After a good burn, robots other than NATURE need the GO button held. That
-                    // dialog runs Manager.Wait_for_robot_response as its process action. NATURE
+                    // After a good burn, robots other than RX need the GO button held. That
+                    // dialog runs Manager.Wait_for_robot_response as its process action. RX
                     // only gets a finished message.
                     if (Burning_robot_type != GlobalVariables.RobotType.RX)
                     {
@@ -487,8 +487,8 @@ namespace GUI.View_Models
         }
         private void Handle_selected_robot_change_event(ConnectedRobotChangeEvent selected_robot_change_event)
         {
-            // RL and BL use 38400 and NATURE uses 57600. A known robot hides manual port, ESB tree
-            // and robot-type selection, since those come from the connection. UNKNOWN shows them
+            // RS and RC use 38400 and RX uses 57600. A known robot hides manual port, ESB tree
+            // and robot-type selection, since those come from the connection. None shows them
             // and leaves the baud rate as it was.
             switch (selected_robot_change_event.Robot_type)
             {
@@ -638,7 +638,7 @@ namespace GUI.View_Models
             switch (Burning_robot_type)
             {
                 case GlobalVariables.RobotType.RS:
-                    // RL and BL must be put into burn mode by hand before Burn_new_software
+                    // RS and RC must be put into burn mode by hand before Burn_new_software
                     // starts. Cancel skips the burn.
                     Burning_image_path = "/Icons/RS-burn-mode-Gif.gif";
                     var user_response = await Open_message_dialog(GuiVariables.DialogType.Ok_cancel, "Burning New Software Version",
@@ -658,7 +658,7 @@ namespace GUI.View_Models
                         Manager.Robot_enable_periodic_communication(true);
                     break;
                 case GlobalVariables.RobotType.RX:
-                    // NATURE burns straight through Manager. It skips the burn-mode step and the
+                    // RX burns straight through Manager. It skips the burn-mode step and the
                     // progress loop of Burn_new_software.
                     if (await Open_message_dialog(GuiVariables.DialogType.Ok_cancel, "Burning New Software Version",
                                                   "Do you want to start programming?") == GlobalVariables.DialogsUserButton.Ok)
@@ -734,7 +734,7 @@ namespace GUI.View_Models
                 InitialDirectory = defaultPath
             };
 
-            // The filter follows the connected robot type: .mot for RL and BL, .hex for NATURE,
+            // The filter follows the connected robot type: .mot for RS and RC, .hex for RX,
             // and both otherwise.
             switch (Connected_robot_type)
             {
@@ -809,7 +809,7 @@ namespace GUI.View_Models
 
             System.Threading.Thread thread = null;
 
-            // Set to Start before the burn task runs, so the loop below does not see a Done left
+            // Set to Start before the burn task runs, so the loop below does not see a Completed left
             // over from an earlier process and exit straight away.
             Procces_state = GlobalVariables.ProccesState.Start;
             Progress_present = 0;
@@ -823,7 +823,7 @@ namespace GUI.View_Models
             });
             
 
-            // Polls every 500 ms until Procces_state becomes Done. In Wait_to_robot it shows
+            // Polls every 500 ms until Procces_state becomes Completed. In Wait_to_robot it shows
             // Progress_message. Otherwise it shows elapsed time and percent. For example, 12750 ms
             // shows as 12 sec (integer division), and 42.6 shows as 43 %. Math.Round rounds halves
             // to even, so 42.5 shows as 42.
@@ -843,7 +843,7 @@ namespace GUI.View_Models
                                           "burn status: " + Math.Round(Progress_present) + " %");
                 }
                 await Task.Delay(500);
-                // Cancel is only looked at after each delay. Both Done and cancel fall through to
+                // Cancel is only looked at after each delay. Both Completed and cancel fall through to
                 // restoring the width and closing the dialog.
                 if (Controller.IsCanceled)
                 {
