@@ -569,20 +569,19 @@ namespace GUI
             Selected_Debug_type = parameters.debug_type; // get type of debug bitmap that is wnated to be shown
 
             // Creates bitmap of selected debug type, by getting status from binding MODEL
-            uint temp = parameters.is_checked == true ? Convert.ToUInt32(1) : Convert.ToUInt32(0);  // convert the check_box value to int
+            uint checked_bit = parameters.is_checked == true ? 1u : 0u;  // convert the check_box value to int
             // For example, shifting 3 while checked sets 1 << 3 = 8. For a uint, C# uses only the
             // low five bits of the shift count, so 32 acts like 0.
-            selected_debug = temp == 1 ? selected_debug | 1u << parameters.shifting : selected_debug & ~(1u << parameters.shifting);  // depend on selected check_box shift respectively 
+            selected_debug = checked_bit == 1 ? selected_debug | 1u << parameters.shifting : selected_debug & ~(1u << parameters.shifting);  // depend on selected check_box shift respectively 
             debug_misc_bitmap = selected_debug;
 
             // sending the debug bitmap to the robot 
             Server.Manager.Set_robot_debug_misc_bitmap(selected_debug);
 
             // showing debug parameters status
-            List<GlobalVariables.DebugInfoType> temp2 = Server.Manager.Get_robot_gebug_setting(Selected_Debug_type);
             // An unchecked box means its type is not selected, so the parameter list is cleared
             // instead of filled.
-            Select_debug_parameters_to_Show(temp2, temp != 0 ? false : true);
+            Select_debug_parameters_to_Show(Server.Manager.Get_robot_gebug_setting(Selected_Debug_type), checked_bit != 0 ? false : true);
         }
                             
 
@@ -620,7 +619,7 @@ namespace GUI
         {
             // this is the selected parameter from list box
             IList<object> selected_item_ilist = Selected_item as IList<object>;
-            DebugParametersToShow temp;   // to remove from the list (when check false)
+            DebugParametersToShow unselected_parameter;   // to remove from the list (when check false)
 
 
             // Only one item is expected to change per call. A longer selection than the saved
@@ -647,14 +646,14 @@ namespace GUI
                 else                                                                                    // then this is unsekected                  
                 {
                       // this is the unselected parameter in selected
-                        temp = selected_debug_parameters_state.
+                        unselected_parameter = selected_debug_parameters_state.
                         Where(list => !selected_item_ilist.Any(secondlist => list.Name == (secondlist as System.Windows.Controls.Label).Content.ToString()))
                         .ToList().First();
                     // remove this parametere from the selected list
-                    selected_debug_parameters_state.Remove(temp);
+                    selected_debug_parameters_state.Remove(unselected_parameter);
                     // Only visibility on the robot is turned off. The chart line and its label
                     // stay in place.
-                    Server.Manager.Set_robot_gebug_parameter_visibility(Selected_Debug_type, temp.Name, false);
+                    Server.Manager.Set_robot_gebug_parameter_visibility(Selected_Debug_type, unselected_parameter.Name, false);
                 }
             }
             // all parameters were unselected

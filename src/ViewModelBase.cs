@@ -644,10 +644,10 @@ namespace GUI
         #region GuiEvent publish
         public void Publish_robot_change_event(BaseEventArgs e)
         {
-            On_raise_crobot_change_event(e);
+            On_raise_robot_change_event(e);
         }
 
-        protected virtual void On_raise_crobot_change_event(BaseEventArgs e)
+        protected virtual void On_raise_robot_change_event(BaseEventArgs e)
         {
             // The handler is copied to a local first, so a handler removed between the null check
             // and the call cannot cause a null invocation. Publish_time is stamped only when
@@ -830,9 +830,9 @@ namespace GUI
             return false;
         }
 
-        public void RunAsync(Task tssk)
+        public void RunAsync(Task task)
         {
-            tssk.ContinueWith((i) => { }, TaskScheduler.FromCurrentSynchronizationContext()).ContinueWith((i) => { }, TaskScheduler.FromCurrentSynchronizationContext());
+            task.ContinueWith((i) => { }, TaskScheduler.FromCurrentSynchronizationContext()).ContinueWith((i) => { }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         public async Task<string> Open_input_dialog(string title = null, string message = null, string image_path = null)

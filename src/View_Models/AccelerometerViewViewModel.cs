@@ -305,7 +305,6 @@ namespace GUI.View_Models
             // keep their old ones.
             try
             {
-                Server.GlobalVariables.RobotType Connected_robot_type = this.Connected_robot_type;
                 ObservableCollection<Server.GlobalVariables.ResponseInfoType> Response_info = new ObservableCollection<Server.GlobalVariables.ResponseInfoType>(telemetry_response_event.Response_info);
                 int Robot_api_message_id = Server.Manager.Get_robot_api_message_id("telemetry");
                 Dictionary<string, int> Telemetry_data_dictionary = telemetry_response_event.Telemetry_data_dictionary;

@@ -588,9 +588,6 @@ namespace GUI.View_Models
                 int Robot_api_message_id = Server.Manager.Get_robot_api_message_id("telemetry");
                 Dictionary<string, int> Telemetry_data_dictionary = telemetry_response_event.Telemetry_data_dictionary;
 
-                // battery cells variables
-                long[] battery_cell_voltage = new long[8];
-
                 // battery parameters
                 Battery_voltage = Server.GlobalFunctions.Convert_robot_voltage_to_string(Response_info[Robot_api_message_id].api_parameters[Telemetry_data_dictionary["battery_voltage"]].parameter);
 

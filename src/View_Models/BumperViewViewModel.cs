@@ -54,7 +54,7 @@ namespace GUI.View_Models
         private string bumper_state;
         private string bumper_left_reading;
         private string bumper_right_reading;
-        private ComponentState mow_state;
+        private ComponentState state;
         private Visibility bumper_reading_visibility;
 
         public RelayCommand<object> Border_double_click_command { get; set; }
@@ -115,10 +115,10 @@ namespace GUI.View_Models
 
         public ComponentState State
         {
-            get { return mow_state; }
+            get { return state; }
             set
             {
-                mow_state = value;
+                state = value;
                 On_property_changed("State");
             }
         }
@@ -271,7 +271,7 @@ namespace GUI.View_Models
                 // sequence.
                 ObservableCollection<ResponseInfoType> robot_api_response_info = new ObservableCollection<ResponseInfoType>(telemetry_response_event.Response_info);
                 // The message id is used directly as an index into the response list.
-                int message_response_nab = Manager.Get_robot_api_message_id("telemetry");
+                int message_id = Manager.Get_robot_api_message_id("telemetry");
 
                 // This dictionary maps parameter names to their positions in api_parameters. A
                 // missing name or an out-of-range index throws. The catch below then leaves every
@@ -284,23 +284,23 @@ namespace GUI.View_Models
                 switch (Connected_robot_type)
                 {
                     case RobotType.RS:
-                        Bumper_state = Convert_robot_bumper_state_to_string(robot_api_response_info[message_response_nab].api_parameters[message_meta_data_dictionary["bumper_state"]].parameter);
-                        Bumper_left_reading = robot_api_response_info[message_response_nab].api_parameters[message_meta_data_dictionary["bumper_left_reading"]].parameter.ToString();
-                        Bumper_right_reading = robot_api_response_info[message_response_nab].api_parameters[message_meta_data_dictionary["bumper_right_reading"]].parameter.ToString();
+                        Bumper_state = Convert_robot_bumper_state_to_string(robot_api_response_info[message_id].api_parameters[message_meta_data_dictionary["bumper_state"]].parameter);
+                        Bumper_left_reading = robot_api_response_info[message_id].api_parameters[message_meta_data_dictionary["bumper_left_reading"]].parameter.ToString();
+                        Bumper_right_reading = robot_api_response_info[message_id].api_parameters[message_meta_data_dictionary["bumper_right_reading"]].parameter.ToString();
                         // Any non-zero bumper state counts as a fault. For example, 0 gives enable
                         // and 1 gives error.
-                        if (robot_api_response_info[message_response_nab].api_parameters[message_meta_data_dictionary["bumper_state"]].parameter != 0) State = ComponentState.error;
+                        if (robot_api_response_info[message_id].api_parameters[message_meta_data_dictionary["bumper_state"]].parameter != 0) State = ComponentState.error;
                         else State = ComponentState.enable;
                         break;
                     case RobotType.RC:
-                        Bumper_state = Convert_robot_bumper_state_to_string(robot_api_response_info[message_response_nab].api_parameters[message_meta_data_dictionary["bumper_state"]].parameter);
-                        if (robot_api_response_info[message_response_nab].api_parameters[message_meta_data_dictionary["bumper_state"]].parameter != 0) State = ComponentState.error;
+                        Bumper_state = Convert_robot_bumper_state_to_string(robot_api_response_info[message_id].api_parameters[message_meta_data_dictionary["bumper_state"]].parameter);
+                        if (robot_api_response_info[message_id].api_parameters[message_meta_data_dictionary["bumper_state"]].parameter != 0) State = ComponentState.error;
                         else State = ComponentState.enable;
                         break;
                     case RobotType.RX:
                         // For this model only the text is updated. State keeps whatever value it
                         // last had, which is disable if no other model has reported.
-                        Bumper_state = Convert_robot_bumper_state_to_string(robot_api_response_info[message_response_nab].api_parameters[message_meta_data_dictionary["bumper_state"]].parameter);
+                        Bumper_state = Convert_robot_bumper_state_to_string(robot_api_response_info[message_id].api_parameters[message_meta_data_dictionary["bumper_state"]].parameter);
                         break;
                 }
             }

@@ -494,7 +494,7 @@ namespace GUI.View_Models
             try
             {
                 // statistic telemetry list to use api para directly
-                var statistic_inint_list = new System.Collections.ObjectModel.ObservableCollection<ResponseInfoType>(telemetry_response_event.Response_info);
+                var response_info = new System.Collections.ObjectModel.ObservableCollection<ResponseInfoType>(telemetry_response_event.Response_info);
                 var telemetry_message_id = Manager.Get_robot_api_message_id("telemetry");
 
                 // The dictionary maps a telemetry field name to its position in api_parameters. A
@@ -504,33 +504,33 @@ namespace GUI.View_Models
                 // Properties are set in this order. If a lookup fails partway, the fields before
                 // it keep their new values, the rest keep their old ones, and State is not
                 // updated.
-                this.Drive_heading_direction = GlobalFunctions.Convert_robot_angle_to_string(statistic_inint_list[telemetry_message_id].api_parameters[telemetry_data_dictionary["robot_heading_direction"]].parameter);
-                this.Drive_distance = GlobalFunctions.Convert_robot_distance_to_string(statistic_inint_list[telemetry_message_id].api_parameters[telemetry_data_dictionary["robot_drive_distance"]].parameter);
+                this.Drive_heading_direction = GlobalFunctions.Convert_robot_angle_to_string(response_info[telemetry_message_id].api_parameters[telemetry_data_dictionary["robot_heading_direction"]].parameter);
+                this.Drive_distance = GlobalFunctions.Convert_robot_distance_to_string(response_info[telemetry_message_id].api_parameters[telemetry_data_dictionary["robot_drive_distance"]].parameter);
 
-                this.Drive_left_direction = GlobalFunctions.Convert_robot_drive_direction_to_string(statistic_inint_list[telemetry_message_id].api_parameters[telemetry_data_dictionary["drive_left_direction"]].parameter);
-                this.Drive_left_pwm = GlobalFunctions.Convert_robot_pwm_to_string(statistic_inint_list[telemetry_message_id].api_parameters[telemetry_data_dictionary["drive_left_pwm"]].parameter);
-                this.Drive_left_current = GlobalFunctions.Convert_robot_current_to_string(statistic_inint_list[telemetry_message_id].api_parameters[telemetry_data_dictionary["drive_left_current"]].parameter);
+                this.Drive_left_direction = GlobalFunctions.Convert_robot_drive_direction_to_string(response_info[telemetry_message_id].api_parameters[telemetry_data_dictionary["drive_left_direction"]].parameter);
+                this.Drive_left_pwm = GlobalFunctions.Convert_robot_pwm_to_string(response_info[telemetry_message_id].api_parameters[telemetry_data_dictionary["drive_left_pwm"]].parameter);
+                this.Drive_left_current = GlobalFunctions.Convert_robot_current_to_string(response_info[telemetry_message_id].api_parameters[telemetry_data_dictionary["drive_left_current"]].parameter);
                 // Speed and odometer ticks are shown as the raw parameter text, with no unit
                 // conversion.
-                this.Drive_left_speed = statistic_inint_list[telemetry_message_id].api_parameters[telemetry_data_dictionary["drive_left_speed"]].parameter.ToString();
-                this.Drive_left_odometer = statistic_inint_list[telemetry_message_id].api_parameters[telemetry_data_dictionary["drive_left_odometer_ticks"]].parameter.ToString();
+                this.Drive_left_speed = response_info[telemetry_message_id].api_parameters[telemetry_data_dictionary["drive_left_speed"]].parameter.ToString();
+                this.Drive_left_odometer = response_info[telemetry_message_id].api_parameters[telemetry_data_dictionary["drive_left_odometer_ticks"]].parameter.ToString();
                 // Any non-zero value counts as overcurrent. For example, 0 gives false, and 1 or
                 // 255 gives true.
-                this.Drive_left_ovc = statistic_inint_list[telemetry_message_id].api_parameters[telemetry_data_dictionary["drive_left_overcurrent"]].parameter == 0 ? false : true;
+                this.Drive_left_ovc = response_info[telemetry_message_id].api_parameters[telemetry_data_dictionary["drive_left_overcurrent"]].parameter == 0 ? false : true;
 
-                this.Drive_right_direction = GlobalFunctions.Convert_robot_drive_direction_to_string(statistic_inint_list[telemetry_message_id].api_parameters[telemetry_data_dictionary["drive_right_direction"]].parameter);
-                this.Drive_right_pwm = GlobalFunctions.Convert_robot_pwm_to_string(statistic_inint_list[telemetry_message_id].api_parameters[telemetry_data_dictionary["drive_right_pwm"]].parameter);
-                this.Drive_right_current = GlobalFunctions.Convert_robot_current_to_string(statistic_inint_list[telemetry_message_id].api_parameters[telemetry_data_dictionary["drive_right_current"]].parameter);
-                this.Drive_right_speed = statistic_inint_list[telemetry_message_id].api_parameters[telemetry_data_dictionary["drive_right_speed"]].parameter.ToString();
-                this.Drive_right_odometer = statistic_inint_list[telemetry_message_id].api_parameters[telemetry_data_dictionary["drive_right_odometer_ticks"]].parameter.ToString();
-                this.Drive_right_ovc = statistic_inint_list[telemetry_message_id].api_parameters[telemetry_data_dictionary["drive_right_overcurrent"]].parameter == 0 ? false : true;
+                this.Drive_right_direction = GlobalFunctions.Convert_robot_drive_direction_to_string(response_info[telemetry_message_id].api_parameters[telemetry_data_dictionary["drive_right_direction"]].parameter);
+                this.Drive_right_pwm = GlobalFunctions.Convert_robot_pwm_to_string(response_info[telemetry_message_id].api_parameters[telemetry_data_dictionary["drive_right_pwm"]].parameter);
+                this.Drive_right_current = GlobalFunctions.Convert_robot_current_to_string(response_info[telemetry_message_id].api_parameters[telemetry_data_dictionary["drive_right_current"]].parameter);
+                this.Drive_right_speed = response_info[telemetry_message_id].api_parameters[telemetry_data_dictionary["drive_right_speed"]].parameter.ToString();
+                this.Drive_right_odometer = response_info[telemetry_message_id].api_parameters[telemetry_data_dictionary["drive_right_odometer_ticks"]].parameter.ToString();
+                this.Drive_right_ovc = response_info[telemetry_message_id].api_parameters[telemetry_data_dictionary["drive_right_overcurrent"]].parameter == 0 ? false : true;
 
                 // The raw pwm decides whether the robot is driving: above zero on either side
                 // counts as driving. An overcurrent is only marked as an error while driving. When
                 // both pwm values are zero or below, the state is enable even if an overcurrent
                 // flag is set.
-                if (statistic_inint_list[telemetry_message_id].api_parameters[telemetry_data_dictionary["drive_left_pwm"]].parameter > 0 ||
-                    statistic_inint_list[telemetry_message_id].api_parameters[telemetry_data_dictionary["drive_right_pwm"]].parameter > 0)
+                if (response_info[telemetry_message_id].api_parameters[telemetry_data_dictionary["drive_left_pwm"]].parameter > 0 ||
+                    response_info[telemetry_message_id].api_parameters[telemetry_data_dictionary["drive_right_pwm"]].parameter > 0)
                 {
                     // This reads the flags set just above, so it relies on those lines running
                     // first.

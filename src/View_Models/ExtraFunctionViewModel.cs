@@ -22,7 +22,7 @@ namespace GUI.View_Models {
         /// <summary>
         /// Visibility indicator for parts that are enabled for robotic base stations
         /// </summary>
-        private bool buttons_visibility;
+        private bool buttons_enable;
         /// <summary>
         /// Visibility indicator for parts that are enabled for dumb terminals
         /// </summary>
@@ -232,14 +232,14 @@ namespace GUI.View_Models {
         /// </summary>
         public RelayCommand Get_bit_error_messages_robot_changed_command { get; set; }
         /// <summary>
-        /// Gets and sets buttons_visibility changes with property changed handler implementation
+        /// Gets and sets buttons_enable changes with property changed handler implementation
         /// </summary>
         public bool Buttons_enable {
-            get { return buttons_visibility; }
+            get { return buttons_enable; }
             set {
                 // Setters in this class raise the notification on every assignment, even when the
                 // value is unchanged.
-                buttons_visibility = value;
+                buttons_enable = value;
                 On_property_changed("Buttons_enable");
             }
         }
@@ -819,7 +819,7 @@ namespace GUI.View_Models {
         /// <summary>
         /// Reads the selected eeprom parameter value back from the robot
         /// </summary>
-        public async void Eeprom_param_set()
+        public async void Eeprom_param_read()
         {
             // Guards against both null and empty selection before the lookup.
             if (Selected_eeprom_param != string.Empty && Selected_eeprom_param != null)
@@ -964,22 +964,22 @@ namespace GUI.View_Models {
             }
         }
         /// <summary>
-        /// Triggers the miscellaneous command with sprites provided
+        /// Triggers the miscellaneous command with parameters provided
         /// </summary>
         private async void Miscellaneous_send() {
-            List<byte> sprites = new List<byte>();
+            List<byte> parameters = new List<byte>();
             // Parameters are comma-separated byte values; for example, "1,2,255" gives [1, 2,
             // 255], and spaces around a number are accepted. "256" or "1,,2" makes byte.Parse
             // throw, which the catch reports, so nothing is sent. With no parameters, an empty
             // list is sent.
             try {
-                if (Miscellaneous_params != null && Miscellaneous_params != string.Empty) sprites = Miscellaneous_params.Split(',').Select(byte.Parse).ToList();
+                if (Miscellaneous_params != null && Miscellaneous_params != string.Empty) parameters = Miscellaneous_params.Split(',').Select(byte.Parse).ToList();
             }
             catch (Exception ex) {
                 await Open_message_dialog(GuiVariables.DialogType.Ok, "Miscellaneous Command", ex.Message);
                 return;
             }
-            Manager.Robot_miscellaneous(Selected_miscellaneous_id, sprites);
+            Manager.Robot_miscellaneous(Selected_miscellaneous_id, parameters);
         }
 
 

@@ -719,16 +719,16 @@ namespace GUI.View_Models
             }
         }
 
-        private ComponentState mow_state;
+        private ComponentState rain_sensor_state;
         public ComponentState State
         {
             get
             {
-                return mow_state;
+                return rain_sensor_state;
             }
             set
             {
-                mow_state = value;
+                rain_sensor_state = value;
                 On_property_changed(nameof(State));
             }
         }

@@ -42,19 +42,19 @@ namespace GUI.View_Models
         private string factory_default_setting_comments;
 
         /// <summary>
-        /// Defines the factory_default_software_content
+        /// Defines the factory_default_software_image_path
         /// </summary>
-        private string factory_default_software_content;
+        private string factory_default_software_image_path;
 
         /// <summary>
-        /// Defines the factory_default_hardware_content
+        /// Defines the factory_default_hardware_image_path
         /// </summary>
-        private string factory_default_hardware_content;
+        private string factory_default_hardware_image_path;
 
         /// <summary>
-        /// Defines the factory_default_setting_content
+        /// Defines the factory_default_setting_image_path
         /// </summary>
-        private string factory_default_setting_content;
+        private string factory_default_setting_image_path;
 
         /// <summary>
         /// Defines the bumper_calibration_visibility
@@ -169,11 +169,11 @@ namespace GUI.View_Models
         {
             get
             {
-                return factory_default_software_content;
+                return factory_default_software_image_path;
             }
             set
             {
-                factory_default_software_content = value;
+                factory_default_software_image_path = value;
                 On_property_changed(nameof(Factory_default_software_image_path));
             }
         }
@@ -185,11 +185,11 @@ namespace GUI.View_Models
         {
             get
             {
-                return factory_default_hardware_content;
+                return factory_default_hardware_image_path;
             }
             set
             {
-                factory_default_hardware_content = value;
+                factory_default_hardware_image_path = value;
                 On_property_changed(nameof(Factory_default_hardware_image_path));
             }
         }
@@ -201,11 +201,11 @@ namespace GUI.View_Models
         {
             get
             {
-                return factory_default_setting_content;
+                return factory_default_setting_image_path;
             }
             set
             {
-                factory_default_setting_content = value;
+                factory_default_setting_image_path = value;
                 On_property_changed(nameof(Factory_default_setting_image_path));
             }
         }

@@ -642,17 +642,17 @@ namespace GUI.View_Models
                 // last_selected_row_value is then updated, so a repeated event with the same value
                 // is not recorded twice.
                 if (Bit_test_param[test_param_to_change.Param_id].Input_value != last_selected_row_value &&
-                    (obj as DataGrid).SelectedItems[(obj as DataGrid).SelectedItems.Count - 1] is BitsParamModel &&
-                    ((obj as DataGrid).SelectedItems[(obj as DataGrid).SelectedItems.Count - 1] as BitsParamModel).Row_number == last_selected_row_index)
+                    grid.SelectedItems[grid.SelectedItems.Count - 1] is BitsParamModel &&
+                    (grid.SelectedItems[grid.SelectedItems.Count - 1] as BitsParamModel).Row_number == last_selected_row_index)
                 {
                     last_selected_row_value = Bit_test_param[test_param_to_change.Param_id].Input_value;
                     bool check = false;
 
-                    foreach (TestParamToChangeFromDefualt client in params_to_change_from_defualt)
+                    foreach (TestParamToChangeFromDefualt param in params_to_change_from_defualt)
                     {
-                        if ((obj as DataGrid).SelectedItems[(obj as DataGrid).SelectedItems.Count - 1] is BitsParamModel &&
-                            ((obj as DataGrid).SelectedItems[(obj as DataGrid).SelectedItems.Count - 1] as BitsParamModel).Row_number == client.Param_id &&
-                            client.Test_id == test_param_to_change.Test_id)
+                        if (grid.SelectedItems[grid.SelectedItems.Count - 1] is BitsParamModel &&
+                            (grid.SelectedItems[grid.SelectedItems.Count - 1] as BitsParamModel).Row_number == param.Param_id &&
+                            param.Test_id == test_param_to_change.Test_id)
                         {
                             check = true;
 
@@ -661,12 +661,12 @@ namespace GUI.View_Models
                             // test run as normal
                             if (Bit_test_param[test_param_to_change.Param_id].Input_value == default_bit_test_param[test_param_to_change.Param_id].Input_value)
                             {
-                                params_to_change_from_defualt.Remove(client);
+                                params_to_change_from_defualt.Remove(param);
 
                             }
                             else // update list
                             {
-                                client.Param_value = test_param_to_change.Param_value;
+                                param.Param_value = test_param_to_change.Param_value;
                             }
                             // The break must follow Remove: going on with the foreach after the
                             // list has changed would throw InvalidOperationException.

@@ -528,12 +528,12 @@ namespace GUI.View_Models
             if (user_message_event.Image_path == null)
                 Application.Current.Dispatcher.Invoke(async () =>
                 {
-                    var user_response = await Open_message_dialog(GuiVariables.DialogType.Ok, user_message_event.Header, user_message_event.Message);
+                    await Open_message_dialog(GuiVariables.DialogType.Ok, user_message_event.Header, user_message_event.Message);
                 });
             else
                 Application.Current.Dispatcher.Invoke(async () =>
                 {
-                    var user_response = await Open_message_dialog(GuiVariables.DialogType.Yes_no, user_message_event.Header, user_message_event.Message, image_path: user_message_event.Image_path);
+                    await Open_message_dialog(GuiVariables.DialogType.Yes_no, user_message_event.Header, user_message_event.Message, image_path: user_message_event.Image_path);
                 });
         }
 

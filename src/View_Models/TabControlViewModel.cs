@@ -190,7 +190,7 @@ namespace GUI.View_Models
                             case 2:
                                 // This runs each time service procedure sub-tab 2 is selected
                                 // while connected, not only the first time.
-                                ExtraFunctionViewModel.Instance.Eeprom_param_set();
+                                ExtraFunctionViewModel.Instance.Eeprom_param_read();
                                 break;
                         }
                         break;

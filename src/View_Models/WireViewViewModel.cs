@@ -598,29 +598,29 @@ namespace GUI.View_Models
                 // This copies Response_info and indexes it by the telemetry message id. The name
                 // dictionary then gives each field's position in that message's parameter list.
                 var robot_response_info = new ObservableCollection<GlobalVariables.ResponseInfoType>(telemetry_response_event.Response_info);
-                var telemetry_message = Server.Manager.Get_robot_api_message_id(robot_message: "telemetry");
-                var search_telemetry_index = telemetry_response_event.Telemetry_data_dictionary;
+                var telemetry_id = Server.Manager.Get_robot_api_message_id(robot_message: "telemetry");
+                var telemetry_dictionary = telemetry_response_event.Telemetry_data_dictionary;
                 // Fields are written one by one, so a name not in the dictionary, or a bad
                 // position, stops the update part-way. Properties already set show this message
                 // and the rest keep the previous one. Numeric readings are the raw parameter's
                 // ToString text with no scaling.
-                Wire_left_linear_amplitude = robot_response_info[telemetry_message].api_parameters[search_telemetry_index["wire_left_linear_amplitude"]].parameter.ToString();
-                Wire_right_linear_amplitude = robot_response_info[telemetry_message].api_parameters[search_telemetry_index["wire_right_linear_amplitude"]].parameter.ToString();
+                Wire_left_linear_amplitude = robot_response_info[telemetry_id].api_parameters[telemetry_dictionary["wire_left_linear_amplitude"]].parameter.ToString();
+                Wire_right_linear_amplitude = robot_response_info[telemetry_id].api_parameters[telemetry_dictionary["wire_right_linear_amplitude"]].parameter.ToString();
                 // Both sides come from the single Wire_state parameter and differ only in the
                 // second argument, 0 for left and 1 for right.
-                Wire_left_state = Server.GlobalFunctions.Convert_robot_wire_state_to_string(robot_response_info[telemetry_message].api_parameters[search_telemetry_index["Wire_state"]].parameter, 0);
-                Wire_right_state = Server.GlobalFunctions.Convert_robot_wire_state_to_string(robot_response_info[telemetry_message].api_parameters[search_telemetry_index["Wire_state"]].parameter, 1);
-                Wire_left_amlitude = robot_response_info[telemetry_message].api_parameters[search_telemetry_index["wire_left_amplitude"]].parameter.ToString();
-                Wire_left_count = robot_response_info[telemetry_message].api_parameters[search_telemetry_index["wire_left_in_out_count"]].parameter.ToString();
-                Wire_right_amplitude = robot_response_info[telemetry_message].api_parameters[search_telemetry_index["wire_right_amplitude"]].parameter.ToString();
-                Wire_right_count = robot_response_info[telemetry_message].api_parameters[search_telemetry_index["wire_right_in_out_count"]].parameter.ToString();
-                Wire_left_frequency_magnitude = robot_response_info[telemetry_message].api_parameters[search_telemetry_index["wire_left_frequency_magnitude"]].parameter.ToString();
-                Wire_right_frequency_magnitude = robot_response_info[telemetry_message].api_parameters[search_telemetry_index["wire_right_frequency_magnitude"]].parameter.ToString();
-                Wire_left_double_frequency_magnitude = robot_response_info[telemetry_message].api_parameters[search_telemetry_index["wire_left_double_frequency_magnitude"]].parameter.ToString();
-                Wire_right_double_frequency_magnitude =robot_response_info[telemetry_message].api_parameters[search_telemetry_index["wire_right_double_frequency_magnitude"]].parameter.ToString();
-                Wire_left_phase_shift =      robot_response_info[telemetry_message].api_parameters[search_telemetry_index["wire_left_phase_shift"]].parameter.ToString();
-                Wire_right_phase_shift = robot_response_info[telemetry_message].api_parameters[search_telemetry_index["wire_right_phase_shift"]].parameter.ToString();
-                if (robot_response_info[telemetry_message].api_parameters[search_telemetry_index["Wire_state"]].parameter == 3)
+                Wire_left_state = Server.GlobalFunctions.Convert_robot_wire_state_to_string(robot_response_info[telemetry_id].api_parameters[telemetry_dictionary["Wire_state"]].parameter, 0);
+                Wire_right_state = Server.GlobalFunctions.Convert_robot_wire_state_to_string(robot_response_info[telemetry_id].api_parameters[telemetry_dictionary["Wire_state"]].parameter, 1);
+                Wire_left_amlitude = robot_response_info[telemetry_id].api_parameters[telemetry_dictionary["wire_left_amplitude"]].parameter.ToString();
+                Wire_left_count = robot_response_info[telemetry_id].api_parameters[telemetry_dictionary["wire_left_in_out_count"]].parameter.ToString();
+                Wire_right_amplitude = robot_response_info[telemetry_id].api_parameters[telemetry_dictionary["wire_right_amplitude"]].parameter.ToString();
+                Wire_right_count = robot_response_info[telemetry_id].api_parameters[telemetry_dictionary["wire_right_in_out_count"]].parameter.ToString();
+                Wire_left_frequency_magnitude = robot_response_info[telemetry_id].api_parameters[telemetry_dictionary["wire_left_frequency_magnitude"]].parameter.ToString();
+                Wire_right_frequency_magnitude = robot_response_info[telemetry_id].api_parameters[telemetry_dictionary["wire_right_frequency_magnitude"]].parameter.ToString();
+                Wire_left_double_frequency_magnitude = robot_response_info[telemetry_id].api_parameters[telemetry_dictionary["wire_left_double_frequency_magnitude"]].parameter.ToString();
+                Wire_right_double_frequency_magnitude =robot_response_info[telemetry_id].api_parameters[telemetry_dictionary["wire_right_double_frequency_magnitude"]].parameter.ToString();
+                Wire_left_phase_shift =      robot_response_info[telemetry_id].api_parameters[telemetry_dictionary["wire_left_phase_shift"]].parameter.ToString();
+                Wire_right_phase_shift = robot_response_info[telemetry_id].api_parameters[telemetry_dictionary["wire_right_phase_shift"]].parameter.ToString();
+                if (robot_response_info[telemetry_id].api_parameters[telemetry_dictionary["Wire_state"]].parameter == 3)
                     State = GuiVariables.ComponentState.enable;
                 else
                 {
@@ -637,19 +637,19 @@ namespace GUI.View_Models
                     {
                         // Fields not read for the current model keep their last values. Their rows
                         // are collapsed by the robot change handler.
-                        Wire_left_relative_amplitude = robot_response_info[telemetry_message].api_parameters[search_telemetry_index["wire_left_relative_amplitude"]].parameter.ToString();
-                        Wire_right_relative_amplitude = robot_response_info[telemetry_message].api_parameters[search_telemetry_index["wire_right_relative_amplitude"]].parameter.ToString();
-                        Wire_left_gain = robot_response_info[telemetry_message].api_parameters[search_telemetry_index["wire_gain_left"]].parameter.ToString();
-                        Wire_right_gain = robot_response_info[telemetry_message].api_parameters[search_telemetry_index["wire_gain_right"]].parameter.ToString();
+                        Wire_left_relative_amplitude = robot_response_info[telemetry_id].api_parameters[telemetry_dictionary["wire_left_relative_amplitude"]].parameter.ToString();
+                        Wire_right_relative_amplitude = robot_response_info[telemetry_id].api_parameters[telemetry_dictionary["wire_right_relative_amplitude"]].parameter.ToString();
+                        Wire_left_gain = robot_response_info[telemetry_id].api_parameters[telemetry_dictionary["wire_gain_left"]].parameter.ToString();
+                        Wire_right_gain = robot_response_info[telemetry_id].api_parameters[telemetry_dictionary["wire_gain_right"]].parameter.ToString();
                         break;
                     }
                     case GlobalVariables.RobotType.RX:
                     {
                         // RX reports AGC voltage in place of relative amplitude.
-                        Wire_left_agc_voltage = robot_response_info[telemetry_message].api_parameters[search_telemetry_index["wire_left_agc_voltage"]].parameter.ToString();
-                        Wire_right_agc_voltage = robot_response_info[telemetry_message].api_parameters[search_telemetry_index["wire_right_agc_voltage"]].parameter.ToString();
-                        Wire_left_gain = robot_response_info[telemetry_message].api_parameters[search_telemetry_index["wire_left_gain"]].parameter.ToString();
-                        Wire_right_gain = robot_response_info[telemetry_message].api_parameters[search_telemetry_index["wire_right_gain"]].parameter.ToString();
+                        Wire_left_agc_voltage = robot_response_info[telemetry_id].api_parameters[telemetry_dictionary["wire_left_agc_voltage"]].parameter.ToString();
+                        Wire_right_agc_voltage = robot_response_info[telemetry_id].api_parameters[telemetry_dictionary["wire_right_agc_voltage"]].parameter.ToString();
+                        Wire_left_gain = robot_response_info[telemetry_id].api_parameters[telemetry_dictionary["wire_left_gain"]].parameter.ToString();
+                        Wire_right_gain = robot_response_info[telemetry_id].api_parameters[telemetry_dictionary["wire_right_gain"]].parameter.ToString();
                         break;
                     }
                 }
