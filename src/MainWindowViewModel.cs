@@ -223,7 +223,7 @@ namespace GUI
 
             Write_data_to_developer_debug = false;
             Selected_system_view = GuiVariables.SystemViewParts.None;
-            Main_grids_system_view_margin = 0;
+            Main_grids_system_view_margin = GuiVariables.MAIN_GRID_SYSTEM_VIEW_MARGIN_DEFAULT;
             Background_image_path = "/Pictures/Toolkit background_3.jpg";
             Ports_name = new ObservableCollection<string>();
 
@@ -237,7 +237,7 @@ namespace GUI
             Server.Manager.Robot_check_connection(true, -1);
             Server.Manager.Robot_enable_keep_alive(true, -1);
             // The no-connection icon stays until a ConnectedRobotChangeEvent reports a robot type.
-            Connected_Robot_image_path = "/Robot Connection icon/No Connection Icon.png";
+            Connected_Robot_image_path = GuiVariables.ROBOT_CONNECTED_ICON_DEFAULT_PATH + "No Connection Icon.png";
             Server.Manager.Add_new_device(Server.GlobalVariables.DeviceType.RobotSerial, Server.GlobalVariables.ConnectionType.Serial);
 
             System_view_flyout_is_open = false;
@@ -265,21 +265,21 @@ namespace GUI
         {
             // Thickness arguments are left, top, right, bottom, so text gets 5 on the right and 2
             // elsewhere.
-            Text_boxes_margin = new System.Windows.Thickness(2,2,5,2);
-            Text_block_margin = new System.Windows.Thickness(2,2,5,2);
-            Panels_margin = new System.Windows.Thickness(5,5,5,5);
+            Text_boxes_margin = new System.Windows.Thickness(GuiVariables.TEXT_BOXES_DEFAULT_MARGIN_LEFT, GuiVariables.TEXT_BOXES_DEFAULT_MARGIN_TOP, GuiVariables.TEXT_BOXES_DEFAULT_MARGIN_RIGHT, GuiVariables.TEXT_BOXES_DEFAULT_MARGIN_BOTTOM);
+            Text_block_margin = new System.Windows.Thickness(GuiVariables.TEXT_BLOCK_DEFAULT_MARGIN_LEFT, GuiVariables.TEXT_BLOCK_DEFAULT_MARGIN_TOP, GuiVariables.TEXT_BLOCK_DEFAULT_MARGIN_RIGHT, GuiVariables.TEXT_BLOCK_DEFAULT_MARGIN_BOTTOM);
+            Panels_margin = new System.Windows.Thickness(GuiVariables.PANELS_DEFAULT_MARGIN_LEFT, GuiVariables.PANELS_DEFAULT_MARGIN_TOP, GuiVariables.PANELS_DEFAULT_MARGIN_RIGHT, GuiVariables.PANELS_DEFAULT_MARGIN_BOTTOM);
 
             Text_boxes_font_family = GuiVariables.DEFAULT_TEXTBOX_FONT_FAMILY;
             Label_font_family = GuiVariables.DEFAULT_LABEL_FONT_FAMILY;
             Button_font_family = GuiVariables.DEFAULT_TEXTBOX_FONT_FAMILY;
             Text_block_font_family = GuiVariables.DEFAULT_TEXTBLOCK_FONT_FAMILY;
-            Text_boxes_font_size = 12;
-            Text_block_font_size = 12;
-            Label_font_size = 20;
+            Text_boxes_font_size = GuiVariables.TEXT_BOXES_DEFAULT_FONT_SIZE;
+            Text_block_font_size = GuiVariables.TEXT_BLOCK_DEFAULT_FONT_SIZE;
+            Label_font_size = GuiVariables.LABEL_DEFAULT_FONT_SIZE;
             Botton_font_size = 12;
 
-            Border_corner_radios = 10;
-            Border_thickness = 4;
+            Border_corner_radios = GuiVariables.BORDER_DEFAUT_CORNER_RADIUS;
+            Border_thickness = GuiVariables.BORDER_DEFAUT_THICKNESS;
             Border_brush = GuiVariables.BORDER_DEFAUT_BRUSH;
             // Last type starts at None, so the first event reporting a real robot counts as a
             // change.
@@ -329,17 +329,17 @@ namespace GUI
             {
                 case Server.GlobalVariables.RobotType.None:
                     this.Robot_connected = false;
-                    Connected_Robot_image_path = "/Robot Connection icon/No Connection Icon.png";
-                    Robot_connection_background = "#FFB40012";
+                    Connected_Robot_image_path = GuiVariables.ROBOT_CONNECTED_ICON_DEFAULT_PATH + "No Connection Icon.png";
+                    Robot_connection_background = GuiVariables.DEFAULT_DISCONNECTED_COLOR;
                     break;
                 case Server.GlobalVariables.RobotType.RX:
-                    Connected_Robot_image_path = "/Robot Connection icon/RX icon button.png";
+                    Connected_Robot_image_path = GuiVariables.ROBOT_CONNECTED_ICON_DEFAULT_PATH + "RX icon button.png";
                     break;
                 case Server.GlobalVariables.RobotType.RC:
-                    Connected_Robot_image_path = "/Robot Connection icon/RC icon button.png";
+                    Connected_Robot_image_path = GuiVariables.ROBOT_CONNECTED_ICON_DEFAULT_PATH + "RC icon button.png";
                     break;
                 case Server.GlobalVariables.RobotType.RS:
-                    Connected_Robot_image_path = "/Robot Connection icon/RS icon button.png";
+                    Connected_Robot_image_path = GuiVariables.ROBOT_CONNECTED_ICON_DEFAULT_PATH + "RS icon button.png";
                     break;
             }
 
@@ -355,13 +355,13 @@ namespace GUI
                 // not on every repeat event.
                 if (Robot_changed)
                 {
-                    Robot_connection_background = "#FF008F4A";
+                    Robot_connection_background = GuiVariables.DEFAULT_CONNECTED_COLOR;
                     Server.Manager.Check_for_notifications();
                 }
 
                 // Telemetry is switched on only when both the main and information tab indexes are
                 // 0.
-                if(View_Models.TabControlViewModel.Instance.Main_tab_control_index == 0 && View_Models.TabControlViewModel.Instance.Information_tab_control_index == 0)
+                if(View_Models.TabControlViewModel.Instance.Main_tab_control_index == GuiVariables.MAIN_TAB_CONTROL_INFORMATION_TAB_INDEX && View_Models.TabControlViewModel.Instance.Information_tab_control_index == GuiVariables.INFORMATION_TAB_CONTROL_SYSTEM_VIEW_TAB_INDEX)
                     Server.Manager.Robot_enable_telemetry(true, -1);
             }
             
@@ -399,14 +399,14 @@ namespace GUI
             {
                 Server_proccess_string = string.Empty;
 
-                Ftp_Connection_background = "#FF008F4A";
+                Ftp_Connection_background = GuiVariables.DEFAULT_CONNECTED_COLOR;
             }
             else
             {
                 Server_proccess_string = string.Empty;
 
                 Ftp_Connection_animation = false;
-                Ftp_Connection_background = "#FFB40012";
+                Ftp_Connection_background = GuiVariables.DEFAULT_DISCONNECTED_COLOR;
             }
         }
 
@@ -510,21 +510,21 @@ namespace GUI
             if( System_view_collapse_all_content == "System view Collapse All")
             {
                 System_view_collapse_all_content = "System view View All";
-                View_Models.AccelerometerViewViewModel.Instance.Tilt_border_height = "40";
-                View_Models.BatteryViewViewModel.Instance.Battery_border_height = "40";
-                View_Models.BumperViewViewModel.Instance.Bumper_border_height = "40";
-                View_Models.ButtonsViewViewModel.Instance.Buttons_border_height = "40";
-                View_Models.ChargingViewViewModel.Instance.Charging_border_height = "40";
-                View_Models.ConfigurationViewViewModel.Instance.Configuration_border_height = "40";
-                View_Models.DriveViewViewModel.Instance.Drive_border_height = "40";
-                View_Models.FrontWheelViewModel.Instance.Front_wheel_border_height = "40";
-                View_Models.HandleViewViewModel.Instance.Handle_border_height = "40";
-                View_Models.IrViewViewModel.Instance.Ir_border_height = "40";
-                View_Models.MowViewViewModel.Instance.Mow_border_height = "40";
-                View_Models.RainSensorViewModel.Instance.Rain_sensor_border_height = "40";
-                View_Models.SystemSwitchViewModel.Instance.System_switch_border_height = "40";
-                View_Models.TemperaturesViewViewModel.Instance.Temperatures_border_height = "40";
-                View_Models.WireViewViewModel.Instance.Wire_border_height = "40";
+                View_Models.AccelerometerViewViewModel.Instance.Tilt_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                View_Models.BatteryViewViewModel.Instance.Battery_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                View_Models.BumperViewViewModel.Instance.Bumper_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                View_Models.ButtonsViewViewModel.Instance.Buttons_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                View_Models.ChargingViewViewModel.Instance.Charging_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                View_Models.ConfigurationViewViewModel.Instance.Configuration_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                View_Models.DriveViewViewModel.Instance.Drive_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                View_Models.FrontWheelViewModel.Instance.Front_wheel_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                View_Models.HandleViewViewModel.Instance.Handle_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                View_Models.IrViewViewModel.Instance.Ir_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                View_Models.MowViewViewModel.Instance.Mow_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                View_Models.RainSensorViewModel.Instance.Rain_sensor_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                View_Models.SystemSwitchViewModel.Instance.System_switch_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                View_Models.TemperaturesViewViewModel.Instance.Temperatures_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                View_Models.WireViewViewModel.Instance.Wire_border_height = GuiVariables.MIN_BORDER_HEIGHT;
 
             }
             else
@@ -596,7 +596,7 @@ namespace GUI
             // until the next robot change event and restarts the search on that port.
             if (selected_com == Selected_port && Selected_port != null && Selected_port != string.Empty)
             {
-                Connected_Robot_image_path = "/Robot Connection icon/No Connection Icon.png";
+                Connected_Robot_image_path = GuiVariables.ROBOT_CONNECTED_ICON_DEFAULT_PATH + "No Connection Icon.png";
                 Server.Manager.Find_robot(true, Selected_port);
             }
         }
@@ -616,7 +616,7 @@ namespace GUI
             // The collapse condition equals "not (main index 0 and information index 0)". This
             // keeps telemetry running on the tab where Handle_selected_robot_change_event enables
             // it.
-            if (!is_exspend && (View_Models.TabControlViewModel.Instance.Main_tab_control_index != 0 || (View_Models.TabControlViewModel.Instance.Information_tab_control_index != 0 && View_Models.TabControlViewModel.Instance.Main_tab_control_index == 0)))
+            if (!is_exspend && (View_Models.TabControlViewModel.Instance.Main_tab_control_index != GuiVariables.MAIN_TAB_CONTROL_INFORMATION_TAB_INDEX || (View_Models.TabControlViewModel.Instance.Information_tab_control_index != GuiVariables.INFORMATION_TAB_CONTROL_SYSTEM_VIEW_TAB_INDEX && View_Models.TabControlViewModel.Instance.Main_tab_control_index == GuiVariables.MAIN_TAB_CONTROL_INFORMATION_TAB_INDEX)))
             {
                 Server.Manager.Robot_enable_telemetry(false , -1);
             }
@@ -724,7 +724,7 @@ namespace GUI
         /// </summary>
         public async void Check_for_db_connection()
         {
-            Ftp_Connection_background = "#FFB40012";
+            Ftp_Connection_background = GuiVariables.DEFAULT_DISCONNECTED_COLOR;
             await System.Threading.Tasks.Task.Delay(300);
             Server.Manager.Sql_server_get_tables();
         }

@@ -183,7 +183,7 @@ namespace GUI
         public double Text_boxes_min_height
         {
             // Derived from the slider offset: an offset of 30 gives (60 + 30) / 3 = 30.
-            get { return (60 + Slider_size_added_value) / 3d; }
+            get { return (TEXT_BOXES_DEFAULT_MIN_WIDTH + Slider_size_added_value) / TEXT_BOXES_WIDTH_TO_HEIGHT_RATIO; }
             set
             {
                 text_boxes_min_height = value;
@@ -196,7 +196,7 @@ namespace GUI
         {
             // The label font grows at 0.6 per slider step. With a base of 12 and an offset of 10
             // it becomes 12 + 6 = 18.
-            get { return (double)(label_font_size + Slider_size_added_value * 0.6); }
+            get { return label_font_size + Slider_size_added_value * LABEL_SLIDER_FONT_SIDE_RATIO; }
             set
             {
                 label_font_size = value;
@@ -209,7 +209,7 @@ namespace GUI
         {
             // The font grows at 0.2 per slider step. With a base of 12 and an offset of 10 it
             // becomes 12 + 2 = 14.
-            get { return (double)(text_boxes_font_size + Slider_size_added_value * 0.2); }
+            get { return text_boxes_font_size + Slider_size_added_value * TEXT_BOXES_SLIDER_FONT_SIDE_RATIO; }
             set
             {
                 text_boxes_font_size = value;
@@ -220,7 +220,7 @@ namespace GUI
         private static double text_block_font_size;
         public double Text_block_font_size
         {
-            get { return (double)(text_block_font_size + Slider_size_added_value * 0.2); }
+            get { return text_block_font_size + Slider_size_added_value * TEXT_BLOCK_SLIDER_FONT_SIDE_RATIO; }
             set
             {
                 text_block_font_size = value;
@@ -231,7 +231,7 @@ namespace GUI
         private static double botton_font_size;
         public double Botton_font_size
         {
-            get { return (double)(botton_font_size + Slider_size_added_value * 0.2); }
+            get { return botton_font_size + Slider_size_added_value * BUTTON_SLIDER_FONT_SIDE_RATIO; }
             set
             {
                 botton_font_size = value;
@@ -243,7 +243,7 @@ namespace GUI
         public int Text_boxes_min_width
         {
             // The width grows one to one with the slider. An offset of 30 gives 60 + 30 = 90.
-            get { return 60 + Slider_size_added_value; }
+            get { return TEXT_BOXES_DEFAULT_MIN_WIDTH + Slider_size_added_value; }
             set
             {
                 text_boxes_min_width = value;
@@ -839,13 +839,13 @@ namespace GUI
         {
             // Input layout: the Ok button is shown, Cancel is collapsed and the text box is made
             // visible.
-            await Open_message_dialog(DialogType.Input, title, message, string.Empty, string.Empty, image_path, DialogsUserButton.Ok, DialogsUserButton.Cancel, 15, 15, Visibility.Visible, Visibility.Collapsed);
+            await Open_message_dialog(DialogType.Input, title, message, string.Empty, string.Empty, image_path, DialogsUserButton.Ok, DialogsUserButton.Cancel, MESSAGE_DIALOG_DEFAULT_MAIN_TEXT_FONT_SIZE, MESSAGE_DIALOG_DEFAULT_SUB_TEXT_FONT_SIZE, Visibility.Visible, Visibility.Collapsed);
             // This is read after the dialog has unloaded, from the shared dialog view model.
             // Callers get only the text, not the button that was pressed.
             return CustomDialogViewModel.Instance.Input_text_box_content;
         }
 
-        public async Task<DialogsUserButton> Open_message_dialog(DialogType dialog_type = DialogType.Custom, string title = null, string message = null, string top_content = null, string bottom_content = null, string image_path = null, DialogsUserButton ok_button_content = DialogsUserButton.Ok, DialogsUserButton cancel_button_content = DialogsUserButton.Cancel, int main_text_Font_Size = 15, int sub_text_Font_Size = 15, Visibility ok_button_visibility = Visibility.Visible, Visibility cancel_button_visibility = Visibility.Visible, Action action = null)
+        public async Task<DialogsUserButton> Open_message_dialog(DialogType dialog_type = DialogType.Custom, string title = null, string message = null, string top_content = null, string bottom_content = null, string image_path = null, DialogsUserButton ok_button_content = DialogsUserButton.Ok, DialogsUserButton cancel_button_content = DialogsUserButton.Cancel, int main_text_Font_Size = MESSAGE_DIALOG_DEFAULT_MAIN_TEXT_FONT_SIZE, int sub_text_Font_Size = MESSAGE_DIALOG_DEFAULT_SUB_TEXT_FONT_SIZE, Visibility ok_button_visibility = Visibility.Visible, Visibility cancel_button_visibility = Visibility.Visible, Action action = null)
         {
             bool is_progress_bar_active = false;
             System.Windows.Visibility input_Visiblity = Visibility.Collapsed;
@@ -952,7 +952,7 @@ namespace GUI
             { }
         }
 
-        public void Update_message_dialog(string title = null, string message = null, string top_content = null, string bottom_content = null, string image_path = null, DialogsUserButton ok_button_content = DialogsUserButton.Ok, DialogsUserButton cancel_button_content = DialogsUserButton.Cancel, int? main_text_Font_Size = 15, int sub_text_Font_Size = 15, Visibility ok_button_visibility = Visibility.Visible, Visibility cancel_button_visibility = Visibility.Visible, Visibility input_visibility = Visibility.Collapsed, bool is_progress_bar_active = false)
+        public void Update_message_dialog(string title = null, string message = null, string top_content = null, string bottom_content = null, string image_path = null, DialogsUserButton ok_button_content = DialogsUserButton.Ok, DialogsUserButton cancel_button_content = DialogsUserButton.Cancel, int? main_text_Font_Size = MESSAGE_DIALOG_DEFAULT_MAIN_TEXT_FONT_SIZE, int sub_text_Font_Size = MESSAGE_DIALOG_DEFAULT_SUB_TEXT_FONT_SIZE, Visibility ok_button_visibility = Visibility.Visible, Visibility cancel_button_visibility = Visibility.Visible, Visibility input_visibility = Visibility.Collapsed, bool is_progress_bar_active = false)
         {
             CustomDialogViewModel custom_dialog_viewModel = CustomDialogViewModel.Instance;
             custom_dialog_viewModel.Title = title;

@@ -256,15 +256,15 @@ namespace GUI.View_Models
             Border_double_click_command = new RelayCommand<object>(Border_resize);
 
             // initial default border height / width 
-            Background_image_path = "/SystemView Background/RS Tilt.png";
-            // The image starts on the RS900 picture, the same one the robot change handler picks
+            Background_image_path = GuiVariables.SYSTEM_VIEW_DEFAULT_PATH + "RS Tilt.png";
+            // The image starts on the RS picture, the same one the robot change handler picks
             // for that type. It sits faint (opacity 0.06) at natural size in the bottom left
             // corner. These settings are static, so every instance shares them.
             Grid_default_background_image_alignment_x = AlignmentX.Left;
             Grid_default_background_image_alignment_y = AlignmentY.Bottom;
             Grid_default_background_image_stretch = Stretch.None;
             Grid_default_background_image_tile_mode = TileMode.Tile;
-            Grid_default_background_image_opacity = 0.06;
+            Grid_default_background_image_opacity = GuiVariables.GRID_DEFAULT_BACKGROUND_IMAGE_OPACITY;
 
             // "Auto" starts the panel expanded; Border_resize toggles from there.
             Tilt_border_height = "Auto";
@@ -355,19 +355,19 @@ namespace GUI.View_Models
                 // rs
                 case Server.GlobalVariables.RobotType.RS:
                     {
-                        Background_image_path = "/SystemView Background/RS Tilt.png";
+                        Background_image_path = GuiVariables.SYSTEM_VIEW_DEFAULT_PATH + "RS Tilt.png";
                     }; break;
 
                 // rc
                 case Server.GlobalVariables.RobotType.RC:
                     {
-                        Background_image_path = "/SystemView Background/RC Tilt.png";
+                        Background_image_path = GuiVariables.SYSTEM_VIEW_DEFAULT_PATH + "RC Tilt.png";
                     }; break;
 
                 // rx
                 case Server.GlobalVariables.RobotType.RX:
                     {
-                        Background_image_path = "/SystemView Background/RX Tilt.png";
+                        Background_image_path = GuiVariables.SYSTEM_VIEW_DEFAULT_PATH + "RX Tilt.png";
                     }; break;
                 default:
                     break;
@@ -387,7 +387,7 @@ namespace GUI.View_Models
         /// </summary>
         private void Border_resize(Object name)
         {
-            if (tilt_border_height == "Auto") Tilt_border_height = "40";
+            if (tilt_border_height == "Auto") Tilt_border_height = GuiVariables.MIN_BORDER_HEIGHT;
             else Tilt_border_height = "Auto";
         }
     }

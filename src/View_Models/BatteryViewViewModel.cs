@@ -470,8 +470,8 @@ namespace GUI.View_Models
 
             Border_double_click_command = new RelayCommand<object>(Border_resize);
 
-            // Starts on the RS900 image, the same one the robot change handler sets for that type.
-            Background_image_path = "/SystemView Background/RS Battery.png";
+            // Starts on the RS image, the same one the robot change handler sets for that type.
+            Background_image_path = GuiVariables.SYSTEM_VIEW_DEFAULT_PATH + "RS Battery.png";
             // Disabled until the first telemetry event sets enable or error.
             State = GuiVariables.ComponentState.disable;
 
@@ -480,7 +480,7 @@ namespace GUI.View_Models
             Grid_default_background_image_stretch = Stretch.None;
             Grid_default_background_image_tile_mode = TileMode.Tile;
             // The image sits faint (opacity 0.06) at natural size in the bottom left corner.
-            Grid_default_background_image_opacity = 0.06;
+            Grid_default_background_image_opacity = GuiVariables.GRID_DEFAULT_BACKGROUND_IMAGE_OPACITY;
 
 
             // The checkbox field starts false, so cell readings use the plain cell voltage keys
@@ -523,7 +523,7 @@ namespace GUI.View_Models
                 // rx
                 case Server.GlobalVariables.RobotType.RX:
                     {
-                        Background_image_path = "/SystemView Background/RX Battery.png";
+                        Background_image_path = GuiVariables.SYSTEM_VIEW_DEFAULT_PATH + "RX Battery.png";
                         Battery_current_visibility = Visibility.Collapsed;
                         Max_battery_capacity_visibility = Visibility.Collapsed;
                         Actual_battery_capacity_visibility = Visibility.Collapsed;
@@ -536,7 +536,7 @@ namespace GUI.View_Models
                     // rs
                 case Server.GlobalVariables.RobotType.RS:
                     {
-                        Background_image_path = "/SystemView Background/RS Battery.png";
+                        Background_image_path = GuiVariables.SYSTEM_VIEW_DEFAULT_PATH + "RS Battery.png";
                         Battery_current_visibility = Visibility.Visible;
                         Max_battery_capacity_visibility = Visibility.Visible;
                         Actual_battery_capacity_visibility = Visibility.Visible;
@@ -549,7 +549,7 @@ namespace GUI.View_Models
                 // rc
                 case Server.GlobalVariables.RobotType.RC:
                     {
-                        Background_image_path = "/SystemView Background/RC Battery.png";
+                        Background_image_path = GuiVariables.SYSTEM_VIEW_DEFAULT_PATH + "RC Battery.png";
                         Battery_current_visibility = Visibility.Visible;
                         Max_battery_capacity_visibility = Visibility.Visible;
                         Actual_battery_capacity_visibility = Visibility.Visible;
@@ -682,7 +682,7 @@ namespace GUI.View_Models
             // Double-click toggles between "Auto" and "40" by comparing the field. A null field is
             // not "Auto", so it becomes "Auto". Example: starting from "Auto", the first
             // double-click gives "40" and the next gives "Auto". The parameter is not used.
-            if (battery_border_height == "Auto") Battery_border_height = "40";
+            if (battery_border_height == "Auto") Battery_border_height = GuiVariables.MIN_BORDER_HEIGHT;
             else Battery_border_height = "Auto";
         }
     }

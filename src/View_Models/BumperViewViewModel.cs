@@ -217,12 +217,12 @@ namespace GUI.View_Models
             // enable or error.
             State = ComponentState.disable;
             Border_double_click_command = new RelayCommand<object>(Border_resize);
-            Background_image_path = @"/SystemView Background/RS Bumper.png";
+            Background_image_path = GuiVariables.SYSTEM_VIEW_DEFAULT_PATH + "RS Bumper.png";
             Grid_default_background_image_alignment_x = AlignmentX.Left;
             Grid_default_background_image_alignment_y = AlignmentY.Bottom;
             Grid_default_background_image_stretch = Stretch.None;
             Grid_default_background_image_tile_mode = TileMode.Tile;
-            Grid_default_background_image_opacity = 0.06;
+            Grid_default_background_image_opacity = GuiVariables.GRID_DEFAULT_BACKGROUND_IMAGE_OPACITY;
             // Border_resize compares the raw field to "Auto". Without this assignment the field
             // would be null and the first double-click would set "Auto" instead of collapsing to
             // "40".

@@ -683,7 +683,7 @@ namespace GUI.View_Models
             Grid_default_background_image_tile_mode = TileMode.Tile;
             // The grid image is drawn unscaled, anchored at the bottom left, tiled, and at 6%
             // opacity.
-            Grid_default_background_image_opacity = 0.06;
+            Grid_default_background_image_opacity = GuiVariables.GRID_DEFAULT_BACKGROUND_IMAGE_OPACITY;
 
             // User_pressed is static, so constructing another instance clears the flag for any
             // press still waiting out its delay.
@@ -993,7 +993,7 @@ namespace GUI.View_Models
             // Reads the field rather than the property, and toggles between "Auto" and "40". Any
             // other stored value goes to "Auto" on the next call.
             if (buttons_border_height == "Auto")
-                Buttons_border_height = "40";
+                Buttons_border_height = GuiVariables.MIN_BORDER_HEIGHT;
             else Buttons_border_height = "Auto";
         }
 

@@ -298,12 +298,12 @@ namespace GUI.View_Models
 			Border_double_click_command = new RelayCommand<object>(Border_resize);
 			// Same picture as the RS case, so the panel has a background before any robot-change
 			// event arrives.
-			Background_image_path = "/SystemView Background/RS Charging.png";
+			Background_image_path = GuiVariables.SYSTEM_VIEW_DEFAULT_PATH + "RS Charging.png";
 			Grid_default_background_image_alignment_x = System.Windows.Media.AlignmentX.Left;
 			Grid_default_background_image_alignment_y = System.Windows.Media.AlignmentY.Bottom;
 			Grid_default_background_image_stretch = System.Windows.Media.Stretch.None;
 			Grid_default_background_image_tile_mode = System.Windows.Media.TileMode.Tile;
-			Grid_default_background_image_opacity = 0.06;
+			Grid_default_background_image_opacity = GuiVariables.GRID_DEFAULT_BACKGROUND_IMAGE_OPACITY;
 			this.Charging_border_height = "Auto";
 			}
 
@@ -322,21 +322,21 @@ namespace GUI.View_Models
             switch(selected_robot_change_event.Robot_type)
                 {
                 case GlobalVariables.RobotType.RS:
-					Background_image_path = "/SystemView Background/RS Charging.png";
+					Background_image_path = GuiVariables.SYSTEM_VIEW_DEFAULT_PATH + "RS Charging.png";
 					Charging_source_visibility = Visibility.Visible;
 					Charging_volt_balance_visibility = Visibility.Visible;
 
 					break;
 
 				case GlobalVariables.RobotType.RC:
-					Background_image_path = "/SystemView Background/RC Charging.png";
+					Background_image_path = GuiVariables.SYSTEM_VIEW_DEFAULT_PATH + "RC Charging.png";
 					Charging_source_visibility = Visibility.Visible;
 					Charging_volt_balance_visibility = Visibility.Visible;
 					break;
 
 				case GlobalVariables.RobotType.RX:
-					Background_image_path = "/SystemView Background/RX Charging.png";
-					// Source and balance are never read for rx100 below, so their fields are
+					Background_image_path = GuiVariables.SYSTEM_VIEW_DEFAULT_PATH + "RX Charging.png";
+					// Source and balance are never read for RX below, so their fields are
 					// hidden for that model.
 					Charging_source_visibility = Visibility.Collapsed;
 					Charging_volt_balance_visibility = Visibility.Collapsed;
@@ -411,7 +411,7 @@ namespace GUI.View_Models
 			// Compares the field: "Auto" becomes "40", and "40" or any other value goes back to
 			// "Auto".
 			if (charging_border_height == "Auto")
-				Charging_border_height = "40";
+				Charging_border_height = GuiVariables.MIN_BORDER_HEIGHT;
 			else
 				Charging_border_height = "Auto";
 			}

@@ -307,7 +307,7 @@ namespace GUI.View_Models
 			{
 			Publisher.Instance.Raise_custom_event += Process_event_core; //subscribe to raed CustomEvent
 			Border_double_click_command = new RelayCommand<object>(Border_resize);
-			Background_image_path = "/SystemView Background/RS Configuration.png";
+			Background_image_path = GuiVariables.SYSTEM_VIEW_DEFAULT_PATH + "RS Configuration.png";
 			// The view stays disabled until the first telemetry response yields model and version
 			// data.
 			this.State = GuiVariables.ComponentState.disable; //disble user interface on default
@@ -315,7 +315,7 @@ namespace GUI.View_Models
 			Grid_default_background_image_alignment_y = System.Windows.Media.AlignmentY.Bottom;
 			Grid_default_background_image_stretch = System.Windows.Media.Stretch.None;
 			Grid_default_background_image_tile_mode = System.Windows.Media.TileMode.Tile;
-			Grid_default_background_image_opacity = 0.06;
+			Grid_default_background_image_opacity = GuiVariables.GRID_DEFAULT_BACKGROUND_IMAGE_OPACITY;
 			this.Configuration_border_height = "Auto";
             // Hidden until an RX connects, because only that model's clock is read from
             // telemetry.
@@ -342,17 +342,17 @@ namespace GUI.View_Models
                 {
                 case GlobalVariables.RobotType.RS:
 					Robot_date_time_visibility = Visibility.Collapsed;
-					Background_image_path = "/SystemView Background/RS Configuration.png";
+					Background_image_path = GuiVariables.SYSTEM_VIEW_DEFAULT_PATH + "RS Configuration.png";
 					break;
 
 				case GlobalVariables.RobotType.RC:
 					Robot_date_time_visibility = Visibility.Collapsed;
-					Background_image_path = "/SystemView Background/RC Configuration.png";
+					Background_image_path = GuiVariables.SYSTEM_VIEW_DEFAULT_PATH + "RC Configuration.png";
 					break;
 
 				case GlobalVariables.RobotType.RX:
 					Robot_date_time_visibility = Visibility.Visible;
-					Background_image_path = "/SystemView Background/RX Configuration.png";
+					Background_image_path = GuiVariables.SYSTEM_VIEW_DEFAULT_PATH + "RX Configuration.png";
 					break;
                 }
             }
@@ -453,7 +453,7 @@ namespace GUI.View_Models
 			{
 			// Compares the field: "Auto" becomes "40", anything else goes back to "Auto".
 			if (configuration_border_height == "Auto")
-				Configuration_border_height = "40";
+				Configuration_border_height = GuiVariables.MIN_BORDER_HEIGHT;
 			else
 				Configuration_border_height = "Auto";
 			}

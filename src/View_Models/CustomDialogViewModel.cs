@@ -260,8 +260,8 @@ namespace GUI.View_Models
 			// Pressed_button is set only here and in the two button handlers, so after a dialog it
 			// holds the last press whose caption matched an enum name.
 			Pressed_button = GlobalVariables.DialogsUserButton.unknown;
-			Main_text_Font_Size = 15;
-			Sub_text_Font_Size = 15;
+			Main_text_Font_Size = GuiVariables.MESSAGE_DIALOG_DEFAULT_MAIN_TEXT_FONT_SIZE;
+			Sub_text_Font_Size = GuiVariables.MESSAGE_DIALOG_DEFAULT_SUB_TEXT_FONT_SIZE;
 
 			Ok_button_visibility = Visibility.Visible;
 			Cancel_button_visibility = Visibility.Visible;

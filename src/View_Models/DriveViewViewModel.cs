@@ -432,13 +432,13 @@ namespace GUI.View_Models
 
             // These defaults match the RS model. Handle_selected_robot_change_event sets the same
             // alignment and path again for RS.
-            this.Background_image_path = @"/SystemView Background/RS Drive.png";
+            this.Background_image_path = GuiVariables.SYSTEM_VIEW_DEFAULT_PATH + @"RS Drive.png";
             this.Grid_default_background_image_alignment_x = AlignmentX.Right;
             this.Grid_default_background_image_alignment_y = AlignmentY.Bottom;
             this.Grid_default_background_image_stretch = Stretch.None;
             this.Grid_default_background_image_tile_mode = TileMode.Tile;
             // An opacity of 0.06 keeps the tiled picture faint behind the values.
-            this.Grid_default_background_image_opacity = 0.06;
+            this.Grid_default_background_image_opacity = GuiVariables.GRID_DEFAULT_BACKGROUND_IMAGE_OPACITY;
 
             // This must be exactly "Auto" because Border_resize compares the backing field against
             // that text.
@@ -469,19 +469,19 @@ namespace GUI.View_Models
                 case RobotType.RS:
                     {
                         this.Grid_default_background_image_alignment_x = AlignmentX.Right;
-                        this.Background_image_path = @"/SystemView Background/RS Drive.png";
+                        this.Background_image_path = GuiVariables.SYSTEM_VIEW_DEFAULT_PATH + @"RS Drive.png";
                         break;
                     }
                 case RobotType.RC:
                     {
                         this.Grid_default_background_image_alignment_x = AlignmentX.Right;
-                        this.Background_image_path = @"/SystemView Background/RC Drive.png";
+                        this.Background_image_path = GuiVariables.SYSTEM_VIEW_DEFAULT_PATH + @"RC Drive.png";
                         break;
                     }
                 case RobotType.RX:
                     {
                         this.Grid_default_background_image_alignment_x = AlignmentX.Right;
-                        this.Background_image_path = @"/SystemView Background/RX Drive.png";
+                        this.Background_image_path = GuiVariables.SYSTEM_VIEW_DEFAULT_PATH + @"RX Drive.png";
                         break;
                     }
             }
@@ -560,7 +560,7 @@ namespace GUI.View_Models
             // This compares the backing field, not the property. A null field therefore counts as
             // not "Auto" and expands the panel.
             if (this.drive_border_height == @"Auto")
-                this.Drive_border_height = @"40";
+                this.Drive_border_height = GuiVariables.MIN_BORDER_HEIGHT;
             else
                 this.Drive_border_height = @"Auto";
         }

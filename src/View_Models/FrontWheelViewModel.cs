@@ -282,12 +282,12 @@ namespace GUI.View_Models
             State = GuiVariables.ComponentState.disable;
             Border_double_click_command = new RelayCommand<object>(Border_resize);
             // The RS picture is the default until a robot change event selects rs or rc.
-            Background_image_path = @"/SystemView Background/RS Front Wheel.png";
+            Background_image_path = GuiVariables.SYSTEM_VIEW_DEFAULT_PATH + "RS Front Wheel.png";
             Grid_default_background_image_alignment_x = AlignmentX.Left;
             Grid_default_background_image_alignment_y = AlignmentY.Bottom;
             Grid_default_background_image_stretch = Stretch.None;
             Grid_default_background_image_tile_mode = TileMode.Tile;
-            Grid_default_background_image_opacity = 0.06;
+            Grid_default_background_image_opacity = GuiVariables.GRID_DEFAULT_BACKGROUND_IMAGE_OPACITY;
             // This must match the "Auto" literal that Border_resize tests against.
             Front_wheel_border_height = "Auto";
         }
@@ -354,10 +354,10 @@ namespace GUI.View_Models
             switch (selected_robot_change_event.Robot_type)
             {
                 case RobotType.RS:
-                    Background_image_path = @"/SystemView Background/RS Front Wheel.png";
+                    Background_image_path = GuiVariables.SYSTEM_VIEW_DEFAULT_PATH + "RS Front Wheel.png";
                     break;
                 case RobotType.RC:
-                    Background_image_path = @"/SystemView Background/RC Front Wheel.png";
+                    Background_image_path = GuiVariables.SYSTEM_VIEW_DEFAULT_PATH + "RC Front Wheel.png";
                     break;
             }
         }
@@ -373,7 +373,7 @@ namespace GUI.View_Models
         {
             // Toggles between "Auto" and "40", and any other value goes back to "Auto". This tests
             // the field, not the property, so a null field does not count as "Auto".
-            if (front_wheel_border_height == "Auto") Front_wheel_border_height = "40";
+            if (front_wheel_border_height == "Auto") Front_wheel_border_height = GuiVariables.MIN_BORDER_HEIGHT;
             else Front_wheel_border_height = "Auto";
         }
 

@@ -231,12 +231,12 @@ namespace GUI.View_Models
             State = GuiVariables.ComponentState.disable;
             Border_double_click_command = new RelayCommand<object>(Border_resize);
             // This picture is fixed, because this class handles no robot change event.
-            Background_image_path = @"/SystemView Background/RS Stop Handle Icon.png";
+            Background_image_path = GuiVariables.SYSTEM_VIEW_DEFAULT_PATH + "RS Stop Handle Icon.png";
             Grid_default_background_image_alignment_x = AlignmentX.Left;
             Grid_default_background_image_alignment_y = AlignmentY.Bottom;
             Grid_default_background_image_stretch = Stretch.None;
             Grid_default_background_image_tile_mode = TileMode.Tile;
-            Grid_default_background_image_opacity = 0.06;
+            Grid_default_background_image_opacity = GuiVariables.GRID_DEFAULT_BACKGROUND_IMAGE_OPACITY;
             Handle_border_height = "Auto";
         }
 

@@ -123,7 +123,7 @@ namespace GUI.View_Models
             // Every constructed instance subscribes, so each one handles every published event.
             Server.Publisher.Instance.Raise_custom_event += Process_event_core;
             Border_double_click_command = new RelayCommand<object>(Border_resize);
-                Background_image_path = "/SystemView Background/RS IR.png";
+                Background_image_path = GuiVariables.SYSTEM_VIEW_DEFAULT_PATH + "RS IR.png";
 
             
 
@@ -131,7 +131,7 @@ namespace GUI.View_Models
             Grid_default_background_image_alignment_y = System.Windows.Media.AlignmentY.Bottom;
             Grid_default_background_image_stretch = Stretch.None;
             Grid_default_background_image_tile_mode = System.Windows.Media.TileMode.Tile;
-            Grid_default_background_image_opacity = 0.06;
+            Grid_default_background_image_opacity = GuiVariables.GRID_DEFAULT_BACKGROUND_IMAGE_OPACITY;
             // State stays disable until the first telemetry response is handled.
             State = GuiVariables.ComponentState.disable;
 

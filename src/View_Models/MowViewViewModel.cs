@@ -493,13 +493,13 @@ namespace GUI.View_Models
             // These defaults match the RS layout. The visibility properties are not set here and
             // start at Visibility.Visible, the enum's default, so every field shows until a robot
             // change event arrives.
-            Background_image_path = "/SystemView Background/RS Mow.png";
+            Background_image_path = SYSTEM_VIEW_DEFAULT_PATH + "RS Mow.png";
             Grid_default_background_image_alignment_x = AlignmentX.Left;
             Grid_default_background_image_alignment_y = AlignmentY.Bottom;
             Grid_default_background_image_stretch = Stretch.None;
             Grid_default_background_image_tile_mode = TileMode.Tile;
             // Opacity runs from 0 to 1; 0.06 draws the picture at 6 percent.
-            Grid_default_background_image_opacity = 0.06;
+            Grid_default_background_image_opacity = GRID_DEFAULT_BACKGROUND_IMAGE_OPACITY;
             Mow_border_height = "Auto";
             Text_horizontal_aligment = HorizontalAlignment.Center;
         }
@@ -530,7 +530,7 @@ namespace GUI.View_Models
             {
                 case RobotType.RS:
                     Grid_default_background_image_alignment_x = AlignmentX.Left;
-                    Background_image_path = "/SystemView Background/RS Mow.png";
+                    Background_image_path = SYSTEM_VIEW_DEFAULT_PATH + "RS Mow.png";
                     Text_horizontal_aligment = HorizontalAlignment.Center;
                     Mow_direction_visibility = Visibility.Visible;
                     Mow_speed_visibility = Visibility.Visible;
@@ -544,7 +544,7 @@ namespace GUI.View_Models
                     break;
                 case RobotType.RC:
                     Grid_default_background_image_alignment_x = AlignmentX.Center;
-                    Background_image_path = "/SystemView Background/RC Mow.png";
+                    Background_image_path = SYSTEM_VIEW_DEFAULT_PATH + "RC Mow.png";
                     Text_horizontal_aligment = HorizontalAlignment.Left;
                     Mow_direction_visibility = Visibility.Visible;
                     Mow_speed_visibility = Visibility.Visible;
@@ -558,7 +558,7 @@ namespace GUI.View_Models
                     break;
                 case RobotType.RX:
                     Grid_default_background_image_alignment_x = AlignmentX.Center;
-                    Background_image_path = "/SystemView Background/RX Mow.png";
+                    Background_image_path = SYSTEM_VIEW_DEFAULT_PATH + "RX Mow.png";
                     Text_horizontal_aligment = HorizontalAlignment.Left;
                     Mow_direction_visibility = Visibility.Collapsed;
                     Mow_speed_visibility = Visibility.Collapsed;
@@ -653,7 +653,7 @@ namespace GUI.View_Models
             // Double click toggles between the folded height "40" and "Auto": "Auto" becomes "40",
             // and "40" becomes "Auto". The test reads the field, not the property, so any other
             // field value, null included, switches to "Auto".
-            if (mow_border_height == "Auto") Mow_border_height = "40";
+            if (mow_border_height == "Auto") Mow_border_height = MIN_BORDER_HEIGHT;
             else Mow_border_height = "Auto";
         }
     }
@@ -828,12 +828,12 @@ namespace GUI.View_Models
             Publisher.Instance.Raise_custom_event += Process_event_core;
             Border_double_click_command = new RelayCommand<object>(Border_resize);
             State = ComponentState.disable;
-            Background_image_path = "/SystemView Background/RS Rain.png";
+            Background_image_path = SYSTEM_VIEW_DEFAULT_PATH + "RS Rain.png";
             Grid_default_background_image_alignment_x = AlignmentX.Center;
             Grid_default_background_image_alignment_y = AlignmentY.Bottom;
             Grid_default_background_image_stretch = Stretch.None;
             Grid_default_background_image_tile_mode = TileMode.Tile;
-            Grid_default_background_image_opacity = 0.06;
+            Grid_default_background_image_opacity = GRID_DEFAULT_BACKGROUND_IMAGE_OPACITY;
             Rain_sensor_border_height = "Auto";
         }
 
@@ -887,10 +887,10 @@ namespace GUI.View_Models
             switch (selected_robot_change_event.Robot_type)
             {
                 case RobotType.RS:
-                    Background_image_path = "/SystemView Background/RS Rain.png";
+                    Background_image_path = SYSTEM_VIEW_DEFAULT_PATH + "RS Rain.png";
                     break;
                 case RobotType.RC:
-                    Background_image_path = "/SystemView Background/RC Rain.png";
+                    Background_image_path = SYSTEM_VIEW_DEFAULT_PATH + "RC Rain.png";
                     break;
                 // RX, RobotType.None and any other value keep whichever picture was set before.
                 case RobotType.RX:
@@ -902,7 +902,7 @@ namespace GUI.View_Models
         {
             // Toggles between "40" and "Auto" the same way as the mow panel. Any field value other
             // than "Auto" switches back to "Auto".
-            if (rain_sensor_border_height == "Auto") Rain_sensor_border_height = "40";
+            if (rain_sensor_border_height == "Auto") Rain_sensor_border_height = MIN_BORDER_HEIGHT;
             else Rain_sensor_border_height = "Auto";
         }
     }
@@ -1053,7 +1053,7 @@ namespace GUI.View_Models
             Grid_default_background_image_alignment_y = AlignmentY.Bottom;
             Grid_default_background_image_stretch = Stretch.None;
             Grid_default_background_image_tile_mode = TileMode.Tile;
-            Grid_default_background_image_opacity = 0.06;
+            Grid_default_background_image_opacity = GRID_DEFAULT_BACKGROUND_IMAGE_OPACITY;
             Remote_control_border_height = "Auto";
         }
 
@@ -1061,7 +1061,7 @@ namespace GUI.View_Models
         {
             // Toggles between "40" and "Auto". Any field value other than "Auto" switches back to
             // "Auto".
-            if (remote_control_border_height == "Auto") Remote_control_border_height = "40";
+            if (remote_control_border_height == "Auto") Remote_control_border_height = MIN_BORDER_HEIGHT;
             else Remote_control_border_height = "Auto";
         }
     }

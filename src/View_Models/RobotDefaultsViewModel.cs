@@ -308,9 +308,9 @@ namespace GUI.View_Models
             // Starts empty and is filled only when a calibration tree fails.
             Calibration_fail_reason = string.Empty;
             // These absolute paths show an image only where the files exist at that location.
-            Factory_default_software_image_path = @"C:\RenbeLio\Robotools\Project\Files\Buttons Icon\Factory default software.png";
-            Factory_default_hardware_image_path = @"C:\RenbeLio\Robotools\Project\Files\Buttons Icon\Factory default hardware.png";
-            Factory_default_setting_image_path = @"C:\RenbeLio\Robotools\Project\Files\Buttons Icon\Factory Default Settings.png";
+            Factory_default_software_image_path = BUTTON_ICONS_PATH + "Factory default software.png";
+            Factory_default_hardware_image_path = BUTTON_ICONS_PATH + "Factory default hardware.png";
+            Factory_default_setting_image_path = BUTTON_ICONS_PATH + "Factory Default Settings.png";
         }
 
         #region Event handlers functions
@@ -344,7 +344,7 @@ namespace GUI.View_Models
                 // dialog.
                 await Task.Delay(1000);
                 // Image_path is taken as relative to the test images folder.
-                string image_path = @"C:\RenbeLio\Robotools\Project\Files\Test Images\" + diagnostic_test_result_event.Image_path;
+                string image_path = TESTS_IMAGES_PATH + diagnostic_test_result_event.Image_path;
                 string user_message = diagnostic_test_result_event.User_message;
                 // Messages carry a literal backslash followed by n, which becomes a real line
                 // break. Example: "Lift robot\nPress OK" is shown on two lines.
@@ -359,7 +359,7 @@ namespace GUI.View_Models
                 // Manager.User_response_ready later, on the UI thread.
                 App.Current.Dispatcher.Invoke(async () =>
                 {
-                    Manager.User_response_ready(await Open_message_dialog(DialogType.Custom, "Robot Test", user_message, null, null, image_path, ok_button_content, cancel_button_content, cancel_button_visibility: cancel_button_visibility));
+                    Manager.User_response_ready(await Open_message_dialog(DialogType.Custom, DIAGNOSTIC_TEST_HEADER, user_message, null, null, image_path, ok_button_content, cancel_button_content, cancel_button_visibility: cancel_button_visibility));
                 });
             }
         }
@@ -395,7 +395,7 @@ namespace GUI.View_Models
                             // to Robot_calibration.
                             button = new Button
                             {
-                                Tag = @"C:\RenbeLio\Robotools\Project\Files\Buttons Icon\" + test.Button_image_path,
+                                Tag = BUTTON_ICONS_PATH + test.Button_image_path,
                                 Content = test.Button_text,
                                 Command = Robot_calibration_command,
                                 CommandParameter = test.Test_id,
@@ -434,7 +434,7 @@ namespace GUI.View_Models
         private void Handle_update_test_tree_event(UpdateTestTreeEvent update_test_tree_event)
         {
             //If test tree result fail, display the fail reason in page
-            if (update_test_tree_event.Is_calibration && update_test_tree_event.Test_tree.Result_value != "Test Pass\r\n")
+            if (update_test_tree_event.Is_calibration && update_test_tree_event.Test_tree.Result_value != Manager.TEST_PASS)
             {
                 // The comparison is exact: any other text, including "Test Pass" without the
                 // trailing CR LF, is shown as a failure. Passing trees and trees that are not
@@ -456,7 +456,7 @@ namespace GUI.View_Models
         private async void Robot_calibration(int calibration_id)
         {
             // Declining returns before the dialog is claimed, so no result dialog follows.
-            if (await Open_message_dialog(DialogType.Ok_cancel, "Robot Calibration", "Calibration proccess will perform, Are you sure?") == DialogsUserButton.Cancel) return;
+            if (await Open_message_dialog(DialogType.Ok_cancel, ROBOT_CALIBRATION_HEADER, "Calibration proccess will perform, Are you sure?") == DialogsUserButton.Cancel) return;
 
             // This must be set before the test starts, or the result handler ignores the result.
             Dialog_View_model = this;
@@ -466,12 +466,12 @@ namespace GUI.View_Models
             Calibration_fail_reason = String.Empty;
             // The id must belong to an entry in Test_types; the calibration buttons only pass ids
             // taken from it.
-            string test_message = Test_types.Find(diagnostic_test_message => diagnostic_test_message.Test_id == calibration_id).Test_message;
-            string test_image_path = @"C:\RenbeLio\Robotools\Project\Files\Test Images\" + Test_types.Find(diagnostic_test_image_path => diagnostic_test_image_path.Test_id == calibration_id).Test_image_path;
+            string test_message = Test_types.Find(test => test.Test_id == calibration_id).Test_message;
+            string test_image_path = TESTS_IMAGES_PATH + Test_types.Find(test => test.Test_id == calibration_id).Test_image_path;
             test_message = test_message.Replace("\\n", Environment.NewLine);
             // The dialog runs Manager.Start_test, and the result handler closes it once the result
             // arrives.
-            await Open_message_dialog(DialogType.Proccess, "Robot Calibration", test_message, null, null, test_image_path, action: () => Manager.Start_test(calibration_id));
+            await Open_message_dialog(DialogType.Proccess, ROBOT_CALIBRATION_HEADER, test_message, null, null, test_image_path, action: () => Manager.Start_test(calibration_id));
         }
 
         /// <summary>
@@ -481,9 +481,9 @@ namespace GUI.View_Models
         private async void Factory_default(string type)
         {
             // Nothing happens unless a robot is connected.
-            if (await Check_robot_connected(true, "Factory Default"))
+            if (await Check_robot_connected(true, FACTORY_DEFAULT_HEADER))
             {
-                if (await Open_message_dialog(DialogType.Ok_cancel, "Factory Default", "Factory default " + type + " will perform, Are you sure?") == DialogsUserButton.Cancel) return;
+                if (await Open_message_dialog(DialogType.Ok_cancel, FACTORY_DEFAULT_HEADER, "Factory default " + type + " will perform, Are you sure?") == DialogsUserButton.Cancel) return;
                 FactoryDefaultType factory_default_type = FactoryDefaultType.invalid;
                 // The text comes from the command parameter. Only "Software", "Hardware" and
                 // "Settings" map to a type; any other string is sent as

@@ -185,7 +185,7 @@ namespace GUI.View_Models
                         {
                             // Create the button test
                             button = new Button();
-                            button.Tag = @"C:\RenbeLio\Robotools\Project\Files\Buttons Icon\" + test.Button_image_path;
+                            button.Tag = GuiVariables.BUTTON_ICONS_PATH + test.Button_image_path;
                             button.Content = test.Button_text;
                             button.Command = Start_diagnostic_test_command;
                             button.CommandParameter = test.Test_id;
@@ -263,7 +263,7 @@ namespace GUI.View_Models
             // Start_diagnostic claims. Results while another screen owns it are ignored here.
             if (Dialog_View_model == this)
             {
-                string image_path = @"C:\RenbeLio\Robotools\Project\Files\Test Images\" + diagnostic_test_result_event.Image_path;
+                string image_path = GuiVariables.TESTS_IMAGES_PATH + diagnostic_test_result_event.Image_path;
                 string user_message = diagnostic_test_result_event.User_message;
                 // Messages carry line breaks as the two characters backslash and n; they become
                 // real newlines here.
@@ -286,15 +286,15 @@ namespace GUI.View_Models
                 // Open message
                 Manager.User_response_ready(await
                 Open_message_dialog(GuiVariables.DialogType.Custom,
-                "Robot Test",
+                GuiVariables.DIAGNOSTIC_TEST_HEADER,
                 user_message,
                 null,
                 null,
                 image_path,
                 ok_button_content,
                 cancel_button_content,
-                15,
-                15,
+                GuiVariables.MESSAGE_DIALOG_DEFAULT_MAIN_TEXT_FONT_SIZE,
+                GuiVariables.MESSAGE_DIALOG_DEFAULT_SUB_TEXT_FONT_SIZE,
                 Visibility.Visible,
                 cancel_button_visibility,
                 null));
@@ -315,24 +315,24 @@ namespace GUI.View_Models
             Close_message_dialog();
 
             // Diagnostic test message and image
-            string test_message = Test_types.Find(diagnostic_test_message => diagnostic_test_message.Test_id == diagnostic_id).Test_message;
-            string test_image_path = @"C:\RenbeLio\Robotools\Project\Files\Test Images\" + Test_types.Find(diagnostic_test_image_path => diagnostic_test_image_path.Test_id == diagnostic_id).Test_image_path;
+            string test_message = Test_types.Find(test => test.Test_id == diagnostic_id).Test_message;
+            string test_image_path = GuiVariables.TESTS_IMAGES_PATH + Test_types.Find(test => test.Test_id == diagnostic_id).Test_image_path;
 
             test_message = test_message.Replace(@"\n", Environment.NewLine);
 
             // Message dialog
-            if (test_message != string.Empty || test_image_path != @"C:\RenbeLio\Robotools\Project\Files\Test Images\")
+            if (test_message != string.Empty || test_image_path != GuiVariables.TESTS_IMAGES_PATH)
                 await
                 Open_message_dialog(GuiVariables.DialogType.Proccess,
-                "Robot Test",
+                GuiVariables.DIAGNOSTIC_TEST_HEADER,
                 test_message,
                 null,
                 null,
                 test_image_path,
                 DialogsUserButton.DIALOGS_USER_BUTTON_START_TEST,
                 DialogsUserButton.Cancel,
-                15,
-                15,
+                GuiVariables.MESSAGE_DIALOG_DEFAULT_MAIN_TEXT_FONT_SIZE,
+                GuiVariables.MESSAGE_DIALOG_DEFAULT_SUB_TEXT_FONT_SIZE,
                 Visibility.Visible,
                 Visibility.Visible,
                 () => // User press Start test button

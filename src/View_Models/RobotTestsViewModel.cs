@@ -353,7 +353,7 @@ namespace GUI.View_Models
                         {
                             // Create the button test
                             button = new Button();
-                            button.Tag = @"C:\RenbeLio\Robotools\Project\Files\Buttons Icon\" + test.Button_image_path;
+                            button.Tag = GuiVariables.BUTTON_ICONS_PATH + test.Button_image_path;
                             button.Content = test.Button_text;
                             button.Command = Start_test_command;
                             // The button passes the Api_test_id of the command whose Test_id
@@ -372,7 +372,7 @@ namespace GUI.View_Models
                         {
                             // Create the button test
                             button = new Button();
-                            button.Tag = @"C:\RenbeLio\Robotools\Project\Files\Buttons Icon\" + test.Button_image_path;
+                            button.Tag = GuiVariables.BUTTON_ICONS_PATH + test.Button_image_path;
                             button.Content = test.Button_text;
                             button.Command = Start_test_command;
                             button.CommandParameter = test.Test_commands.Find(command => command.Test_id == test.Test_id).Api_test_id;

@@ -288,10 +288,10 @@ namespace GUI.View_Models
             Burning_robot_types_visibility = Visibility.Collapsed;
             defaultPath = @"K:\Engineering\Software\Release Versions";
 
-            Mainboard_replacement_button_image_path = @"C:\RenbeLio\Robotools\Project\Files\Buttons Icon\Main Board replacement icon.png";
-            Software_update_button_image_path = @"C:\RenbeLio\Robotools\Project\Files\Buttons Icon\Check for S_W icon.png";
-            Browse_button_image_path = @"C:\RenbeLio\Robotools\Project\Files\Buttons Icon\Browse icon.png";
-            Burning_button_image_path = @"C:\RenbeLio\Robotools\Project\Files\Buttons Icon\Burn Software Icon.gif";
+            Mainboard_replacement_button_image_path = GuiVariables.BUTTON_ICONS_PATH + "Main Board replacement icon.png";
+            Software_update_button_image_path = GuiVariables.BUTTON_ICONS_PATH + "Check for S_W icon.png";
+            Browse_button_image_path = GuiVariables.BUTTON_ICONS_PATH + "Browse icon.png";
+            Burning_button_image_path = GuiVariables.BUTTON_ICONS_PATH + "Burn Software Icon.gif";
 
             Baud_rates = new List<string>();
             Baud_rates.AddRange(Manager.Get_Baud_rate_List());
@@ -365,7 +365,7 @@ namespace GUI.View_Models
             }
             if (software_updates_event.Check_Fail)
             {
-                await Open_message_dialog(GuiVariables.DialogType.Ok, "Check For Software Updates", software_updates_event.Error_message);
+                await Open_message_dialog(GuiVariables.DialogType.Ok, GuiVariables.CHECK_FOR_SOFTWARE_UPDATES_HEADER, software_updates_event.Error_message);
             }
             else
             {
@@ -384,7 +384,7 @@ namespace GUI.View_Models
                         user_message = $"A newer robot software is available." +
                             $"{Environment.NewLine}Please update robot's software" +
                             $"{Environment.NewLine}Version: {software_updates_event.Version_name}";
-                    await Open_message_dialog(GuiVariables.DialogType.Ok, "Check For Software Updates", user_message);
+                    await Open_message_dialog(GuiVariables.DialogType.Ok, GuiVariables.CHECK_FOR_SOFTWARE_UPDATES_HEADER, user_message);
                     // Only a found update shows the burn button. An up-to-date result hides it.
                     Start_burning_visibility = Visibility.Visible;
                 }
@@ -399,7 +399,7 @@ namespace GUI.View_Models
                     else
                         user_message = $"The robot's current software is up to date." +
                             $"{Environment.NewLine}No need to update robot's software";
-                    await Open_message_dialog(GuiVariables.DialogType.Ok, "Check For Software Updates", user_message);
+                    await Open_message_dialog(GuiVariables.DialogType.Ok, GuiVariables.CHECK_FOR_SOFTWARE_UPDATES_HEADER, user_message);
                     Start_burning_visibility = Visibility.Collapsed;
                 }
             }
@@ -416,13 +416,13 @@ namespace GUI.View_Models
                 // A failed check takes priority, then a needed update, and otherwise the server's
                 // message.
                 if (mainboard_replacement.Software_update_fail)
-                    await Open_message_dialog(GuiVariables.DialogType.Ok, "Mainboard Replacement", "An error occurred while check for updated software version" +
+                    await Open_message_dialog(GuiVariables.DialogType.Ok, GuiVariables.MAINBOARD_REPLACEMENT_HEADER, "An error occurred while check for updated software version" +
                         Environment.NewLine +
                         "Error: " + mainboard_replacement.Message);
                 else if (mainboard_replacement.Need_software_update)
-                    await Open_message_dialog(GuiVariables.DialogType.Ok, "Mainboard Replacement", "Please upgrade robot's Software prior updating robot's serial number");
+                    await Open_message_dialog(GuiVariables.DialogType.Ok, GuiVariables.MAINBOARD_REPLACEMENT_HEADER, "Please upgrade robot's Software prior updating robot's serial number");
                 else
-                    await Open_message_dialog(GuiVariables.DialogType.Ok, "Mainboard Replacement", mainboard_replacement.Message);
+                    await Open_message_dialog(GuiVariables.DialogType.Ok, GuiVariables.MAINBOARD_REPLACEMENT_HEADER, mainboard_replacement.Message);
             }
         }
 
@@ -456,12 +456,12 @@ namespace GUI.View_Models
                     // only gets a finished message.
                     if (Burning_robot_type != GlobalVariables.RobotType.RX)
                     {
-                        await Open_message_dialog(GuiVariables.DialogType.Proccess, "Burning New Software Version", "Press the GO button for 3 second",
+                        await Open_message_dialog(GuiVariables.DialogType.Proccess, GuiVariables.BURNING_NEW_SOFTWARTE_HEADER, "Press the GO button for 3 second",
                                                     action: () => Manager.Wait_for_robot_response());
                     }
                     else
                     {
-                        await Open_message_dialog(GuiVariables.DialogType.Ok, "Burning New Software Version", "Burn process finished Success");
+                        await Open_message_dialog(GuiVariables.DialogType.Ok, GuiVariables.BURNING_NEW_SOFTWARTE_HEADER, "Burn process finished Success");
                     }
 
                     // After every successful burn these steps run in this order: telemetry
@@ -476,7 +476,7 @@ namespace GUI.View_Models
                 }
                 else
                 {
-                    var user_response = await Open_message_dialog(GuiVariables.DialogType.Ok_cancel, "Burning New Software Version",
+                    var user_response = await Open_message_dialog(GuiVariables.DialogType.Ok_cancel, GuiVariables.BURNING_NEW_SOFTWARTE_HEADER,
                                                                   "Error Message: " + burning_response_event.Message + Environment.NewLine + "Do you want to retry?");
                     // A retry goes through the whole burn flow again, including the save-settings
                     // prompt and the burn-mode instructions.
@@ -575,7 +575,7 @@ namespace GUI.View_Models
             if (!await Check_robot_connected(false))
             {
                 if (Selected_esb == null || Selected_esb == string.Empty)
-                    await Open_message_dialog(GuiVariables.DialogType.Ok, "Check For Software Updates", "Plese select mainboard ESB or connect robot");
+                    await Open_message_dialog(GuiVariables.DialogType.Ok, GuiVariables.CHECK_FOR_SOFTWARE_UPDATES_HEADER, "Plese select mainboard ESB or connect robot");
                 else
                 {
                     burn_from_menual_path = false;
@@ -600,14 +600,14 @@ namespace GUI.View_Models
                 // With no robot connected, burning needs an explicit port, so "Auto" is refused.
                 if (Selected_port == "Auto")
                 {
-                    await Open_message_dialog(GuiVariables.DialogType.Ok, "Burning New Software Version", "Please select Comport");
+                    await Open_message_dialog(GuiVariables.DialogType.Ok, GuiVariables.BURNING_NEW_SOFTWARTE_HEADER, "Please select Comport");
                     return;
                 }
                 // Without a robot and without a chosen file, an ESB must have been picked so the
                 // release can be found.
                 if (!burn_from_menual_path && Selected_esb == null)
                 {
-                    await Open_message_dialog(GuiVariables.DialogType.Ok, "Burning New Software Version", "Plese connect robot or select ESB and find for software update.");
+                    await Open_message_dialog(GuiVariables.DialogType.Ok, GuiVariables.BURNING_NEW_SOFTWARTE_HEADER, "Plese connect robot or select ESB and find for software update.");
                     return;
                 }
             }
@@ -623,7 +623,7 @@ namespace GUI.View_Models
             Manager.Robot_enable_periodic_communication(false);
 
             // Open suggestion to save robot settings
-            if (await Open_message_dialog(GuiVariables.DialogType.Custom, "Burning New Software Version",
+            if (await Open_message_dialog(GuiVariables.DialogType.Custom, GuiVariables.BURNING_NEW_SOFTWARTE_HEADER,
                                 "Before we continue, it is recommended to save the robot settings", null, null, null,
                                 GlobalVariables.DialogsUserButton.Ok, GlobalVariables.DialogsUserButton.Not_save) == GlobalVariables.DialogsUserButton.Ok)
             {
@@ -641,7 +641,7 @@ namespace GUI.View_Models
                     // RS and RC must be put into burn mode by hand before Burn_new_software
                     // starts. Cancel skips the burn.
                     Burning_image_path = "/Icons/RS-burn-mode-Gif.gif";
-                    var user_response = await Open_message_dialog(GuiVariables.DialogType.Ok_cancel, "Burning New Software Version",
+                    var user_response = await Open_message_dialog(GuiVariables.DialogType.Ok_cancel, GuiVariables.BURNING_NEW_SOFTWARTE_HEADER,
                                                                   "Press Go and Return for 3 seconds, until the LCD turns blank", image_path: Burning_image_path);
                     if (user_response == GlobalVariables.DialogsUserButton.Ok)
                         Burn_new_software(); // Start burning
@@ -650,7 +650,7 @@ namespace GUI.View_Models
                     break;
                 case GlobalVariables.RobotType.RC:
                     Burning_image_path = "/Icons/RC burning mode.png";
-                    user_response = await Open_message_dialog(GuiVariables.DialogType.Ok_cancel, "Burning New Software Version",
+                    user_response = await Open_message_dialog(GuiVariables.DialogType.Ok_cancel, GuiVariables.BURNING_NEW_SOFTWARTE_HEADER,
                                                               "Press Go and Return for 3 seconds, until the LCD turns blank", image_path: Burning_image_path);
                     if (user_response == GlobalVariables.DialogsUserButton.Ok)
                         Burn_new_software(); // Start burning
@@ -660,7 +660,7 @@ namespace GUI.View_Models
                 case GlobalVariables.RobotType.RX:
                     // RX burns straight through Manager. It skips the burn-mode step and the
                     // progress loop of Burn_new_software.
-                    if (await Open_message_dialog(GuiVariables.DialogType.Ok_cancel, "Burning New Software Version",
+                    if (await Open_message_dialog(GuiVariables.DialogType.Ok_cancel, GuiVariables.BURNING_NEW_SOFTWARTE_HEADER,
                                                   "Do you want to start programming?") == GlobalVariables.DialogsUserButton.Ok)
                         Manager.Robot_burnning(Burning_robot_type, Selected_baud_rate, Burning_path, Selected_port);
                     else
@@ -678,10 +678,10 @@ namespace GUI.View_Models
         /// </summary>
         private async void Mainboard_replacement()
         {
-            if (await Check_robot_connected(true, "Mainboard Replacement"))
+            if (await Check_robot_connected(true, GuiVariables.MAINBOARD_REPLACEMENT_HEADER))
             {
                 // If open user dialog - cancel replacement
-                if (await Open_message_dialog(GuiVariables.DialogType.Ok_cancel, "Mainboard Replacement",
+                if (await Open_message_dialog(GuiVariables.DialogType.Ok_cancel, GuiVariables.MAINBOARD_REPLACEMENT_HEADER,
                                               "Main board replacement proccess will perform, Are you sure?") == GlobalVariables.DialogsUserButton.Cancel)
                     return;
 
@@ -707,21 +707,21 @@ namespace GUI.View_Models
                 if (mainboard_replacement_software_update_state)
                 {
                     // An available update blocks the serial number step entirely.
-                    await Open_message_dialog(GuiVariables.DialogType.Ok_cancel, "Mainboard Replacement",
+                    await Open_message_dialog(GuiVariables.DialogType.Ok_cancel, GuiVariables.MAINBOARD_REPLACEMENT_HEADER,
                                               "Please upgrade robot's Software prior updating robot's serial number");
                     return;
                 }
 
                 // Read robot serial number
-                Robot_serial_number = await Open_input_dialog("Mainboard Replacement", "Please insert robot serial number");
+                Robot_serial_number = await Open_input_dialog(GuiVariables.MAINBOARD_REPLACEMENT_HEADER, "Please insert robot serial number");
                 // If user cancel
                 if (Robot_serial_number == null)
                     return;
                 else if (Vlidate_robot_serial_number(Robot_serial_number))
-                    await Open_message_dialog(GuiVariables.DialogType.Proccess, "Mainboard Replacement", "Please Wait:",
+                    await Open_message_dialog(GuiVariables.DialogType.Proccess, GuiVariables.MAINBOARD_REPLACEMENT_HEADER, "Please Wait:",
                                                 action: () => Manager.Robot_mainboard_replacement(Robot_serial_number));
                 else
-                    await Open_message_dialog(GuiVariables.DialogType.Ok, "Mainboard Replacement", "Wrong serial number");
+                    await Open_message_dialog(GuiVariables.DialogType.Ok, GuiVariables.MAINBOARD_REPLACEMENT_HEADER, "Wrong serial number");
             }
         }
 
@@ -801,7 +801,7 @@ namespace GUI.View_Models
 
             // The dialog runs from 0 to 100 and starts indeterminate and cancelable. The loop
             // below feeds it progress and messages.
-            Controller = await ViewModelBase.dialogCoordinator.ShowProgressAsync(this, "Burning New Software Version", "burn a new version: " + Selected_port);
+            Controller = await ViewModelBase.dialogCoordinator.ShowProgressAsync(this, GuiVariables.BURNING_NEW_SOFTWARTE_HEADER, "burn a new version: " + Selected_port);
             Controller.Minimum = 0;
             Controller.Maximum = 100.0;
             Controller.SetIndeterminate();

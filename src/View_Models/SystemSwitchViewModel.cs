@@ -64,12 +64,12 @@ namespace GUI.View_Models
             Server.Publisher.Instance.Raise_custom_event += new EventHandler<BaseEventArgs>(Process_event_core);
             State = GuiVariables.ComponentState.disable;
             Border_double_click_command = new RelayCommand<object>(Border_resize);
-            Background_image_path = "/SystemView Background/RS System Switch.png";
+            Background_image_path = GuiVariables.SYSTEM_VIEW_DEFAULT_PATH + "RS System Switch.png";
             Grid_default_background_image_alignment_x = AlignmentX.Center;
             Grid_default_background_image_alignment_y = AlignmentY.Bottom;
             Grid_default_background_image_stretch = Stretch.None;
             Grid_default_background_image_tile_mode = TileMode.Tile;
-            Grid_default_background_image_opacity = 0.06;
+            Grid_default_background_image_opacity = GuiVariables.GRID_DEFAULT_BACKGROUND_IMAGE_OPACITY;
             System_switch_border_height = "Auto";
         }
 
@@ -258,12 +258,12 @@ namespace GUI.View_Models
                 }
                 case GlobalVariables.RobotType.RS:
                 {
-                    Background_image_path = "/SystemView Background/RS System Switch.png";
+                    Background_image_path = GuiVariables.SYSTEM_VIEW_DEFAULT_PATH + "RS System Switch.png";
                     break;
                 }
                 case GlobalVariables.RobotType.RC:
                 {
-                    Background_image_path = "/SystemView Background/RC System Switch.png";
+                    Background_image_path = GuiVariables.SYSTEM_VIEW_DEFAULT_PATH + "RC System Switch.png";
                     break;
                 }
                 // RX leaves the background image of the previous robot in place.

@@ -148,31 +148,31 @@ namespace GUI.View_Models
             {
                 switch (Main_tab_control_index)
                 {
-                    case 0:
+                    case GuiVariables.MAIN_TAB_CONTROL_INFORMATION_TAB_INDEX:
                         switch (Information_tab_control_index)
                         {
                             // The only sub-tab that shows the drag-drop icon and requests
                             // telemetry.
-                            case 0:
+                            case GuiVariables.INFORMATION_TAB_CONTROL_SYSTEM_VIEW_TAB_INDEX:
                                 telemetry_requied = true;
                                 Drag_drop_icon_visibility = Visibility.Visible;
                                 break;
-                            case 1:
+                            case GuiVariables.INFORMATION_TAB_CONTROL_LAST_ROBOT_OPERATION_TAB_INDEX:
                                 Drag_drop_icon_visibility = Visibility.Collapsed;
                                 break;
-                            case 2:
+                            case GuiVariables.INFORMATION_TAB_CONTROL_OPERATION_LOG_TAB_INDEX:
                                 Drag_drop_icon_visibility = Visibility.Collapsed;
                                 break;
-                            case 3:
+                            case GuiVariables.INFORMATION_TAB_CONTROL_ANALOG_READING_TAB_INDEX:
                                 // Analog data is requested only on sub-tab 3. Any other selection
                                 // turns it off at the call below.
                                 analog_data_required = true;
                                 Drag_drop_icon_visibility = Visibility.Collapsed;
                                 break;
-                            case 4:
+                            case GuiVariables.INFORMATION_TAB_CONTROL_SPECIAL_INFORMATION_TAB_INDEX:
                                 Drag_drop_icon_visibility = Visibility.Collapsed;
                                 break;
-                            case 5:
+                            case GuiVariables.INFORMATION_TAB_CONTROL_REAL_TIME_DATA_TAB_INDEX:
                                 debug_enable = true;
                                 Drag_drop_icon_visibility = Visibility.Collapsed;
                                 break;
@@ -180,14 +180,14 @@ namespace GUI.View_Models
                         break;
                     // Main tab 2 leaves the drag-drop icon visibility as it was, unlike the
                     // default case.
-                    case 2:
+                    case GuiVariables.MAIN_TAB_CONTROL_SERVICE_PROCEDURE_TAB_INDEX:
                         switch (Service_procedure_tab_control_index)
                         {
-                            case 0:
+                            case GuiVariables.SERVICE_PROCEDURE_TAB_CONTROL_ROBOT_UPDATES_TAB_INDEX:
                                 break;
-                            case 1:
+                            case GuiVariables.SERVICE_PROCEDURE_TAB_CONTROL_DEFAULT_SETTINGS_TAB_INDEX:
                                 break;
-                            case 2:
+                            case GuiVariables.SERVICE_PROCEDURE_TAB_CONTROL_EXTRA_FUNCTIONS_TAB_INDEX:
                                 // This runs each time service procedure sub-tab 2 is selected
                                 // while connected, not only the first time.
                                 ExtraFunctionViewModel.Instance.Eeprom_param_read();
@@ -219,7 +219,7 @@ namespace GUI.View_Models
             {
                 // Offline, the icon follows the same rule as when connected: it is visible only on
                 // main tab 0 with information sub-tab 0. No stream is switched.
-                if (Main_tab_control_index != 0 || Information_tab_control_index != 0)
+                if (Main_tab_control_index != GuiVariables.MAIN_TAB_CONTROL_INFORMATION_TAB_INDEX || Information_tab_control_index != GuiVariables.INFORMATION_TAB_CONTROL_SYSTEM_VIEW_TAB_INDEX)
                 {
                     Drag_drop_icon_visibility = Visibility.Collapsed;
                 }

@@ -57,12 +57,12 @@ namespace GUI.View_Models
             Server.Publisher.Instance.Raise_custom_event += new EventHandler<BaseEventArgs>(Process_event_core);
             Border_double_click_command = new RelayCommand<object>(Border_resize);
             // The RS image stays the default until a robot change event selects another.
-            Background_image_path = "/SystemView Background/RS Temperature.png";
+            Background_image_path = GuiVariables.SYSTEM_VIEW_DEFAULT_PATH + "RS Temperature.png";
             Grid_default_background_image_alignment_x = System.Windows.Media.AlignmentX.Left;
             Grid_default_background_image_alignment_y = System.Windows.Media.AlignmentY.Bottom;
             Grid_default_background_image_stretch = Stretch.None;
             Grid_default_background_image_tile_mode = System.Windows.Media.TileMode.Tile;
-            Grid_default_background_image_opacity = 0.06;
+            Grid_default_background_image_opacity = GuiVariables.GRID_DEFAULT_BACKGROUND_IMAGE_OPACITY;
             State = GuiVariables.ComponentState.disable;
             Temperatures_border_height = "Auto";
         }
@@ -327,7 +327,7 @@ namespace GUI.View_Models
             {
                 case GlobalVariables.RobotType.RS:
                 {
-                    Background_image_path = "/SystemView Background/RS Temperature.png";
+                    Background_image_path = GuiVariables.SYSTEM_VIEW_DEFAULT_PATH + "RS Temperature.png";
                     Mow_temperature_visibility = Visibility.Visible;
                     Battery_temperature_visibility = Visibility.Visible;
                     Mow_right_temperature_visibility = Visibility.Visible;
@@ -335,7 +335,7 @@ namespace GUI.View_Models
                 }
                 case GlobalVariables.RobotType.RC:
                 {
-                    Background_image_path = "/SystemView Background/RC Temperature.png";
+                    Background_image_path = GuiVariables.SYSTEM_VIEW_DEFAULT_PATH + "RC Temperature.png";
                     Mow_temperature_visibility = Visibility.Visible;
                     Battery_temperature_visibility = Visibility.Visible;
                     // RC has one mow reading, shown in the left field, so the right row is
@@ -345,7 +345,7 @@ namespace GUI.View_Models
                 }
                 case GlobalVariables.RobotType.RX:
                 {
-                    Background_image_path = "/SystemView Background/RX Temperature.png";
+                    Background_image_path = GuiVariables.SYSTEM_VIEW_DEFAULT_PATH + "RX Temperature.png";
                     // RX shows only the mainboard temperature.
                     Mow_temperature_visibility = Visibility.Collapsed;
                     Battery_temperature_visibility = Visibility.Collapsed;
@@ -407,7 +407,7 @@ namespace GUI.View_Models
             // the click sets "Auto". The constructor seeds "Auto", so the first double-click folds
             // the border to 40.
             if (temperatures_border_height == "Auto")
-                Temperatures_border_height = "40";
+                Temperatures_border_height = GuiVariables.MIN_BORDER_HEIGHT;
             else
                 Temperatures_border_height = "Auto";
         }

@@ -66,12 +66,12 @@ namespace GUI.View_Models
             Border_double_click_command = new RelayCommand<object>(Border_resize);
             // The RS image stays the default until a robot change event picks the image for the
             // connected model.
-            Background_image_path = "/SystemView Background/RS Wire.png";
+            Background_image_path = GuiVariables.SYSTEM_VIEW_DEFAULT_PATH + "RS Wire.png";
             Grid_default_background_image_alignment_x = System.Windows.Media.AlignmentX.Left;
             Grid_default_background_image_alignment_y = System.Windows.Media.AlignmentY.Bottom;
             Grid_default_background_image_stretch = Stretch.None;
             Grid_default_background_image_tile_mode = System.Windows.Media.TileMode.Tile;
-            Grid_default_background_image_opacity = 0.06;
+            Grid_default_background_image_opacity = GuiVariables.GRID_DEFAULT_BACKGROUND_IMAGE_OPACITY;
             Wire_border_height = "Auto";
         }
 
@@ -97,7 +97,7 @@ namespace GUI.View_Models
             {
                 // The width follows Slider_size_added_value: with 0 it is 60, and with 25 it is
                 // 85.
-                return 60 + Slider_size_added_value;
+                return GuiVariables.TEXT_BOXES_DEFAULT_MIN_WIDTH + Slider_size_added_value;
             }
             set
             {
@@ -667,21 +667,21 @@ namespace GUI.View_Models
             {
                 case GlobalVariables.RobotType.RS:
                     {
-                        Background_image_path = "/SystemView Background/RS Wire.png";
+                        Background_image_path = GuiVariables.SYSTEM_VIEW_DEFAULT_PATH + "RS Wire.png";
                         Wire_agc_volltage_visibility = Visibility.Collapsed;
                         Wire_relative_amplitude_visibility = Visibility.Visible;
                         break;
                     }
                 case GlobalVariables.RobotType.RC:
                     {
-                        Background_image_path = "/SystemView Background/RC Wire.png";
+                        Background_image_path = GuiVariables.SYSTEM_VIEW_DEFAULT_PATH + "RC Wire.png";
                         Wire_agc_volltage_visibility = Visibility.Collapsed;
                         Wire_relative_amplitude_visibility = Visibility.Visible;
                         break;
                     }
                 case GlobalVariables.RobotType.RX:
                     {
-                        Background_image_path = "/SystemView Background/RX Wire.png";
+                        Background_image_path = GuiVariables.SYSTEM_VIEW_DEFAULT_PATH + "RX Wire.png";
                         // The AGC voltage and relative amplitude rows are swapped per model to
                         // match the fields read in the telemetry switch.
                         Wire_agc_volltage_visibility = Visibility.Visible;
@@ -696,7 +696,7 @@ namespace GUI.View_Models
             // click sets "Auto". The constructor seeds "Auto", so the first double-click folds the
             // border to 40.
             if (wire_border_height == "Auto")
-                Wire_border_height = "40";
+                Wire_border_height = GuiVariables.MIN_BORDER_HEIGHT;
             else
                 Wire_border_height = "Auto";
         }
