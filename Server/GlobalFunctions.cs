@@ -113,7 +113,7 @@ namespace Server
         }
 
         /// <summary> The model id: the robot type it names, else the number. </summary>
-        public static string Convert_robot_software_version_to_string(double model_id)
+        public static string Convert_robot_model_id_to_string(double model_id)
         {
             return Enum.IsDefined(typeof(GlobalVariables.RobotType), (int)model_id) && model_id != 0
                 ? ((GlobalVariables.RobotType)(int)model_id).ToString()

@@ -384,7 +384,7 @@ namespace GUI.View_Models
 				var api_telemetry_parameters_id = telemetry_response_event.Telemetry_data_dictionary;
 
 				//Configuration
-				this.Model = GlobalFunctions.Convert_robot_software_version_to_string(rspInfoList[api_telemetry_call_id].api_parameters[api_telemetry_parameters_id["model_id"]].parameter);
+				this.Model = GlobalFunctions.Convert_robot_model_id_to_string(rspInfoList[api_telemetry_call_id].api_parameters[api_telemetry_parameters_id["model_id"]].parameter);
 				Software_id = GlobalFunctions.Convert_robot_software_release_id_to_string(rspInfoList[api_telemetry_call_id].api_parameters[api_telemetry_parameters_id["software_version_id"]].parameter,"v");
 				// A reading of 255 shows "Not set"; any other value goes through the release-id
 				// conversion with "v".

@@ -49,8 +49,8 @@ namespace Server.Tests
         {
             Assert.Equal("v12.034", GlobalFunctions.Convert_robot_software_release_id_to_string(12034, "v"));
             Assert.Equal("0.007", GlobalFunctions.Convert_robot_software_release_id_to_string(7, ""));
-            Assert.Equal("RC", GlobalFunctions.Convert_robot_software_version_to_string(2));
-            Assert.Equal("42", GlobalFunctions.Convert_robot_software_version_to_string(42));
+            Assert.Equal("RC", GlobalFunctions.Convert_robot_model_id_to_string(2));
+            Assert.Equal("42", GlobalFunctions.Convert_robot_model_id_to_string(42));
         }
 
         [Fact]
