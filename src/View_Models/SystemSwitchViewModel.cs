@@ -283,15 +283,15 @@ namespace GUI.View_Models
                 // throws and lands in the catch below.
                 var robot_response_info = new ObservableCollection<GlobalVariables.ResponseInfoType>(telemetry_response_event.Response_info);
                 var telemetry_message_id = Server.Manager.Get_robot_api_message_id(robot_message: "telemetry");
-                var search_telemetry_index = telemetry_response_event.Telemetry_data_dictionary;
+                var telemetry_dictionary = telemetry_response_event.Telemetry_data_dictionary;
                 // Only a value of exactly 1 reads as ON; 0 or 2 both give "OFF". Properties are
                 // set in order, so if a later lookup throws, the earlier ones keep their new
                 // values and the rest keep their old ones.
-                System_switch_state = robot_response_info[telemetry_message_id].api_parameters[search_telemetry_index["system_switch_on_off"]].parameter == 1 ? "ON" : "OFF";
-                System_switch_reading = Server.GlobalFunctions.Convert_robot_voltage_to_string(robot_response_info[telemetry_message_id].api_parameters[search_telemetry_index["system_switch_voltage"]].parameter);
+                System_switch_state = robot_response_info[telemetry_message_id].api_parameters[telemetry_dictionary["system_switch_on_off"]].parameter == 1 ? "ON" : "OFF";
+                System_switch_reading = Server.GlobalFunctions.Convert_robot_voltage_to_string(robot_response_info[telemetry_message_id].api_parameters[telemetry_dictionary["system_switch_voltage"]].parameter);
                 // This uses the same test as the ON/OFF text above: 1 gives enable and anything
                 // else gives error.
-                if (robot_response_info[telemetry_message_id].api_parameters[search_telemetry_index["system_switch_on_off"]].parameter == 1)
+                if (robot_response_info[telemetry_message_id].api_parameters[telemetry_dictionary["system_switch_on_off"]].parameter == 1)
                     State = GuiVariables.ComponentState.enable;
                 else
                     State = GuiVariables.ComponentState.error;

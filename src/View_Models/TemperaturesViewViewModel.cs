@@ -360,10 +360,10 @@ namespace GUI.View_Models
             {
                 var robot_response_info = new ObservableCollection<GlobalVariables.ResponseInfoType>(telemetry_response_event.Response_info);
                 var telemetry_message_id = Manager.Get_robot_api_message_id(robot_message: "telemetry");
-                var search_telemetry_index = telemetry_response_event.Telemetry_data_dictionary;
+                var telemetry_dictionary = telemetry_response_event.Telemetry_data_dictionary;
                 // The mainboard value is read for every model before the per-model switch. If its
                 // lookup throws, no temperature on the panel changes for this message.
-                Temperatures_mainboard = GlobalFunctions.Convert_robot_temperature_to_string(robot_response_info[telemetry_message_id].api_parameters[search_telemetry_index["mainboard_temperature"]].parameter);
+                Temperatures_mainboard = GlobalFunctions.Convert_robot_temperature_to_string(robot_response_info[telemetry_message_id].api_parameters[telemetry_dictionary["mainboard_temperature"]].parameter);
                 // Connected_robot_type, not this event, chooses the keys. RC reads
                 // "mow_temperature" into the left field and leaves the right one untouched,
                 // because that row is collapsed.
@@ -371,15 +371,15 @@ namespace GUI.View_Models
                 {
                     case GlobalVariables.RobotType.RS:
                     {
-                        Temperatures_battery = GlobalFunctions.Convert_robot_temperature_to_string(robot_response_info[telemetry_message_id].api_parameters[search_telemetry_index["battery_temperature"]].parameter);
-                        Temperatures_left_mow = GlobalFunctions.Convert_robot_temperature_to_string(robot_response_info[telemetry_message_id].api_parameters[search_telemetry_index["mow_left_temperature"]].parameter);
-                        Temperatures_right_mow = GlobalFunctions.Convert_robot_temperature_to_string(robot_response_info[telemetry_message_id].api_parameters[search_telemetry_index["mow_right_temperature"]].parameter);
+                        Temperatures_battery = GlobalFunctions.Convert_robot_temperature_to_string(robot_response_info[telemetry_message_id].api_parameters[telemetry_dictionary["battery_temperature"]].parameter);
+                        Temperatures_left_mow = GlobalFunctions.Convert_robot_temperature_to_string(robot_response_info[telemetry_message_id].api_parameters[telemetry_dictionary["mow_left_temperature"]].parameter);
+                        Temperatures_right_mow = GlobalFunctions.Convert_robot_temperature_to_string(robot_response_info[telemetry_message_id].api_parameters[telemetry_dictionary["mow_right_temperature"]].parameter);
                         break;
                     }
                     case GlobalVariables.RobotType.RC:
                     {
-                        Temperatures_battery = GlobalFunctions.Convert_robot_temperature_to_string(robot_response_info[telemetry_message_id].api_parameters[search_telemetry_index["battery_temperature"]].parameter);
-                        Temperatures_left_mow = GlobalFunctions.Convert_robot_temperature_to_string(robot_response_info[telemetry_message_id].api_parameters[search_telemetry_index["mow_temperature"]].parameter);
+                        Temperatures_battery = GlobalFunctions.Convert_robot_temperature_to_string(robot_response_info[telemetry_message_id].api_parameters[telemetry_dictionary["battery_temperature"]].parameter);
+                        Temperatures_left_mow = GlobalFunctions.Convert_robot_temperature_to_string(robot_response_info[telemetry_message_id].api_parameters[telemetry_dictionary["mow_temperature"]].parameter);
                         break;
                     }
                     case GlobalVariables.RobotType.RX:
@@ -391,7 +391,7 @@ namespace GUI.View_Models
                 // This uses the raw parameter, not the converted text: 100 gives enable and 101
                 // gives error. A lookup that throws in the switch above skips this step, so State
                 // keeps its old value.
-                if (robot_response_info[telemetry_message_id].api_parameters[search_telemetry_index["mainboard_temperature"]].parameter <= 100)
+                if (robot_response_info[telemetry_message_id].api_parameters[telemetry_dictionary["mainboard_temperature"]].parameter <= 100)
                     State = GuiVariables.ComponentState.enable;
                 else
                     State = GuiVariables.ComponentState.error;
